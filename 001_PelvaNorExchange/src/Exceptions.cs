@@ -1,0 +1,6 @@
+class LicenseLoadException: Exception {
+    public LicenseLoadException() { }
+}
+class LicenseValidationException: Exception {
+    public LicenseValidationException() { }
+}

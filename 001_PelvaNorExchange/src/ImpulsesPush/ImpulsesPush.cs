@@ -1,0 +1,58 @@
+using System.Collections.ObjectModel;
+using System.Windows;
+using evdaro.Wpf;
+using PelvaNorExchange.Communication;
+
+namespace PelvaNorExchange.ImpulsesPush;
+
+/// <summary>
+/// Owns the live ImpulsesPushTiming objects built from the ImpulsesPush section of the app config.
+/// </summary>
+public class ImpulsesPush : NotifyPropertyChanged
+{
+    private readonly App _app;
+    public PelvaNor Converter { get; private set; }
+    private ImpulsesPushSettings _settings;
+
+    public ImpulsesPushSettings Settings
+    {
+        get => _settings;
+        set
+        {
+            _settings = value;
+            OnPropertyChanged(nameof(Settings));
+        }
+    }
+
+    public ObservableCollection<ImpulsesPushTiming> Timings { get; set; } = new();
+
+    public ImpulsesPush(PelvaNor converter)
+    {
+        _app = Application.Current as App;
+        this.Converter = converter;
+    }
+
+    /// <summary>
+    /// Removes every existing timing first so a reload does not leave duplicate ports connected to
+    /// the same device.
+    /// </summary>
+    public void InitializeConfig()
+    {
+        // Iterates over a copy because Remove() takes each timing out of Timings while the loop
+        // runs.
+        foreach (ImpulsesPushTiming vTiming in Timings.ToList())
+        {
+            vTiming.Remove();
+        }
+
+        // Settings is replaced before the rebuild, so each new timing reads the reloaded
+        // configuration.
+        Settings = _app!.ConfigManager.Config.Value.ImpulsesPush;
+
+        foreach (var settings in Settings.Timings)
+        {
+            var vTiming = new ImpulsesPushTiming(this, settings);
+            Timings.Add(vTiming);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Linq;
+using System.Reflection;
+
+namespace Screens.Packets
+{
+	[Serializable]
+	[Obfuscation(Exclude = true)]
+	public class CallMethodPacket : BaseLayoutPacket
+	{
+		/// <summary>
+		/// Method names known to callers; MethodName itself is not checked against this list.
+		/// </summary>
+		static public string[] MethodNames = new string[] { "Start", "StartWithTime", "Stop", "Set" };
+
+		public string ElementName { get; set; }
+		public string MethodName { get; set; }
+		public object[] Values { get; set; }
+
+		/// <summary>
+		/// Calls ToString on each element of Values, so Values should be set before logging.
+		/// </summary>
+		public override string ToString()
+		{
+			return "CallMethodPacket: ElementName=" + this.ElementName + ", MethodName=" + this.MethodName + ", Values=" + string.Join(", ", this.Values.Select(v => v.ToString()));
+		}
+	}
+}

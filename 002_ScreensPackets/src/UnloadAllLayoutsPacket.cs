@@ -1,0 +1,18 @@
+using System;
+using System.Reflection;
+
+namespace Screens.Packets
+{
+	/// <summary>
+	/// Has no fields; its type alone carries the request.
+	/// </summary>
+	[Serializable]
+	[Obfuscation(Exclude = true)]
+	public class UnloadAllLayoutsPacket
+	{
+		public override string ToString()
+		{
+			return "UnloadAllLayoutsPacket";
+		}
+	}
+}

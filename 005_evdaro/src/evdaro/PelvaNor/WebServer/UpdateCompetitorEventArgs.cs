@@ -1,0 +1,5 @@
+namespace evdaro.PelvaNor.WebServer;
+
+public class UpdateCompetitorEventArgs : WebServerEventArgs
+{
+}
