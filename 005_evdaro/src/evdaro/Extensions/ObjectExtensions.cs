@@ -1,0 +1,87 @@
+using evdaro.Competition;
+using Newtonsoft.Json;
+
+namespace evdaro.Extensions;
+
+public static class ObjectExtensions
+{
+	/// <summary>
+	/// A copy that shares nothing with the original, made by writing it to JSON and reading it
+	/// back as the original's own type.
+	/// </summary>
+	public static T DeepCopy<T>(this T obj)
+	{
+		if (obj == null)
+			return default;
+
+		var json = JsonConvert.SerializeObject(obj);
+		return (T)JsonConvert.DeserializeObject(json, obj.GetType());
+	}
+
+	/// <summary>
+	/// Converts as TimeSpanExtensions.ToTimeSpan(object) does; null when that gives null.
+	/// </summary>
+	public static Time ToTime(this object obj)
+	{
+		if (obj is Time time)
+			return time;
+
+		return obj.ToTimeSpan()?.ToTime();
+	}
+
+	/// <summary>
+	/// A DateTime keeps its date; text with a date is read as a date and time, other text as a
+	/// time of day, and numbers are seconds since midnight; times of day are placed on today's
+	/// local date. Anything else gives null.
+	/// </summary>
+	public static DateTimeOffset? ToDateTimeOffset(this object obj)
+	{
+		switch (obj)
+		{
+			case null:
+				return null;
+			case DateTimeOffset dto:
+				return dto;
+			case DateTime dt:
+				return new DateTimeOffset(dt);
+			case string text when text.Contains('-') && DateTimeOffset.TryParse(text, out var parsed):
+				return parsed;
+		}
+
+		if (obj is string s)
+		{
+			try
+			{
+				return Time.ParseTimeOfDay(s.Replace(",", ".")).ToDateTimeOffset();
+			}
+			catch (FormatException)
+			{
+				return null;
+			}
+		}
+
+		return obj.ToTime()?.ToDateTimeOffset();
+	}
+
+	public static T GetEnum<T>(this object obj) where T : struct, Enum
+	{
+		return (T)obj.GetEnum(typeof(T));
+	}
+
+	/// <summary>
+	/// Names are read ignoring case and numbers give the member of that value; null gives the
+	/// enum's zero value. An unknown name throws an ArgumentException.
+	/// </summary>
+	public static object GetEnum(this object obj, Type enumType)
+	{
+		switch (obj)
+		{
+			case null:
+				return Enum.ToObject(enumType, 0);
+			case string name:
+				return Enum.Parse(enumType, name.Trim(), true);
+			default:
+				return Enum.ToObject(enumType, Convert.ToInt64(obj));
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace evdaro.Extensions;
+
+public enum TextAlignment
+{
+	Left,
+	Right,
+	Center,
+}
