@@ -21,7 +21,7 @@ namespace evdaro.Scripting.Jint;
 /// Hosts one user script in a Jint engine that is created lazily on first access to Engine and
 /// discarded by Reset, so the next access builds a fresh engine.
 /// </summary>
-public class JintScript : ObservableObject
+public partial class JintScript : ObservableObject
 {
     private Engine? _engine;
     private ScriptParsingOptions _parsingOptions = null!;
@@ -150,7 +150,7 @@ public class JintScript : ObservableObject
     {
         options.AddExtensionMethods
         (
-            typeof(Extensions.DateTimeOffsetExtensions),
+            typeof(evdaro.Extensions.DateTimeOffsetExtensions),
             typeof(ObjectExtensions),
             typeof(TimeSpanExtensions),
             typeof(StringExtensions),

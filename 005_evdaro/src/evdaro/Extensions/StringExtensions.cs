@@ -38,7 +38,7 @@ public static class StringExtensions
 	/// padChar on the right (Left), on the left (Right) or on both sides (Center, the odd one on
 	/// the right). Null counts as empty text.
 	/// </summary>
-	public static string TrimPad(this string text, int length, TextAlignment alignment, char padChar)
+	public static string TrimPad(this string text, int length, TextAlignment alignment, char padChar = ' ')
 	{
 		text ??= "";
 		if (length <= 0)
