@@ -62,7 +62,8 @@ public class PelvaNorClient : NotifyPropertyChanged
     public async Task<EventsClient> GetEventsClientAsync(bool forceNewClient = false)
     {
         if (forceNewClient || _eventsClient != null &&
-            !IPelvaNorClientSettings.Equals(_eventsClient?.ClientSettings, ClientSettings))
+            (!IPelvaNorClientSettings.Equals(_eventsClient?.ClientSettings, ClientSettings) ||
+            !IPelvaNorEventSettings.Equals(_eventsClient?.EventSettings, EventSettings)))
         {
             _eventsClient = null;
         }

@@ -21,14 +21,12 @@ public interface IPelvaNorEventSettings : IEquatable<IPelvaNorEventSettings>
 	/// </summary>
 	public Uri BaseTimingUri => new Uri((this.UsePelvaNorOnline ? "https://timing.pelvanor.com": $"http://{this.LocalWebServerHost}:35401"));
 
-  /// <summary>
-  /// LocalWebServerPort is not compared, so settings that differ only in port count as equal.
-  /// </summary>
   public static bool Equals(IPelvaNorEventSettings x, IPelvaNorEventSettings y)
 	{
 		return x?.UsePelvaNorOnline == y?.UsePelvaNorOnline
 				   && x?.EventId == y?.EventId
 				   && x?.LocalWebServerHost == y?.LocalWebServerHost
+				   && x?.LocalWebServerPort == y?.LocalWebServerPort
 				   && x?.LinkedAccountId == y?.LinkedAccountId;
 	}
 }

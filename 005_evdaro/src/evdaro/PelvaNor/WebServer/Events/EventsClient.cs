@@ -37,10 +37,10 @@ public class EventsClient : IDisposable
 
   public async Task StartAsync()
   {
-    // Always the online host, even when the settings select a local server.
+    // The online host, or the local server when the event settings select one.
     _httpClient = new HttpClient()
     { 
-      BaseAddress = new Uri("https://events.pelvanor.com"),
+      BaseAddress = this.EventSettings.BaseUri,
     };
     // Must finish before any other call; the session ID is added to every request.
     _sessionId = await EventClient.RefreshAuthenticationAsync(_httpClient, this.ClientSettings, this.EventSettings);
