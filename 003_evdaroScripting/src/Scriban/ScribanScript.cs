@@ -38,7 +38,7 @@ public abstract partial class ScribanEvaluationScript<T>(ScribanEvaluationScript
 
         try
         {
-            var rawResult = _template.Evaluate();
+            var rawResult = _template.Evaluate(_templateContext);
             // A result of any other type falls back to DefaultValue without setting ErrorMessage.
             if (rawResult is T castResult)
             {

@@ -1,0 +1,144 @@
+using System.Dynamic;
+using evdaro.Communication.Display.Alge;
+using evdaro.Communication.Display.Mled;
+using evdaro.Logging;
+using evdaro.Scripting.Jint;
+using evdaro.Scripting.Scriban;
+using Scriban.Parsing;
+using Xunit;
+
+namespace PelvaNorExchange.Tests;
+
+/// <summary>
+/// 003's Jint and Scriban scripts, run as their hosts run them, with the function libraries
+/// 003 registers.
+/// </summary>
+public class ScriptingTests
+{
+	private class RenderScript(string script) : ScribanRenderScript(new ScribanRenderScriptSettings(script))
+	{
+	}
+
+	private class EvaluationScript<T>(string script, T defaultValue)
+		: ScribanEvaluationScript<T>(new ScribanEvaluationScriptSettings<T>(script) { DefaultValue = defaultValue, ScriptMode = ScriptMode.ScriptOnly })
+	{
+	}
+
+	private static string Render(string script, Action<ScribanScriptBase> setValues = null)
+	{
+		var render = new RenderScript(script);
+		setValues?.Invoke(render);
+		var result = render.ExecuteScript();
+		Assert.True(render.ParsedSuccessful, render.ErrorMessage);
+		return result;
+	}
+
+	[Fact]
+	public void JintScriptRunsAGlobalFunctionThatWritesTheLog()
+	{
+		var file = Path.Combine(Path.GetTempPath(), $"jint-{Guid.NewGuid():N}.log");
+		Logging.Default = new Logging(file);
+
+		var script = new JintScript(new JintScriptSettings
+		{
+			Script = """
+				function lapLine(bib, seconds) {
+					log('lap for ' + bib);
+					return gaz.CreateProtocol('A', String(bib), '1', gaz.ToTimeString(seconds, 'Tenths', false));
+				}
+				'ready';
+				""",
+		});
+		script.StartScript();
+
+		Assert.True(script.ParsedSuccessful, script.ErrorMessage);
+		Assert.Equal("ready", script.ExecutionResult);
+		Assert.Equal("A 1 12    1:05.3  \r", script.CallFunction("lapLine", 12, 65.3));
+		Assert.Contains("[Info] lap for 12", File.ReadAllText(file));
+	}
+
+	public static TheoryData<string, string> LibraryRenders => new()
+	{
+		// BaseFunctions, at the root: a running time in the results service's format.
+		{ "{{ Runtime | FormatPelvaNor \"HH:Mm:ss\" | TrimPad 8 \"Right\" }}", "    2:05" },
+		// gaz / dline: the GAZ time field is 12 wide, the fraction area padded by the count of 'k'.
+		{ "[{{ Runtime | gaz.FormatPelvaNor \"HH:Mm:ss.k\" }}]", "[    2:05.3  ]" },
+		{ "{{ dline.CreateProtocol \"A\" \"7\" \"1\" (Runtime | dline.FormatTime \"Hundredths\") }}", "A 1  7    2:05.37 \r" },
+		// mled: a colour code, then the frame STX, line, brightness digit, text, LF.
+		{ "{{ mled.CreateProtocol ((mled.StartColor \"Red\") + \"GO\") 2 \"Brightness50\" }}", "\u000222\u001BC1GO\n" },
+		// hl980: the same frame with the intensity digit.
+		{ "{{ hl980.CreateProtocol \"12.34\" }}", "\u000214" + "12.34\n" },
+		// microtab / micrograph: row letter C is row 3.
+		{ "{{ microtab.CreateAlphaStringProtocol \"C\" 5 \"LEADER\" }}", "\u0002A305LEADER\u0003" },
+		{ "{{ micrograph.CreateGraphStringProtocol 10 2 \"1:05\" \"ArialRounded16\" \"Right\" }}", "\u0002G01000216R1:05\u0003" },
+		// string: the Scriban names and the C# names both work.
+		{ "{{ \"Łódź Zürich\" | string.remove_accents }}|{{ \"12\" | string.TrimPad 4 \"Center\" }}|", "Lodz Zurich| 12 |" },
+		// timespan: a comma stands for the decimal point.
+		{ "{{ timespan.ParseRuntime \"1:02:05,37\" | timespan.FormatRuntime \"Tenths\" }}", "1:02:05.3" },
+		// datetime: a DateTime by its time of day.
+		{ "{{ datetime.FormatPelvaNor Start \"hh:mm:ss\" }}/{{ datetime.Subtract Start Start }}", "10:15:30/00:00:00" },
+		// math: cut, not rounded.
+		{ "{{ math.Trim 3.789 2 }}", "3.78" },
+		// array: one-based position.
+		{ "{{ (array.GetAtPosition Rows 2).Name }} of {{ array.Count Rows }}", "Bea of 2" },
+	};
+
+	[Theory]
+	[MemberData(nameof(LibraryRenders))]
+	public void RenderScriptUsesEachRegisteredLibrary(string script, string expected)
+	{
+		dynamic first = new ExpandoObject();
+		first.Name = "Ann";
+		dynamic second = new ExpandoObject();
+		second.Name = "Bea";
+
+		var result = Render(script, s =>
+		{
+			s.SetValue("Runtime", TimeSpan.FromSeconds(125.37));
+			s.SetValue("Start", new DateTime(2024, 5, 1, 10, 15, 30));
+			s.SetValue("Rows", new ExpandoObject[] { first, second });
+		});
+
+		Assert.Equal(expected, result);
+	}
+
+	[Fact]
+	public void EvaluationScriptSeesTheLibrariesAndItsValues()
+	{
+		var script = new EvaluationScript<TimeSpan>("timespan.Add (timespan.ParseRuntime \"1:00\") Offset", TimeSpan.Zero);
+		script.SetValue("Offset", TimeSpan.FromSeconds(5));
+
+		script.OnScriptChanged();
+
+		Assert.Equal("", script.ErrorMessage);
+		Assert.Equal(TimeSpan.FromSeconds(65), script.ExecutionResult);
+	}
+
+	[Fact]
+	public void DisplayLinesGiveTheFramesTheBoardsSend()
+	{
+		// The ALGE board joins each line with the port's line end.
+		var settings = new AlgeDlineDisplaySettings();
+		var time = AlgeGazDlineLine.GetTimeString(evdaro.Competition.Time.FromSeconds(3725.5m), evdaro.Competition.Precision.Hundredths, true);
+		var line = new AlgeGazDlineLine(null, "1", "123", time);
+		Assert.Equal(" 112301:02:05.50 \r", line.Line + System.Text.Encoding.ASCII.GetString(settings.LineEnd.ToArray()));
+
+		// The FDS board sends the framed line; its preview leaves the colour codes out.
+		var mled = new FdsMledLine(new FdsMledDisplaySettings(), 3, FdsMledLine.StartColor(MledColor.Yellow) + "12 Ann" + FdsMledLine.EndColor());
+		Assert.Equal("\u00023" + "4\u001BC312 Ann\u001BE\n", mled.GetEncapsuledLine());
+		Assert.Equal("3: 12 Ann", mled.GetInformationLine());
+	}
+
+	[Fact]
+	public void UnknownColourOrBrightnessNames()
+	{
+		// An unknown colour falls back to green; a known one is read whatever its case.
+		Assert.Equal(FdsMledLine.StartColor(MledColor.Green), Render("{{ mled.StartColor \"Purple\" }}"));
+		Assert.Equal(FdsMledLine.FillColor(MledColor.Red), Render("{{ mled.FillColor \"red\" }}"));
+
+		// An unknown brightness stops the render with Scriban's conversion message.
+		var render = new RenderScript("{{ mled.CreateProtocol \"X\" 1 \"Brightness300\" }}");
+		Assert.Null(render.ExecuteScript());
+		Assert.Contains("Unable to convert type `string` to `enum`", render.ErrorMessage);
+	}
+}
