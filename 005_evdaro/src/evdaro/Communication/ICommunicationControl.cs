@@ -1,0 +1,23 @@
+namespace evdaro.Communication;
+
+/// <summary>
+/// A connection that can be started, stopped and shown (a line communication, a timing device,
+/// the remote redirect).
+/// </summary>
+public interface ICommunicationControl
+{
+	string InfoString { get; }
+
+	void Connect();
+
+	void Disconnect(bool isReconnect = false);
+
+	void Reconnect();
+}
+
+/// <summary>
+/// The settings of an ICommunicationControl.
+/// </summary>
+public interface ICommunicationSettings
+{
+}
