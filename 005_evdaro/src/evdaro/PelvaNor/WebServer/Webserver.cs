@@ -156,6 +156,7 @@ public class PelvaNorWebhooksService
 
         Webserver.Instance!.RaiseNewRawData(new NewRawDataEventArgs
         {
+            EventId = dto.EventId,
             Bib = dto.Bib,
             TimingPoint = dto.TimingPoint,
             Time = dto.Time == null ? null : Time.FromSeconds(dto.Time.Value)
