@@ -1,0 +1,85 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using evdaro.Communication;
+using Xunit;
+
+namespace PelvaNorExchange.Tests;
+
+/// <summary>
+/// evdaro.Communication.Communication as a TCP client of a listener the test runs on loopback.
+/// </summary>
+public class CommunicationTests
+{
+	private static async Task<(List<string> Lines, string Sent)> Exchange(List<byte> lineBegin, List<byte> lineEnd, params string[] chunks)
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		var settings = new CommunicationSettings { LineBegin = lineBegin, LineEnd = lineEnd };
+		settings.TcpClient.RemoteHost = "127.0.0.1";
+		settings.TcpClient.RemotePort = ((IPEndPoint)listener.LocalEndpoint).Port;
+
+		var communication = new Communication(settings);
+		var lines = new List<string>();
+		var done = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+		communication.LineReceived += (s, e) =>
+		{
+			lines.Add(e.Line);
+			if (lines.Count == 2)
+			{
+				done.TrySetResult();
+			}
+		};
+
+		try
+		{
+			communication.Connect();
+			using var client = await listener.AcceptTcpClientAsync().WaitAsync(TimeSpan.FromSeconds(10));
+			var stream = client.GetStream();
+			foreach (var chunk in chunks)
+			{
+				await stream.WriteAsync(Encoding.Latin1.GetBytes(chunk));
+				await Task.Delay(50);
+			}
+			await done.Task.WaitAsync(TimeSpan.FromSeconds(10));
+			Assert.Equal(ConnectionState.Connected, communication.ConnectionState);
+
+			communication.SendPlain("5;Bib;\u00e9");
+			var buffer = new byte[16];
+			var count = await stream.ReadAsync(buffer).AsTask().WaitAsync(TimeSpan.FromSeconds(10));
+			return (lines, Encoding.Latin1.GetString(buffer, 0, count));
+		}
+		finally
+		{
+			communication.Disconnect();
+			listener.Stop();
+			Assert.Equal(ConnectionState.Disconnected, communication.ConnectionState);
+		}
+	}
+
+	[Fact]
+	public async Task FramedLinesArriveAsLineReceivedAndPlainTextIsSent()
+	{
+		// Vola framing: STX ... LF; what comes before STX is dropped
+		var (lines, sent) = await Exchange([2], [10], "noise\u0002E\u0001Finish;12\n\u0002M\u0001", "Start;3\n");
+
+		Assert.Equal(["E\u0001Finish;12", "M\u0001Start;3"], lines);
+		Assert.Equal("5;Bib;\u00e9", sent);
+	}
+
+	[Theory]
+	[InlineData(13, "<a/>\r<b/>\r", "<a/>|<b/>")] // OptiXml: no begin, CR end
+	[InlineData(10, "Finish;12\r\nStart;3\r\n", "Finish;12\r|Start;3\r")] // an LF end keeps the CR
+	public async Task LinesEndAtTheConfiguredEnd(byte end, string received, string expected)
+	{
+		var (lines, _) = await Exchange([], [end], received);
+
+		Assert.Equal(expected.Split('|'), lines);
+	}
+
+	[Fact]
+	public void SendPlainWithoutAConnectionSendsNothing()
+	{
+		new Communication(new CommunicationSettings()).SendPlain("text");
+	}
+}
