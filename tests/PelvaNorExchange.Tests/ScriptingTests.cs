@@ -3,7 +3,9 @@ using evdaro.Communication.Display.Alge;
 using evdaro.Communication.Display.Mled;
 using evdaro.Logging;
 using evdaro.Scripting.Jint;
+using evdaro.Scriban;
 using evdaro.Scripting.Scriban;
+using evdaro.Scripting.Scriban.Functions;
 using Scriban.Parsing;
 using Xunit;
 
@@ -112,6 +114,32 @@ public class ScriptingTests
 
 		Assert.Equal("", script.ErrorMessage);
 		Assert.Equal(TimeSpan.FromSeconds(65), script.ExecutionResult);
+	}
+
+	private class BoardContext : ScribanContext
+	{
+		protected override void AddFunctions()
+		{
+			AddFunction(typeof(BaseFunctions));
+			AddFunction("AlgeGazDline", typeof(AlgeGazDlineFunctions));
+		}
+	}
+
+	[Fact]
+	public void ABoardsContextRendersEachTimeWithItsCurrentValues()
+	{
+		var context = new BoardContext();
+		var template = context.GetTemplate("{{ Bib | TrimPad 3 \"Right\" }}{{ Runtime | algegazdline.format_pelva_nor \"HH:Mm:ss\" }}");
+
+		context.Add("Bib", 7);
+		context.Add("Runtime", TimeSpan.FromSeconds(65));
+		Assert.Equal("  7    1:05    ", template.Render());
+
+		context.Remove("Bib");
+		Assert.Equal("       1:05    ", template.Render());
+
+		Assert.True(context.GetTemplate("{{ Bib | }}").HasErrors);
+		Assert.Contains(context.GetFunctionInformation(), f => f.ToString() == "AlgeGazDline.FormatTime(obj, precision, showLeadingZeros)");
 	}
 
 	[Fact]

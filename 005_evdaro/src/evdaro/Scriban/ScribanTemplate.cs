@@ -1,0 +1,38 @@
+using global::Scriban;
+
+namespace evdaro.Scriban;
+
+/// <summary>
+/// A parsed template, rendered with its context's current values.
+/// </summary>
+public class ScribanTemplate
+{
+	private readonly Template _template;
+
+	public ScribanContext ScribanContext { get; }
+
+	public bool HasErrors => this._template.HasErrors;
+
+	/// <summary>
+	/// The parser's messages, one a line.
+	/// </summary>
+	public string Messages => string.Join(Environment.NewLine, this._template.Messages.Select(m => m.ToString()));
+
+	internal ScribanTemplate(ScribanContext scribanContext, Template template)
+	{
+		this.ScribanContext = scribanContext;
+		this._template = template;
+	}
+
+	/// <summary>
+	/// A template with errors, or one that fails while rendering, throws.
+	/// </summary>
+	public string Render()
+	{
+		if (this.HasErrors)
+			throw new InvalidOperationException(this.Messages);
+
+		lock (this.ScribanContext.RenderLock)
+			return this._template.Render(this.ScribanContext.TemplateContext);
+	}
+}
