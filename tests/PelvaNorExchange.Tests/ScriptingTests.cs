@@ -142,18 +142,53 @@ public class ScriptingTests
 		Assert.Contains(context.GetFunctionInformation(), f => f.ToString() == "AlgeGazDline.FormatTime(obj, precision, showLeadingZeros)");
 	}
 
-	[Fact]
-	public void DisplayLinesGiveTheFramesTheBoardsSend()
+	/// <summary>
+	/// Connects the board to a listener on loopback, sends as the board does, disconnects and
+	/// gives all that arrived.
+	/// </summary>
+	private static string SendToBoard<TDisplay>(Func<int, TDisplay> create, Action<TDisplay> send) where TDisplay : evdaro.Communication.Communication
 	{
-		// The ALGE board joins each line with the port's line end.
-		var settings = new AlgeDlineDisplaySettings();
-		var time = AlgeGazDlineLine.GetTimeString(evdaro.Competition.Time.FromSeconds(3725.5m), evdaro.Competition.Precision.Hundredths, true);
-		var line = new AlgeGazDlineLine(null, "1", "123", time);
-		Assert.Equal(" 112301:02:05.50 \r", line.Line + System.Text.Encoding.ASCII.GetString(settings.LineEnd.ToArray()));
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		var display = create(((System.Net.IPEndPoint)listener.LocalEndpoint).Port);
+		try
+		{
+			display.Connect();
+			using var client = listener.AcceptTcpClient();
+			SpinWait.SpinUntil(() => display.ConnectionState == evdaro.Communication.ConnectionState.Connected, 5000);
+			send(display);
+			display.Disconnect();
 
-		// The FDS board sends the framed line; its preview leaves the colour codes out.
-		var mled = new FdsMledLine(new FdsMledDisplaySettings(), 3, FdsMledLine.StartColor(MledColor.Yellow) + "12 Ann" + FdsMledLine.EndColor());
-		Assert.Equal("\u00023" + "4\u001BC312 Ann\u001BE\n", mled.GetEncapsuledLine());
+			var received = new MemoryStream();
+			client.ReceiveTimeout = 5000;
+			client.GetStream().CopyTo(received);
+			return System.Text.Encoding.Latin1.GetString(received.ToArray());
+		}
+		finally
+		{
+			display.Disconnect();
+			listener.Stop();
+		}
+	}
+
+	[Fact]
+	public void DisplayBoardsGetTheirLinesFramed()
+	{
+		// The ALGE board ends each line with the port's line end and sends them together.
+		var time = AlgeGazDlineLine.GetTimeString(evdaro.Competition.Time.FromSeconds(3725.5m), evdaro.Competition.Precision.Hundredths, true);
+		var lines = new[] { new AlgeGazDlineLine(null, "1", "123", time), new AlgeGazDlineLine('B', "", "7", "") };
+		var alge = SendToBoard(
+			port => new AlgeDlineDisplay(new AlgeDlineDisplaySettings { TcpClient = { RemoteHost = "127.0.0.1", RemotePort = port } }),
+			display => display.SendEncapsulated(string.Concat(lines.Select(l => l.Line + System.Text.Encoding.ASCII.GetString(display.Settings.LineEnd.ToArray())))));
+		Assert.Equal(" 112301:02:05.50 \r" + "B    7            \r", alge);
+
+		// The FDS board sends the framed lines as they are; its preview leaves the colour codes out.
+		var settings = new FdsMledDisplaySettings { Brightness = MledBrightness.Brightness75 };
+		var mled = new FdsMledLine(settings, 3, FdsMledLine.StartColor(MledColor.Yellow) + "12 Ann" + FdsMledLine.EndColor());
+		var fds = SendToBoard(
+			port => { settings.TcpClient = new() { RemoteHost = "127.0.0.1", RemotePort = port }; return new FdsMledDisplay(settings); },
+			display => display.SendPlain(mled.GetEncapsuledLine()));
+		Assert.Equal("\u00023" + "3\u001BC312 Ann\u001BE\n", fds);
 		Assert.Equal("3: 12 Ann", mled.GetInformationLine());
 	}
 

@@ -1,9 +1,13 @@
 namespace evdaro.Communication.Display.Alge;
 
-public class AlgeDlineDisplaySettings
+/// <summary>
+/// The connection to an ALGE GAZ / D-line board; its lines end with a carriage return unless
+/// LineEnd is set.
+/// </summary>
+public class AlgeDlineDisplaySettings : CommunicationSettings
 {
-	/// <summary>
-	/// The bytes that end each line; a carriage return unless set.
-	/// </summary>
-	public List<byte> LineEnd { get; set; } = new List<byte> { 13 };
+	public AlgeDlineDisplaySettings()
+	{
+		this.LineEnd = new List<byte> { 13 };
+	}
 }

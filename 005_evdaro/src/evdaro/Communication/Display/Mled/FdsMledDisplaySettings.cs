@@ -1,6 +1,9 @@
 namespace evdaro.Communication.Display.Mled;
 
-public class FdsMledDisplaySettings
+/// <summary>
+/// The connection to an FDS MLED panel and the brightness of its lines.
+/// </summary>
+public class FdsMledDisplaySettings : CommunicationSettings
 {
 	/// <summary>
 	/// Sent with every line.
