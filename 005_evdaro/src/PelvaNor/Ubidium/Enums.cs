@@ -48,22 +48,6 @@ namespace PelvaNor.Ubidium
         [global::Google.Protobuf.Reflection.OriginalName("UPDATE_SEVERITY_CRITICAL")] Critical = 2,
     }
 
-    public enum Key
-    {
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_UNSPECIFIED")] Unspecified = 0,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_OK")] Ok = 28,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_BACK")] Back = 14,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_UP")] Up = 103,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_DOWN")] Down = 108,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_LEFT")] Left = 105,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_RIGHT")] Right = 106,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_SCREEN_1")] Screen1 = 59,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_SCREEN_2")] Screen2 = 60,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_SCREEN_3")] Screen3 = 61,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_SCREEN_4")] Screen4 = 62,
-        [global::Google.Protobuf.Reflection.OriginalName("KEY_START")] Start = 88,
-    }
-
     public enum TransponderType
     {
         [global::Google.Protobuf.Reflection.OriginalName("TRANSPONDER_TYPE_UNKNOWN")] Unknown = 0,

@@ -1,8 +1,7 @@
 namespace evdaro.Communication;
 
 /// <summary>
-/// The state of a line communication or a remote connection. The timing device has its own
-/// (evdaro.Client.Connection.ConnectionState).
+/// The state of a line communication, a remote connection or a timing device.
 /// </summary>
 public enum ConnectionState
 {

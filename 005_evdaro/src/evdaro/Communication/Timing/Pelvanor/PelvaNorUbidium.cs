@@ -1,8 +1,3 @@
-using evdaro.Client.Connection;
-using evdaro.Competition.Class;
-using evdaro.Competition.Event;
-using evdaro.Competition.Marathon;
-using evdaro.Competition.Timing.Ranking;
 using evdaro.Logging;
 using Google.Protobuf;
 using Google.Protobuf.Reflection;
@@ -20,7 +15,17 @@ namespace evdaro.Communication.Timing.Pelvanor
     {
         string hostname = "IpOfUbidiumDevice";
 
-        public bool Enabled { get; set; } = true;
+        bool enabled = true;
+
+        public bool Enabled
+        {
+            get => enabled;
+            set
+            {
+                enabled = value;
+                OnPropertyChanged();
+            }
+        }
 
         public string Hostname
         {
@@ -31,7 +36,9 @@ namespace evdaro.Communication.Timing.Pelvanor
                 OnPropertyChanged();
             }
         }
-        public string Url => "https://" + Hostname + ":443";
+        public int Port { get; set; } = 443;
+
+        public string Url => "https://" + Hostname + ":" + Port;
 
 
         public string DefaultPassingChannel { get; set; } = "";
@@ -79,7 +86,7 @@ namespace evdaro.Communication.Timing.Pelvanor
         CancellationToken cancellationToken;
 
 
-        ConnectionState connectionState = ConnectionState.INACTIVE;
+        ConnectionState connectionState = ConnectionState.Disconnected;
         public ConnectionState ConnectionState { get => connectionState; set => connectionState = value; }
 
         public PelvanorUbidium(PelvanorUbidiumTimingSettings settings)
@@ -110,7 +117,7 @@ namespace evdaro.Communication.Timing.Pelvanor
 
             var deviceUrl = Settings.Url;
 
-            OnConnectionStateChanged(ConnectionState.CONNECTING);
+            OnConnectionStateChanged(ConnectionState.Connecting);
 
             try
             {
@@ -171,8 +178,8 @@ namespace evdaro.Communication.Timing.Pelvanor
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
-                            if (ConnectionState != ConnectionState.ACTIVE)
-                                OnConnectionStateChanged(ConnectionState.ACTIVE);
+                            if (ConnectionState != ConnectionState.Connected)
+                                OnConnectionStateChanged(ConnectionState.Connected);
 
                             
                             PassingResponse response = passingsRequestStream.ResponseStream.Current;
@@ -247,8 +254,8 @@ namespace evdaro.Communication.Timing.Pelvanor
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
-                            if (ConnectionState != ConnectionState.ACTIVE)
-                                OnConnectionStateChanged(ConnectionState.ACTIVE);
+                            if (ConnectionState != ConnectionState.Connected)
+                                OnConnectionStateChanged(ConnectionState.Connected);
 
                             StatusResponse response = statusRequestStream.ResponseStream.Current;
 
@@ -326,7 +333,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                 catch (Exception ex) { }
 
                 if (!isReconnect)
-                    this.OnConnectionStateChanged(ConnectionState.INACTIVE);
+                    this.OnConnectionStateChanged(ConnectionState.Disconnected);
             }
 
         }
@@ -512,8 +519,8 @@ namespace evdaro.Communication.Timing.Pelvanor
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
-                            if (ConnectionState != ConnectionState.ACTIVE)
-                                OnConnectionStateChanged(ConnectionState.ACTIVE);
+                            if (ConnectionState != ConnectionState.Connected)
+                                OnConnectionStateChanged(ConnectionState.Connected);
 
 
                             PassingResponse response = passingRequestStream.ResponseStream.Current;
