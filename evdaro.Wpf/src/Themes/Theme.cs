@@ -1,0 +1,9 @@
+namespace evdaro.Themes;
+
+/// <summary>
+/// The themes whose resources <see cref="ThemeResources"/> holds.
+/// </summary>
+public enum Theme
+{
+	Castlight,
+}
