@@ -25,6 +25,10 @@ public static class WpfObjectExtensions
 	/// </summary>
 	public static bool? ShowSettingsWindow(this object settings, string title = null, bool onlyEdit = false, Window owner = null)
 	{
-		return new SettingsWindow(settings, title, onlyEdit) { Owner = owner }.ShowDialog();
+		return new SettingsWindow(settings, title, onlyEdit)
+		{
+			Owner = owner,
+			WindowStartupLocation = owner == null ? WindowStartupLocation.CenterScreen : WindowStartupLocation.CenterOwner,
+		}.ShowDialog();
 	}
 }
