@@ -91,8 +91,8 @@ public class EventClient
 				Accounts = JsonSerializer.Deserialize<List<AccountModel>>(body),
 			};
 
-		Logging.Logging.Default?.Log(LogTypes.Warning, $"Not successful logging into RR12: {response.StatusCode} {response.ReasonPhrase} ({body})");
-		throw new Exception($"Error logging into Race Results: {response.StatusCode} {response.ReasonPhrase} ({body})");
+		Logging.Logging.Default?.Log(LogTypes.Warning, $"Not successful logging into PelvaNor: {response.StatusCode} {response.ReasonPhrase} ({body})");
+		throw new Exception($"Error logging into PelvaNor: {response.StatusCode} {response.ReasonPhrase} ({body})");
 	}
 
 	public Task<List<TimingPointModel>> GetTimingPointsAsync()
