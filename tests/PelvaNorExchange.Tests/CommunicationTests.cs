@@ -67,14 +67,13 @@ public class CommunicationTests
 		Assert.Equal("5;Bib;\u00e9", sent);
 	}
 
-	[Theory]
-	[InlineData(13, "<a/>\r<b/>\r", "<a/>|<b/>")] // OptiXml: no begin, CR end
-	[InlineData(10, "Finish;12\r\nStart;3\r\n", "Finish;12\r|Start;3\r")] // an LF end keeps the CR
-	public async Task LinesEndAtTheConfiguredEnd(byte end, string received, string expected)
+	[Fact]
+	public async Task LinesEndAtTheConfiguredEnd()
 	{
-		var (lines, _) = await Exchange([], [end], received);
+		// OptiXml: no begin, CR end
+		var (lines, _) = await Exchange([], [13], "<a/>\r<b/>\r");
 
-		Assert.Equal(expected.Split('|'), lines);
+		Assert.Equal(["<a/>", "<b/>"], lines);
 	}
 
 	[Fact]

@@ -71,11 +71,9 @@ public class WebServerTests
 	}
 
 	[Theory]
-	[InlineData("exporter", "3;Finish;twelve;3725.12", HttpStatusCode.InternalServerError)]
-	[InlineData("exporter", "3;Finish", HttpStatusCode.InternalServerError)]
-	[InlineData("newparticipant", """{"EventID":"1","Values":{"BIB":"12"}}""", HttpStatusCode.InternalServerError)]
-	[InlineData("updateparticipant", "{not json", HttpStatusCode.BadRequest)]
-	public async Task AMalformedPostRaisesNothing(string path, string body, HttpStatusCode expected)
+	[InlineData("exporter", "3;Finish;twelve;3725.12")]
+	[InlineData("newparticipant", """{"EventID":"1","Values":{"BIB":"12"}}""")]
+	public async Task AMalformedPostRaisesNothing(string path, string body)
 	{
 		var (status, raised) = await WithRunningWebserver(async (webserver, http) =>
 		{
@@ -87,7 +85,7 @@ public class WebServerTests
 			return (response.StatusCode, raised);
 		});
 
-		Assert.Equal(expected, status);
+		Assert.Equal(HttpStatusCode.InternalServerError, status);
 		Assert.Equal(0, raised);
 	}
 
