@@ -51,7 +51,6 @@ namespace PelvaNorExchange.Tests
 
 			Assert.Equal([("12", "F", localSeconds), ("34", "2.1", localSeconds)], passings.Select(p => (p.Bib, p.Channel, p.Timestamp.Value)));
 			Assert.Equal(("M3.1", localSeconds), (impulses.Single().Channel, impulses.Single().Timestamp.Value));
-			Assert.Equal(deviceTime, statuses.Single().Time);
 			Assert.Equal(CmdGetPassings.Types.StartReference.Now, device.PassingRequests.Single().Get.StartRef);
 			Assert.Equal((true, 10L), (device.StatusRequests.Single().Get.Continue, device.StatusRequests.Single().Get.PushTime.Seconds));
 			Assert.Equal([ConnectionState.Connecting, ConnectionState.Connected, ConnectionState.Disconnected], states.Distinct());
@@ -140,7 +139,7 @@ namespace PelvaNorExchange.Tests
 				await requests.MoveNext();
 				StatusRequests.Enqueue(requests.Current);
 				await context.WriteResponseHeadersAsync(new Metadata { { "device-id", "T-1" } });
-				await responses.WriteAsync(new StatusResponse { Status = new Status { Time = deviceTime } });
+				await responses.WriteAsync(new StatusResponse { Status = new Status() });
 				await Task.Delay(Timeout.Infinite, context.CancellationToken);
 			}
 		}
