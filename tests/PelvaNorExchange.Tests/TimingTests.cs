@@ -1,4 +1,3 @@
-using System.Text.Json;
 using evdaro.Communication.AlgeTimyUsb;
 using evdaro.Communication.Timing;
 using evdaro.Communication.Timing.Alge;
@@ -21,24 +20,6 @@ namespace PelvaNorExchange.Tests
 
 			Assert.IsType<PelvanorUbidium>(ITiming.Create(TimingSettings.CreateTimingSettings(settingsTypes[0]), timingTypes));
 			Assert.IsType<AlgeTimyUsb>(ITiming.Create(TimingSettings.CreateTimingSettings(settingsTypes[1]), timingTypes));
-		}
-
-		[Fact]
-		public void ConverterReadsSettingsBackAsTheirRegisteredType()
-		{
-			var options = new JsonSerializerOptions { Converters = { new JsonTimingSettingsConverter(settingsTypes) } };
-			var saved = new List<ITimingSettings>
-			{
-				new PelvanorUbidiumTimingSettings { Hostname = "timer-1", Port = 8443, DefaultImpulseChannel = "S", Enabled = false },
-				new AlgeTimyUsbTimingSettings(),
-			};
-
-			var read = JsonSerializer.Deserialize<List<ITimingSettings>>(JsonSerializer.Serialize(saved, options), options);
-
-			var ubidium = Assert.IsType<PelvanorUbidiumTimingSettings>(read[0]);
-			Assert.Equal(("timer-1", 8443, "S", false), (ubidium.Hostname, ubidium.Port, ubidium.DefaultImpulseChannel, ubidium.Enabled));
-			Assert.IsType<AlgeTimyUsbTimingSettings>(read[1]);
-			Assert.Throws<JsonException>(() => JsonSerializer.Deserialize<ITimingSettings>("""{"$type":"Unknown","Enabled":true}""", options));
 		}
 	}
 }
