@@ -9,14 +9,14 @@ namespace evdaro.Communication.AlgeTimyUsb;
 
 public class AlgeTimyUsb : Timing.Timing
 {
+	readonly AlgeTimyUsbTimingSettings settings;
+
 	public AlgeTimyUsb(AlgeTimyUsbTimingSettings settings)
 	{
-		this.Settings = settings;
+		this.settings = settings;
 	}
 
-	public AlgeTimyUsbTimingSettings Settings { get; }
-
-	public override string InfoString => this.Settings.DisplayName;
+	public override string InfoString => this.settings.DisplayName;
 
 	/// <summary>
 	/// Looks for the device and finds none: it says so in the log, and no passing or impulse
@@ -24,9 +24,6 @@ public class AlgeTimyUsb : Timing.Timing
 	/// </summary>
 	public override void Connect()
 	{
-		if (!this.Settings.Enabled)
-			return;
-
 		Logging.Logging.Default?.Log(LogTypes.Warning, this.InfoString + ": no device found on USB");
 	}
 
