@@ -27,8 +27,7 @@ public class ImpulseEventArgs : EventArgs
 	public object Tag { get; set; }
 
 	/// <summary>
-	/// True for the release edge of a channel, on devices that report both edges
-	/// (ITiming.SupportsFlanke).
+	/// True for the release edge of a channel, on devices that report both edges.
 	/// </summary>
 	public bool FlankeIsReleased { get; set; }
 }

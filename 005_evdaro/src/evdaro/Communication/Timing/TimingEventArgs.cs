@@ -1,7 +1,7 @@
 namespace evdaro.Communication.Timing;
 
 // The other events a timing device may raise (PelvanorUbidium declares them). No device here
-// raises them and nothing reads them, so they carry nothing yet.
+// raises them and nothing reads them, so they carry nothing.
 
 public class HeartbeatEventArgs : EventArgs
 {
