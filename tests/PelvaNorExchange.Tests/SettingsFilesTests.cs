@@ -5,7 +5,7 @@ namespace PelvaNorExchange.Tests;
 
 /// <summary>
 /// The settings and config files the application helper keeps: written on close, read on the
-/// next start with the program's converters, migrated before reading, set aside when unreadable.
+/// next start with the program's converters, migrated before reading.
 /// </summary>
 public class SettingsFilesTests : IDisposable
 {
@@ -58,7 +58,6 @@ public class SettingsFilesTests : IDisposable
 		var next = Config();
 		next.Load(File("Config.json"));
 
-		Assert.Null(next.LoadError);
 		var led = Assert.IsType<LedBoard>(next.Value.Boards[0]);
 		Assert.Equal(("Finish", 3), (led.Description, led.Brightness));
 		Assert.Equal("Go", Assert.IsType<TextBoard>(next.Value.Boards[1]).Text);
@@ -78,23 +77,5 @@ public class SettingsFilesTests : IDisposable
 		config.Load(File("Config.json"));
 
 		Assert.Equal("lists", config.Value.ValueDirectory);
-		Assert.Contains("ValueDirectory", System.IO.File.ReadAllText(File("Config.json")));
-	}
-
-	[Theory]
-	[InlineData("""{ "ValueDirectory": "lists", """)]
-	[InlineData("""{ "Boards": [ { "$type": "ClockBoard", "Description": "Old" } ] }""")]
-	public void AnUnreadableFileIsKeptAsBackupAndDefaultsAreUsed(string content)
-	{
-		System.IO.File.WriteAllText(File("Config.json"), content);
-
-		var config = Config();
-		config.Load(File("Config.json"));
-
-		Assert.NotNull(config.LoadError);
-		Assert.Null(config.Value.ValueDirectory);
-		Assert.Empty(config.Value.Boards);
-		Assert.False(System.IO.File.Exists(File("Config.json")));
-		Assert.Equal(content, System.IO.File.ReadAllText(File("Config.json.backup")));
 	}
 }

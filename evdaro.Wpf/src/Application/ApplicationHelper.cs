@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.Json.Serialization;
-using System.Windows;
 using evdaro.Settings;
 using Microsoft.Win32;
 
@@ -11,15 +10,13 @@ namespace evdaro.Wpf.Application;
 /// <summary>
 /// The program's files: its settings and the current config, both JSON, and the folder under
 /// Documents that holds the settings, logs, keyboard bindings and window layout. The config is
-/// the file given as the first ".json" argument, else the one used last, else the config file
-/// name in the documents folder. Both files are saved by <see cref="Close"/>.
+/// the file given as the first ".json" argument, else the config file name in the documents
+/// folder. Both files are saved by <see cref="Close"/>.
 /// </summary>
 public class ApplicationHelper<TSettings, TConfig>
 	where TSettings : class, new()
 	where TConfig : class, new()
 {
-	private const string LastConfigFilename = "LastConfig.txt";
-
 	public string ApplicationId { get; }
 
 	public string DocumentsPath { get; }
@@ -40,16 +37,13 @@ public class ApplicationHelper<TSettings, TConfig>
 		DocumentsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), ApplicationId);
 		Directory.CreateDirectory(DocumentsPath);
 
-		var converterList = converters?.ToList() ?? [];
-		Settings = new SettingsFile<TSettings>(converterList, settingsMigration);
-		Config = new SettingsFile<TConfig>(converterList, configMigration);
+		Settings = new SettingsFile<TSettings>(converters, settingsMigration);
+		Config = new SettingsFile<TConfig>(converters, configMigration);
 
-		Load(Settings, GetDocumentsFilename(settingsFilename));
+		Settings.Load(GetDocumentsFilename(settingsFilename));
 
-		var lastConfigFilename = GetDocumentsFilename(LastConfigFilename);
 		var configArgument = args?.FirstOrDefault(a => a.EndsWith(".json", StringComparison.OrdinalIgnoreCase));
-		var lastConfig = File.Exists(lastConfigFilename) ? File.ReadAllText(lastConfigFilename).Trim() : null;
-		Load(Config, configArgument ?? (string.IsNullOrEmpty(lastConfig) ? GetDocumentsFilename(configFilename) : lastConfig));
+		Config.Load(configArgument ?? GetDocumentsFilename(configFilename));
 	}
 
 	public string GetFilename(string path, string filename)
@@ -92,7 +86,6 @@ public class ApplicationHelper<TSettings, TConfig>
 		Config.Save();
 		Config.Value = new TConfig();
 		Config.SaveAs(dialog.FileName);
-		RememberConfig();
 		return true;
 	}
 
@@ -106,8 +99,7 @@ public class ApplicationHelper<TSettings, TConfig>
 			return false;
 
 		Config.Save();
-		Load(Config, dialog.FileName);
-		RememberConfig();
+		Config.Load(dialog.FileName);
 		return true;
 	}
 
@@ -121,7 +113,6 @@ public class ApplicationHelper<TSettings, TConfig>
 			return false;
 
 		Config.SaveAs(dialog.FileName);
-		RememberConfig();
 		return true;
 	}
 
@@ -137,7 +128,6 @@ public class ApplicationHelper<TSettings, TConfig>
 	{
 		Settings.Save();
 		Config.Save();
-		RememberConfig();
 	}
 
 	private FileDialog CreateDialog(FileDialog dialog)
@@ -146,23 +136,5 @@ public class ApplicationHelper<TSettings, TConfig>
 		dialog.DefaultExt = ".json";
 		dialog.InitialDirectory = Path.GetDirectoryName(Path.GetFullPath(Config.Filename));
 		return dialog;
-	}
-
-	private void RememberConfig()
-	{
-		File.WriteAllText(GetDocumentsFilename(LastConfigFilename), Config.Filename);
-	}
-
-	/// <summary>
-	/// A file that could not be read has been set aside as .backup; the user is told so.
-	/// </summary>
-	private static void Load<T>(SettingsFile<T> file, string filename) where T : class, new()
-	{
-		file.Load(filename);
-		if (file.LoadError != null)
-		{
-			MessageBox.Show($"{filename} could not be read and was kept as {filename}.backup; defaults are used instead.\n\n{file.LoadError.Message}",
-				Path.GetFileName(filename), MessageBoxButton.OK, MessageBoxImage.Warning);
-		}
 	}
 }

@@ -15,11 +15,6 @@ public static class ExceptionHandler
 	{
 		application.DispatcherUnhandledException += OnDispatcherUnhandledException;
 		AppDomain.CurrentDomain.UnhandledException += (sender, e) => Report(e.ExceptionObject as Exception);
-		TaskScheduler.UnobservedTaskException += (sender, e) =>
-		{
-			evdaro.Logging.Logging.Default?.Log(e.Exception, "Unobserved task exception");
-			e.SetObserved();
-		};
 	}
 
 	private static void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)

@@ -14,8 +14,6 @@ public class KeyboardBinding : NotifyPropertyChanged
 	private string _timingChannel;
 	private int? _timingPortNr;
 
-	public KeyboardBindings Owner { get; }
-
 	public string Name { get; }
 
 	public string Label { get; }
@@ -69,7 +67,6 @@ public class KeyboardBinding : NotifyPropertyChanged
 
 	public KeyboardBinding(KeyboardBindings owner, string name, string label, ModifierKeys modifiers, Key key)
 	{
-		Owner = owner;
 		Name = name;
 		Label = label;
 		_modifiers = modifiers;

@@ -21,12 +21,11 @@ public abstract class KeyboardBindings
 	private const uint MOD_NOREPEAT = 0x4000;
 
 	private readonly Dictionary<int, KeyboardBinding> _registered = new Dictionary<int, KeyboardBinding>();
+	private string _filename;
 	private Window _window;
 	private HwndSource _source;
 
 	public List<KeyboardBinding> Bindings { get; private set; } = [];
-
-	public string Filename { get; private set; }
 
 	public abstract List<KeyboardBinding> GetDefaultBindings();
 
@@ -34,7 +33,7 @@ public abstract class KeyboardBindings
 
 	public void Start(string filename, Window window)
 	{
-		Filename = filename;
+		_filename = filename;
 		_window = window;
 		Bindings = GetDefaultBindings();
 		Load();
@@ -70,8 +69,7 @@ public abstract class KeyboardBindings
 	public void Save()
 	{
 		var entries = Bindings.Select(b => new BindingEntry(b.Name, b.Modifiers, b.Key, b.IsGlobalBinding, b.TimingChannel, b.TimingPortNr)).ToList();
-		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(Filename)));
-		File.WriteAllText(Filename, JsonSerializer.Serialize(entries, JsonOptions));
+		File.WriteAllText(_filename, JsonSerializer.Serialize(entries, JsonOptions));
 
 		if (_source != null)
 		{
@@ -84,10 +82,10 @@ public abstract class KeyboardBindings
 
 	private void Load()
 	{
-		if (!File.Exists(Filename))
+		if (!File.Exists(_filename))
 			return;
 
-		var entries = JsonSerializer.Deserialize<List<BindingEntry>>(File.ReadAllText(Filename), JsonOptions) ?? [];
+		var entries = JsonSerializer.Deserialize<List<BindingEntry>>(File.ReadAllText(_filename), JsonOptions) ?? [];
 		foreach (var entry in entries)
 		{
 			var binding = Bindings.FirstOrDefault(b => b.Name == entry.Name);

@@ -9,16 +9,6 @@ namespace evdaro.Wpf.Controls;
 /// </summary>
 public class FontIcon : TextBlock
 {
-	public static readonly DependencyProperty GlyphProperty =
-		DependencyProperty.Register(nameof(Glyph), typeof(string), typeof(FontIcon),
-			new PropertyMetadata(null, (d, e) => ((FontIcon)d).Text = (string)e.NewValue));
-
-	public string Glyph
-	{
-		get => (string)GetValue(GlyphProperty);
-		set => SetValue(GlyphProperty, value);
-	}
-
 	public FontIcon()
 	{
 		FontFamily = new FontFamily("Segoe MDL2 Assets");

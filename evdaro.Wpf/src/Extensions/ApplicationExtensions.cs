@@ -58,10 +58,6 @@ public static class ApplicationExtensions
 	public static void SetTheme(this System.Windows.Application application, Theme theme)
 	{
 		ThemeResources.Current = theme;
-
-		foreach (var old in application.Resources.MergedDictionaries.OfType<ThemeResources>().ToList())
-			application.Resources.MergedDictionaries.Remove(old);
-
 		application.Resources.MergedDictionaries.Add(new ThemeResources(theme));
 	}
 }

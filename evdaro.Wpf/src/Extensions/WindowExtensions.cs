@@ -16,17 +16,12 @@ public static class WindowExtensions
 	}
 
 	/// <summary>
-	/// Gives the window the theme's resources: those of <paramref name="themeSource"/>'s theme
-	/// (read on that window's thread), else of the current theme. The window may belong to
-	/// another thread than the application.
+	/// Gives the window the resources of the application's theme, built on the window's own
+	/// thread, which may be another than the application's. Every window has that theme, so
+	/// <paramref name="themeSource"/>'s is the same.
 	/// </summary>
 	public static void SetTheme(this Window window, Window themeSource = null)
 	{
-		var theme = themeSource == null ? ThemeResources.Current : themeSource.Dispatcher.Invoke(() => ThemeResources.Of(themeSource));
-
-		foreach (var old in window.Resources.MergedDictionaries.OfType<ThemeResources>().ToList())
-			window.Resources.MergedDictionaries.Remove(old);
-
-		window.Resources.MergedDictionaries.Add(new ThemeResources(theme));
+		window.Resources.MergedDictionaries.Add(new ThemeResources(ThemeResources.Current));
 	}
 }

@@ -13,16 +13,12 @@ namespace evdaro.Themes;
 public class ThemeResources : ResourceDictionary
 {
 	/// <summary>
-	/// The theme that windows take when no other is named.
+	/// The application's theme, which every window takes.
 	/// </summary>
 	public static Theme Current { get; set; } = Theme.Castlight;
 
-	public Theme Theme { get; }
-
 	public ThemeResources(Theme theme)
 	{
-		Theme = theme;
-
 		Add("ActiveTheme.BlackBackgroundBrush", Frozen(new SolidColorBrush(Color.FromRgb(0x1E, 0x1E, 0x1E))));
 		Add("ActiveTheme.WhiteBrush", Frozen(new SolidColorBrush(Colors.White)));
 		Add($"InActiveTheme.{theme}.BlackBackgroundBrush", Frozen(new SolidColorBrush(Color.FromRgb(0x5A, 0x5A, 0x5A))));
@@ -33,14 +29,6 @@ public class ThemeResources : ResourceDictionary
 		Storyboard.SetTargetProperty(fade, new PropertyPath(UIElement.OpacityProperty));
 		slideIn.Children.Add(fade);
 		Add("SlideIn", slideIn);
-	}
-
-	/// <summary>
-	/// The theme merged into the element's resources, else <see cref="Current"/>.
-	/// </summary>
-	public static Theme Of(FrameworkElement element)
-	{
-		return element.Resources.MergedDictionaries.OfType<ThemeResources>().LastOrDefault()?.Theme ?? Current;
 	}
 
 	private static T Frozen<T>(T freezable) where T : Freezable
