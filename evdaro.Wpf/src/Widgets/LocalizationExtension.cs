@@ -45,7 +45,9 @@ public class LocalizationExtension : MarkupExtension
 	}
 
 	/// <summary>
-	/// By full name, or by bare name in the program's assembly first.
+	/// By full name, or by bare name in the program's assembly first, and in each assembly under
+	/// its own name first: "Strings" is PelvaNorExchange.Localization.Strings, not the program's
+	/// evdaro.Licensing.Localization.Strings.
 	/// </summary>
 	internal static Type FindType(string name)
 	{
@@ -53,7 +55,8 @@ public class LocalizationExtension : MarkupExtension
 		var assemblies = AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == program ? 0 : 1);
 
 		return assemblies.Select(a => a.GetType(name)).FirstOrDefault(t => t != null)
-			?? assemblies.SelectMany(a => a.GetTypes().Where(t => t.Name == name)).FirstOrDefault()
+			?? assemblies.SelectMany(a => a.GetTypes().Where(t => t.Name == name)
+				.OrderBy(t => t.Namespace?.StartsWith(a.GetName().Name + ".") == true ? 0 : 1)).FirstOrDefault()
 			?? throw new TypeLoadException($"Type '{name}' not found.");
 	}
 }
