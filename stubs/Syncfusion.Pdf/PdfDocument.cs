@@ -69,28 +69,21 @@ namespace Syncfusion.Pdf
 
 		public int Count => document.PageCount;
 
-		public PdfPageBase this[int index] => new PdfPage( document.Pages[index] );
+		public PdfPageBase this[int index] => new PdfPageBase( document.Pages[index] );
 	}
 
 	/// <summary>
 	/// A page of a PDF, drawn on through <see cref="Graphics"/>.
 	/// </summary>
-	public abstract class PdfPageBase
+	public class PdfPageBase
 	{
 		internal PdfSharp.Pdf.PdfPage Page { get; }
 
-		protected PdfPageBase( PdfSharp.Pdf.PdfPage page )
+		internal PdfPageBase( PdfSharp.Pdf.PdfPage page )
 		{
 			Page = page;
 		}
 
 		public Graphics.PdfGraphics Graphics => new Graphics.PdfGraphics( Page );
-	}
-
-	public class PdfPage : PdfPageBase
-	{
-		internal PdfPage( PdfSharp.Pdf.PdfPage page ) : base( page )
-		{
-		}
 	}
 }

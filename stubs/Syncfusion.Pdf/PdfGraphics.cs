@@ -22,23 +22,10 @@ namespace Syncfusion.Pdf.Graphics
 		public void DrawString( string s, PdfFont font, PdfBrush brush, RectangleF layoutRectangle, PdfStringFormat format )
 		{
 			// PDFsharp allows one XGraphics per page at a time, so each drawing opens and closes
-			// its own.
+			// its own. Centred both ways is the one format PdfStringFormat can hold.
 			using var graphics = XGraphics.FromPdfPage( page );
-			var stringFormat = new XStringFormat
-			{
-				Alignment = format.Alignment switch
-				{
-					PdfTextAlignment.Center => XStringAlignment.Center,
-					_ => XStringAlignment.Near,
-				},
-				LineAlignment = format.LineAlignment switch
-				{
-					PdfVerticalAlignment.Middle => XLineAlignment.Center,
-					_ => XLineAlignment.Near,
-				},
-			};
 			graphics.DrawString( s, font.ToXFont(), new XSolidBrush( XColor.FromArgb( brush.Color.A, brush.Color.R, brush.Color.G, brush.Color.B ) ),
-				new XRect( layoutRectangle.X, layoutRectangle.Y, layoutRectangle.Width, layoutRectangle.Height ), stringFormat );
+				new XRect( layoutRectangle.X, layoutRectangle.Y, layoutRectangle.Width, layoutRectangle.Height ), XStringFormats.Center );
 		}
 	}
 
@@ -51,19 +38,18 @@ namespace Syncfusion.Pdf.Graphics
 	{
 		private readonly PdfFontFamily fontFamily;
 		private readonly float size;
-		private readonly PdfFontStyle style;
 
+		/// <param name="style">Bold, the one style there is.</param>
 		public PdfStandardFont( PdfFontFamily fontFamily, float size, PdfFontStyle style )
 		{
 			this.fontFamily = fontFamily;
 			this.size = size;
-			this.style = style;
 		}
 
 		internal override XFont ToXFont()
 		{
 			SystemFontResolver.Register();
-			return new XFont( fontFamily.ToString(), size, style.HasFlag( PdfFontStyle.Bold ) ? XFontStyleEx.Bold : XFontStyleEx.Regular );
+			return new XFont( fontFamily.ToString(), size, XFontStyleEx.Bold );
 		}
 	}
 
@@ -72,11 +58,9 @@ namespace Syncfusion.Pdf.Graphics
 		Helvetica,
 	}
 
-	[Flags]
 	public enum PdfFontStyle
 	{
-		Regular = 0,
-		Bold = 1,
+		Bold,
 	}
 
 	public class PdfBrush
@@ -96,25 +80,18 @@ namespace Syncfusion.Pdf.Graphics
 
 	public class PdfStringFormat
 	{
-		internal PdfTextAlignment Alignment { get; }
-		internal PdfVerticalAlignment LineAlignment { get; }
-
 		public PdfStringFormat( PdfTextAlignment alignment, PdfVerticalAlignment lineAlignment )
 		{
-			Alignment = alignment;
-			LineAlignment = lineAlignment;
 		}
 	}
 
 	public enum PdfTextAlignment
 	{
-		Left,
 		Center,
 	}
 
 	public enum PdfVerticalAlignment
 	{
-		Top,
 		Middle,
 	}
 }

@@ -11,40 +11,28 @@ namespace Syncfusion.UI.Xaml.Grid
 	public class VisualContainer : DataGridRowsPresenter
 	{
 		/// <summary>
-		/// The row and column under the point (relative to this panel); -1 where there is none.
+		/// The row under the point (relative to this panel); -1 where there is none.
 		/// </summary>
 		public RowColumnIndex PointToCellRowColumnIndex( Point point )
 		{
-			var hit = VisualTreeHelper.HitTest( this, point )?.VisualHit;
-			var row = SfDataGrid.FindRow( hit );
+			var row = SfDataGrid.FindRow( VisualTreeHelper.HitTest( this, point )?.VisualHit );
 			if( row == null )
 			{
-				return new RowColumnIndex( -1, -1 );
+				return new RowColumnIndex( -1 );
 			}
 
-			var grid = ItemsControl.ItemsControlFromItemContainer( row ) as DataGrid;
-			int rowIndex = grid.ItemContainerGenerator.IndexFromContainer( row ) + 1;
-
-			DependencyObject element = hit;
-			while( element != null && element is not DataGridCell && element != row )
-			{
-				element = VisualTreeHelper.GetParent( element );
-			}
-			int columnIndex = element is DataGridCell cell ? cell.Column.DisplayIndex : -1;
-
-			return new RowColumnIndex( rowIndex, columnIndex );
+			var grid = ItemsControl.ItemsControlFromItemContainer( row );
+			return new RowColumnIndex( grid.ItemContainerGenerator.IndexFromContainer( row ) + 1 );
 		}
 	}
 
 	public readonly struct RowColumnIndex
 	{
 		public int RowIndex { get; }
-		public int ColumnIndex { get; }
 
-		public RowColumnIndex( int rowIndex, int columnIndex )
+		public RowColumnIndex( int rowIndex )
 		{
 			RowIndex = rowIndex;
-			ColumnIndex = columnIndex;
 		}
 	}
 

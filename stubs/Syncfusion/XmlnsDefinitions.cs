@@ -6,4 +6,3 @@ using System.Windows.Markup;
 [assembly: XmlnsDefinition( "http://schemas.syncfusion.com/wpf", "Syncfusion.Windows.Tools.Controls" )]
 [assembly: XmlnsDefinition( "http://schemas.syncfusion.com/wpf", "Syncfusion.UI.Xaml.Grid" )]
 [assembly: XmlnsDefinition( "http://schemas.syncfusion.com/wpf", "Syncfusion.Windows.Edit" )]
-[assembly: XmlnsDefinition( "http://schemas.syncfusion.com/wpf", "Syncfusion.Windows.PdfViewer" )]
