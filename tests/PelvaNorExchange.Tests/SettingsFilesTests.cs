@@ -5,7 +5,7 @@ namespace PelvaNorExchange.Tests;
 
 /// <summary>
 /// The settings and config files the application helper keeps: written on close, read on the
-/// next start with the program's converters, migrated before reading.
+/// next start with the program's converters, migrated before reading, set aside when unreadable.
 /// </summary>
 public class SettingsFilesTests : IDisposable
 {
@@ -77,5 +77,20 @@ public class SettingsFilesTests : IDisposable
 		config.Load(File("Config.json"));
 
 		Assert.Equal("lists", config.Value.ValueDirectory);
+	}
+
+	[Fact]
+	public void AnUnreadableFileIsKeptAsBackupAndDefaultsAreUsed()
+	{
+		const string content = """{ "ValueDirectory": "lists", """;
+		System.IO.File.WriteAllText(File("Config.json"), content);
+
+		var config = Config();
+		config.Load(File("Config.json"));
+
+		Assert.NotNull(config.LoadError);
+		Assert.Null(config.Value.ValueDirectory);
+		Assert.False(System.IO.File.Exists(File("Config.json")));
+		Assert.Equal(content, System.IO.File.ReadAllText(File("Config.json.backup")));
 	}
 }

@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.Json.Serialization;
+using System.Windows;
 using evdaro.Settings;
 using Microsoft.Win32;
 
@@ -40,10 +41,10 @@ public class ApplicationHelper<TSettings, TConfig>
 		Settings = new SettingsFile<TSettings>(converters, settingsMigration);
 		Config = new SettingsFile<TConfig>(converters, configMigration);
 
-		Settings.Load(GetDocumentsFilename(settingsFilename));
+		Load(Settings, GetDocumentsFilename(settingsFilename));
 
 		var configArgument = args?.FirstOrDefault(a => a.EndsWith(".json", StringComparison.OrdinalIgnoreCase));
-		Config.Load(configArgument ?? GetDocumentsFilename(configFilename));
+		Load(Config, configArgument ?? GetDocumentsFilename(configFilename));
 	}
 
 	public string GetFilename(string path, string filename)
@@ -99,7 +100,7 @@ public class ApplicationHelper<TSettings, TConfig>
 			return false;
 
 		Config.Save();
-		Config.Load(dialog.FileName);
+		Load(Config, dialog.FileName);
 		return true;
 	}
 
@@ -136,5 +137,18 @@ public class ApplicationHelper<TSettings, TConfig>
 		dialog.DefaultExt = ".json";
 		dialog.InitialDirectory = Path.GetDirectoryName(Path.GetFullPath(Config.Filename));
 		return dialog;
+	}
+
+	/// <summary>
+	/// A file that could not be read has been set aside as .backup; the user is told so.
+	/// </summary>
+	private static void Load<T>(SettingsFile<T> file, string filename) where T : class, new()
+	{
+		file.Load(filename);
+		if (file.LoadError != null)
+		{
+			MessageBox.Show($"{filename} could not be read and was kept as {filename}.backup; defaults are used instead.\n\n{file.LoadError.Message}",
+				Path.GetFileName(filename), MessageBoxButton.OK, MessageBoxImage.Warning);
+		}
 	}
 }

@@ -6,7 +6,8 @@ namespace evdaro.Settings;
 
 /// <summary>
 /// A settings object kept in a JSON file. Loading runs the migration on the file first (it may
-/// rewrite the file's text), then reads it; a missing file gives new settings.
+/// rewrite the file's text), then reads it; a missing file gives new settings, and a file that
+/// cannot be read is kept as "&lt;file&gt;.backup" and replaced by new settings.
 /// </summary>
 public class SettingsFile<T> where T : class, new()
 {
@@ -16,6 +17,11 @@ public class SettingsFile<T> where T : class, new()
 	public string Filename { get; private set; }
 
 	public T Value { get; set; }
+
+	/// <summary>
+	/// The error of the last load when the file could not be read and was set aside, else null.
+	/// </summary>
+	public Exception LoadError { get; private set; }
 
 	public SettingsFile(IEnumerable<JsonConverter> converters, Action<string> migration = null)
 	{
@@ -29,6 +35,7 @@ public class SettingsFile<T> where T : class, new()
 	public void Load(string filename)
 	{
 		this.Filename = filename;
+		this.LoadError = null;
 
 		if (!File.Exists(filename))
 		{
@@ -38,7 +45,16 @@ public class SettingsFile<T> where T : class, new()
 
 		this._migration?.Invoke(filename);
 
-		this.Value = JsonSerializer.Deserialize<T>(File.ReadAllText(filename), this._options) ?? new T();
+		try
+		{
+			this.Value = JsonSerializer.Deserialize<T>(File.ReadAllText(filename), this._options) ?? new T();
+		}
+		catch (JsonException ex)
+		{
+			this.LoadError = ex;
+			File.Move(filename, filename + ".backup", true);
+			this.Value = new T();
+		}
 	}
 
 	public void Save()
