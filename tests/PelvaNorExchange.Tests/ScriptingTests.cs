@@ -195,9 +195,8 @@ public class ScriptingTests
 	[Fact]
 	public void UnknownColourOrBrightnessNames()
 	{
-		// An unknown colour falls back to green; a known one is read whatever its case.
+		// An unknown colour falls back to green.
 		Assert.Equal(FdsMledLine.StartColor(MledColor.Green), Render("{{ mled.StartColor \"Purple\" }}"));
-		Assert.Equal(FdsMledLine.FillColor(MledColor.Red), Render("{{ mled.FillColor \"red\" }}"));
 
 		// An unknown brightness stops the render with Scriban's conversion message.
 		var render = new RenderScript("{{ mled.CreateProtocol \"X\" 1 \"Brightness300\" }}");

@@ -17,7 +17,7 @@ namespace evdaro.Scripting.Scriban.Functions
     /// </summary>
     public static string FillColor(string color)
     {
-      if (!Enum.TryParse(color, true, out MledColor c))
+      if (!Enum.TryParse(color, out MledColor c))
       {
         c = MledColor.Green;
       }
@@ -41,7 +41,7 @@ namespace evdaro.Scripting.Scriban.Functions
 
     public static string StartColor(string color)
     {
-      if (!Enum.TryParse(color, true, out MledColor c))
+      if (!Enum.TryParse(color, out MledColor c))
       {
         c = MledColor.Green;
       }
