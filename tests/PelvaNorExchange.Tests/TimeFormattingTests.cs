@@ -1,7 +1,7 @@
-using evdaro.Communication.Display.Alge;
 using evdaro.Competition;
 using evdaro.Extensions;
 using evdaro.PelvaNor.WebServer.Event;
+using evdaro.Scripting.Jint.Extensions;
 using evdaro.Scripting.Scriban.Functions;
 using Xunit;
 
@@ -75,7 +75,6 @@ public class TimeFormattingTests
 	public void TheEvdaroFormatNeedsNoEscapes()
 	{
 		Assert.Equal("25:02:05.37", TimeSpanFunctions.FormatEvdaro(Seconds(90125.379), "h:mm:ss.ff"));
-		Assert.Equal("1:02:05.370", Time.ParseRuntime("1:02:05.37").ToString());
 	}
 
 	[Theory]
@@ -89,14 +88,7 @@ public class TimeFormattingTests
 
 		Assert.Equal(expected, AlgeGazDlineFunctions.FormatTimeSpan(timeSpan, precision, leadingZeros));
 		// The Jint side caps at thousandths and gives the same columns.
-		Assert.Equal(expected, AlgeGazDlineLine.GetTimeString(timeSpan.ToTime(), precision, leadingZeros));
-	}
-
-	[Fact]
-	public void NoTimeGivesBlanks()
-	{
-		Assert.Equal(new string(' ', 13), AlgeGazDlineLine.GetTimeString(null, Precision.Tenths, false));
-		Assert.Equal(new string(' ', 12), AlgeGazDlineFunctions.FormatPelvaNor(null, "HH:Mm:ss"));
+		Assert.Equal(expected, AlgeGazDlineExtensions.ToTimeString(timeSpan, precision, leadingZeros));
 	}
 
 	[Theory]

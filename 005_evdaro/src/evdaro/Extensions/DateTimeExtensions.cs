@@ -1,5 +1,3 @@
-using evdaro.Competition;
-
 namespace evdaro.Extensions;
 
 public static class DateTimeExtensions
@@ -13,8 +11,6 @@ public static class DateTimeExtensions
 	{
 		if (obj is DateTime dt)
 			return dt;
-		if (obj is string text && text.Contains('-') && DateTime.TryParse(text, out var parsed))
-			return parsed;
 
 		return obj.ToDateTimeOffset()?.DateTime;
 	}

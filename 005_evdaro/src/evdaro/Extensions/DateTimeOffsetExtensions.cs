@@ -1,14 +1,8 @@
-using evdaro.Competition;
-
 namespace evdaro.Extensions;
 
+/// <summary>
+/// JintScript hands this type to its scripts as extension methods.
+/// </summary>
 public static class DateTimeOffsetExtensions
 {
-	/// <summary>
-	/// The time of day, as its clock shows it.
-	/// </summary>
-	public static Time ToTime(this DateTimeOffset dateTimeOffset)
-	{
-		return Time.FromDateTime(dateTimeOffset.DateTime);
-	}
 }

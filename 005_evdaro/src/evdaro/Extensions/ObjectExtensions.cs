@@ -38,8 +38,6 @@ public static class ObjectExtensions
 	{
 		switch (obj)
 		{
-			case null:
-				return null;
 			case DateTimeOffset dto:
 				return dto;
 			case DateTime dt:
@@ -74,14 +72,9 @@ public static class ObjectExtensions
 	/// </summary>
 	public static object GetEnum(this object obj, Type enumType)
 	{
-		switch (obj)
-		{
-			case null:
-				return Enum.ToObject(enumType, 0);
-			case string name:
-				return Enum.Parse(enumType, name.Trim(), true);
-			default:
-				return Enum.ToObject(enumType, Convert.ToInt64(obj));
-		}
+		if (obj is string name)
+			return Enum.Parse(enumType, name, true);
+
+		return Enum.ToObject(enumType, Convert.ToInt64(obj));
 	}
 }

@@ -21,7 +21,6 @@ public static class StringExtensions
 	/// </summary>
 	public static string WithEnding(this string text, string ending)
 	{
-		text ??= "";
 		return text.EndsWith(ending) ? text : text + ending;
 	}
 
@@ -41,9 +40,6 @@ public static class StringExtensions
 	public static string TrimPad(this string text, int length, TextAlignment alignment, char padChar = ' ')
 	{
 		text ??= "";
-		if (length <= 0)
-			return "";
-
 		if (text.Length >= length)
 			return text.Substring(0, length);
 

@@ -10,26 +10,26 @@ namespace evdaro.Communication.Display.Alge;
 /// </summary>
 public class AlgeGazDlineLine
 {
-	public const int RankWidth = 2;
-	public const int BibWidth = 3;
-	public const int TimeWidth = 12;
+	private const int RankWidth = 2;
+	private const int BibWidth = 3;
+	private const int TimeWidth = 12;
 
-	public char? Address { get; }
-	public string Rank { get; }
-	public string Bib { get; }
-	public string Time { get; }
+	private readonly char? _address;
+	private readonly string _rank;
+	private readonly string _bib;
+	private readonly string _time;
 
 	/// <summary>
 	/// The line without its line end.
 	/// </summary>
-	public string Line => GetString(this.Address, this.Rank, this.Bib, this.Time);
+	public string Line => GetString(this._address, this._rank, this._bib, this._time);
 
 	public AlgeGazDlineLine(char? address, string rank, string bib, string time)
 	{
-		this.Address = address;
-		this.Rank = rank;
-		this.Bib = bib;
-		this.Time = time;
+		this._address = address;
+		this._rank = rank;
+		this._bib = bib;
+		this._time = time;
 	}
 
 	public static string GetString(char? address, string rank, string bib, string time)
@@ -42,22 +42,18 @@ public class AlgeGazDlineLine
 
 	/// <summary>
 	/// A time for the time field: hours, minutes and seconds right-aligned in 8 characters, then
-	/// the fraction in 4 (".1  ", ".12 ", ".123", or 4 blanks for Full; finer precisions are cut
-	/// to thousandths). Without leading zeros the unused places and their separators are blanks,
-	/// e.g. 65.3 s with Tenths gives "    1:05.3  "; with them "00:01:05.3  ". No time gives 13
-	/// blanks.
+	/// the fraction in 4 (".1  ", ".12 ", ".123", or 4 blanks for Full). Without leading zeros the
+	/// unused places and their separators are blanks, e.g. 65.3 s with Tenths gives "    1:05.3  ";
+	/// with them "00:01:05.3  ".
 	/// </summary>
 	public static string GetTimeString(Time time, Precision precision, bool showLeadingZeros)
 	{
-		if (time == null)
-			return "             ";
-
 		var ts = time.ToTimeSpan();
 		var negative = ts < TimeSpan.Zero;
 		if (negative)
 			ts = ts.Negate();
 
-		var digits = Math.Min((int)precision, (int)Precision.OneTimerOneThousand);
+		var digits = (int)precision;
 		var clock = ts.ToFormattedString("hh:mm:ss");
 		if (!showLeadingZeros)
 		{

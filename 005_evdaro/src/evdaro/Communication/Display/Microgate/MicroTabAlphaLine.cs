@@ -6,29 +6,27 @@ namespace evdaro.Communication.Display.Microgate;
 /// </summary>
 public class MicroTabAlphaLine
 {
-	/// <summary>
-	/// The board the line is for; not part of the frame.
-	/// </summary>
-	public object Display { get; }
-	public int Row { get; }
-	public int Column { get; }
-	public string Text { get; }
+	private readonly int _row;
+	private readonly int _column;
+	private readonly string _text;
 
-	private MicroTabAlphaLine(object display, int row, int column, string text)
+	private MicroTabAlphaLine(int row, int column, string text)
 	{
-		this.Display = display;
-		this.Row = row;
-		this.Column = column;
-		this.Text = text ?? "";
+		this._row = row;
+		this._column = column;
+		this._text = text;
 	}
 
+	/// <summary>
+	/// The display is the board the line is for; it is not part of the frame.
+	/// </summary>
 	public static MicroTabAlphaLine CreateString(object display, int row, int column, string text)
 	{
-		return new MicroTabAlphaLine(display, row, column, text);
+		return new MicroTabAlphaLine(row, column, text);
 	}
 
 	public string GetEncapsuledLine()
 	{
-		return $"\u0002A{this.Row:0}{this.Column:00}{this.Text}\u0003";
+		return $"\u0002A{this._row:0}{this._column:00}{this._text}\u0003";
 	}
 }

@@ -6,28 +6,26 @@ namespace evdaro.Communication.Display.Microgate;
 /// </summary>
 public class MicroTabGraphLine
 {
-	/// <summary>
-	/// The board the line is for; not part of the frame.
-	/// </summary>
-	public object Display { get; }
-	public int X { get; }
-	public int Y { get; }
-	public string Text { get; }
-	public MicroTabGraphFonts Font { get; }
-	public MicroTabGraphAlignments Alignment { get; }
+	private readonly int _x;
+	private readonly int _y;
+	private readonly string _text;
+	private readonly MicroTabGraphFonts _font;
+	private readonly MicroTabGraphAlignments _alignment;
 
+	/// <summary>
+	/// The display is the board the line is for; it is not part of the frame.
+	/// </summary>
 	public MicroTabGraphLine(object display, int x, int y, string text, MicroTabGraphFonts font, MicroTabGraphAlignments alignment)
 	{
-		this.Display = display;
-		this.X = x;
-		this.Y = y;
-		this.Text = text ?? "";
-		this.Font = font;
-		this.Alignment = alignment;
+		this._x = x;
+		this._y = y;
+		this._text = text;
+		this._font = font;
+		this._alignment = alignment;
 	}
 
 	public string GetEncapsuledLine()
 	{
-		return $"\u0002G{this.X:000}{this.Y:000}{(int)this.Font:00}{this.Alignment.ToString()[0]}{this.Text}\u0003";
+		return $"\u0002G{this._x:000}{this._y:000}{(int)this._font:00}{this._alignment.ToString()[0]}{this._text}\u0003";
 	}
 }

@@ -13,23 +13,20 @@ public class FdsMledLine
 
 	private static readonly Regex _colorCodes = new Regex("\u001B(C[0-9]|F[0-9]|E)");
 
-	public FdsMledDisplaySettings Settings { get; }
-
-	public int Line { get; }
-
-	public string Text { get; }
+	private readonly FdsMledDisplaySettings _settings;
+	private readonly int _line;
+	private readonly string _text;
 
 	public FdsMledLine(FdsMledDisplaySettings settings, int line, string text)
 	{
-		this.Settings = settings;
-		this.Line = line;
-		this.Text = text ?? "";
+		this._settings = settings;
+		this._line = line;
+		this._text = text;
 	}
 
 	public string GetEncapsuledLine()
 	{
-		var brightness = (int)(this.Settings?.Brightness ?? MledBrightness.Brightness100);
-		return $"\u0002{this.Line}{brightness}{this.Text}\n";
+		return $"\u0002{this._line}{(int)this._settings.Brightness}{this._text}\n";
 	}
 
 	/// <summary>
@@ -37,7 +34,7 @@ public class FdsMledLine
 	/// </summary>
 	public string GetInformationLine()
 	{
-		return $"{this.Line}: {_colorCodes.Replace(this.Text, "")}";
+		return $"{this._line}: {_colorCodes.Replace(this._text, "")}";
 	}
 
 	/// <summary>
