@@ -41,6 +41,13 @@ public class TimeFormattingTests
 	}
 
 	[Fact]
+	public void BibsOfTheSameNumberAreTheSameBib()
+	{
+		Assert.True(Bib.FromString(" 12") == Bib.FromString("12"));
+		Assert.Null(Bib.FromString("A1"));
+	}
+
+	[Fact]
 	public void AFieldHoldingATimeOfDayIsPlacedOnToday()
 	{
 		var field = new FieldModel();

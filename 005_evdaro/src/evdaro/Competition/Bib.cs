@@ -3,9 +3,10 @@ using System.Globalization;
 namespace evdaro.Competition;
 
 /// <summary>
-/// A competitor's bib number.
+/// A competitor's bib number. Two bibs of the same number are equal (==), as the photofinish
+/// results compare them.
 /// </summary>
-public class Bib
+public record Bib
 {
 	public int BibInteger { get; set; }
 

@@ -11,7 +11,7 @@ public class Time
 {
 	public decimal Value { get; }
 
-	public Time(decimal seconds)
+	private Time(decimal seconds)
 	{
 		this.Value = seconds;
 	}
