@@ -5,8 +5,7 @@ namespace evdaro.Logging;
 
 /// <summary>
 /// A log that appends one line per entry, "yyyy-MM-dd HH:mm:ss.fff [Type] text", to its file.
-/// An exception is written after its text on the following lines. Without a file name entries
-/// go nowhere.
+/// An exception is written after its text on the following lines.
 /// </summary>
 public class Logging
 {
@@ -18,11 +17,11 @@ public class Logging
 
 	private readonly object _lock = new object();
 
-	public string FileName { get; }
+	private readonly string _fileName;
 
-	public Logging(string fileName = null)
+	public Logging(string fileName)
 	{
-		this.FileName = fileName;
+		this._fileName = fileName;
 
 		if (Default == null)
 			Default = this;
@@ -45,18 +44,9 @@ public class Logging
 
 	private void Write(LogTypes type, string text)
 	{
-		if (string.IsNullOrEmpty(this.FileName))
-			return;
-
 		var line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + " [" + (type == LogTypes.Info ? "Info" : type.ToString()) + "] " + text + Environment.NewLine;
 
 		lock (this._lock)
-		{
-			var folder = Path.GetDirectoryName(Path.GetFullPath(this.FileName));
-			if (!string.IsNullOrEmpty(folder))
-				Directory.CreateDirectory(folder);
-
-			File.AppendAllText(this.FileName, line);
-		}
+			File.AppendAllText(this._fileName, line);
 	}
 }
