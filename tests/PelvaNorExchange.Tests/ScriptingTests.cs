@@ -116,7 +116,7 @@ public class ScriptingTests
 		Assert.Equal(TimeSpan.FromSeconds(65), script.ExecutionResult);
 	}
 
-	private class BoardContext : ScribanContext
+	private class BoardContext() : ScribanContext(null)
 	{
 		protected override void AddFunctions()
 		{

@@ -13,6 +13,6 @@ public class InvariantCaseStringComparer : IEqualityComparer<string>
 
 	public int GetHashCode(string obj)
 	{
-		return StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj ?? "");
+		return StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj);
 	}
 }

@@ -18,17 +18,13 @@ public class ScribanContext
 
 	internal readonly object RenderLock = new object();
 
-	/// <summary>
-	/// The object whose templates these are, e.g. a display board.
-	/// </summary>
-	public object Parent { get; }
-
 	internal TemplateContext TemplateContext { get; }
 
-	public ScribanContext(object parent = null)
+	/// <summary>
+	/// The parent is the object whose templates these are, e.g. a display board.
+	/// </summary>
+	public ScribanContext(object parent)
 	{
-		this.Parent = parent;
-
 		this.TemplateContext = new TemplateContext(_keyComparer)
 		{
 			EnableRelaxedMemberAccess = true,

@@ -16,7 +16,7 @@ public class ScribanTemplate
 	/// <summary>
 	/// The parser's messages, one a line.
 	/// </summary>
-	public string Messages => string.Join(Environment.NewLine, this._template.Messages.Select(m => m.ToString()));
+	private string Messages => string.Join(Environment.NewLine, this._template.Messages.Select(m => m.ToString()));
 
 	internal ScribanTemplate(ScribanContext scribanContext, Template template)
 	{

@@ -5,8 +5,8 @@ using System.Reflection;
 namespace evdaro.Wpf;
 
 /// <summary>
-/// Shows an enum value by its [DisplayName] (e.g. <see cref="LocalizedEnumDisplayNameAttribute"/>)
-/// and reads such a name back; values without one go by their name.
+/// Shows an enum value by its [DisplayName] (e.g. <see cref="LocalizedEnumDisplayNameAttribute"/>);
+/// values without one go by their name.
 /// </summary>
 public class EnumDisplayTypeConverter : EnumConverter
 {
@@ -20,18 +20,6 @@ public class EnumDisplayTypeConverter : EnumConverter
 			return DisplayName(this.EnumType.GetField(value.ToString())) ?? value.ToString();
 
 		return base.ConvertTo(context, culture, value, destinationType);
-	}
-
-	public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
-	{
-		if (value is string text)
-		{
-			var field = this.EnumType.GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => DisplayName(f) == text);
-			if (field != null)
-				return field.GetValue(null);
-		}
-
-		return base.ConvertFrom(context, culture, value);
 	}
 
 	private static string DisplayName(FieldInfo field)

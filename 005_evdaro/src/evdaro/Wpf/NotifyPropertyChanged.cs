@@ -11,7 +11,7 @@ public abstract class NotifyPropertyChanged : INotifyPropertyChanged
 {
 	public event PropertyChangedEventHandler PropertyChanged;
 
-	public virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+	public void OnPropertyChanged([CallerMemberName] string propertyName = null)
 	{
 		this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 	}
