@@ -5,8 +5,8 @@ using System.Reflection;
 namespace evdaro.Wpf;
 
 /// <summary>
-/// Shows an enum value by its [DisplayName] (e.g. <see cref="LocalizedEnumDisplayNameAttribute"/>);
-/// values without one go by their name.
+/// Shows an enum value by its <see cref="LocalizedEnumDisplayNameAttribute"/>; values without one
+/// go by their name.
 /// </summary>
 public class EnumDisplayTypeConverter : EnumConverter
 {
@@ -17,13 +17,8 @@ public class EnumDisplayTypeConverter : EnumConverter
 	public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 	{
 		if (destinationType == typeof(string) && value != null && value.GetType() == this.EnumType)
-			return DisplayName(this.EnumType.GetField(value.ToString())) ?? value.ToString();
+			return this.EnumType.GetField(value.ToString())?.GetCustomAttribute<LocalizedEnumDisplayNameAttribute>()?.GetDisplayName(this.EnumType) ?? value.ToString();
 
 		return base.ConvertTo(context, culture, value, destinationType);
-	}
-
-	private static string DisplayName(FieldInfo field)
-	{
-		return field?.GetCustomAttribute<DisplayNameAttribute>()?.DisplayName;
 	}
 }

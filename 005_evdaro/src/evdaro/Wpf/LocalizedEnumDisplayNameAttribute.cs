@@ -1,15 +1,15 @@
-using System.ComponentModel;
 using System.Reflection;
 using System.Resources;
 
 namespace evdaro.Wpf;
 
 /// <summary>
-/// The display name of an enum value: the text of the resource key in the resources class
-/// (a class with a static ResourceManager, e.g. Strings), or the key where it has none.
+/// The display name of an enum value: the text that the resources class (a class with a static
+/// ResourceManager, e.g. Strings) holds under "enum type_resource key", e.g.
+/// PagePrintSizes_ActualSize, or the key where it has none.
 /// </summary>
 [AttributeUsage(AttributeTargets.Field)]
-public class LocalizedEnumDisplayNameAttribute : DisplayNameAttribute
+public class LocalizedEnumDisplayNameAttribute : Attribute
 {
 	private readonly string _resourceKey;
 	private readonly Type _resourceType;
@@ -20,12 +20,9 @@ public class LocalizedEnumDisplayNameAttribute : DisplayNameAttribute
 		this._resourceType = resourceType;
 	}
 
-	public override string DisplayName
+	public string GetDisplayName(Type enumType)
 	{
-		get
-		{
-			var resources = this._resourceType.GetProperty("ResourceManager", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) as ResourceManager;
-			return resources?.GetString(this._resourceKey) ?? this._resourceKey;
-		}
+		var resources = this._resourceType.GetProperty("ResourceManager", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) as ResourceManager;
+		return resources?.GetString(enumType.Name + "_" + this._resourceKey) ?? this._resourceKey;
 	}
 }
