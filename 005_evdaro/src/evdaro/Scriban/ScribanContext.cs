@@ -97,7 +97,7 @@ public class ScribanContext
 	}
 
 	/// <summary>
-	/// Parses the script; a template with errors says so in HasErrors and Messages.
+	/// Parses the script; a template with errors says so in HasErrors.
 	/// </summary>
 	public ScribanTemplate GetTemplate(string script)
 	{

@@ -13,11 +13,6 @@ public class ScribanTemplate
 
 	public bool HasErrors => this._template.HasErrors;
 
-	/// <summary>
-	/// The parser's messages, one a line.
-	/// </summary>
-	private string Messages => string.Join(Environment.NewLine, this._template.Messages.Select(m => m.ToString()));
-
 	internal ScribanTemplate(ScribanContext scribanContext, Template template)
 	{
 		this.ScribanContext = scribanContext;
@@ -29,9 +24,6 @@ public class ScribanTemplate
 	/// </summary>
 	public string Render()
 	{
-		if (this.HasErrors)
-			throw new InvalidOperationException(this.Messages);
-
 		lock (this.ScribanContext.RenderLock)
 			return this._template.Render(this.ScribanContext.TemplateContext);
 	}
