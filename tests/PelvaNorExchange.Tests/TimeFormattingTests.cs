@@ -8,8 +8,8 @@ using Xunit;
 namespace PelvaNorExchange.Tests;
 
 /// <summary>
-/// The rules the scripts and display lines rest on: reading and writing times, precision,
-/// alignment and padding.
+/// The rules the scripts and display lines rest on: reading bibs, reading and writing times,
+/// precision, alignment and padding.
 /// </summary>
 public class TimeFormattingTests
 {
