@@ -11,9 +11,6 @@ public static class ObjectExtensions
 	/// </summary>
 	public static T DeepCopy<T>(this T obj)
 	{
-		if (obj == null)
-			return default;
-
 		var json = JsonConvert.SerializeObject(obj);
 		return (T)JsonConvert.DeserializeObject(json, obj.GetType());
 	}
