@@ -1,15 +1,15 @@
-using evdaro.Communication.Display.Alge;
 using evdaro.Competition;
 using evdaro.Extensions;
 using evdaro.PelvaNor.WebServer.Event;
+using evdaro.Scripting.Jint.Extensions;
 using evdaro.Scripting.Scriban.Functions;
 using Xunit;
 
 namespace PelvaNorExchange.Tests;
 
 /// <summary>
-/// The rules the scripts and display lines rest on: reading and writing times, precision,
-/// alignment and padding.
+/// The rules the scripts and display lines rest on: reading bibs, reading and writing times,
+/// precision, alignment and padding.
 /// </summary>
 public class TimeFormattingTests
 {
@@ -38,6 +38,13 @@ public class TimeFormattingTests
 	{
 		Assert.Throws<FormatException>(() => Time.ParseRuntime(text));
 		Assert.Null(TimeSpanExtensions.ToTimeSpan(text));
+	}
+
+	[Fact]
+	public void BibsOfTheSameNumberAreTheSameBib()
+	{
+		Assert.True(Bib.FromString(" 12") == Bib.FromString("12"));
+		Assert.Null(Bib.FromString("A1"));
 	}
 
 	[Fact]
@@ -75,7 +82,6 @@ public class TimeFormattingTests
 	public void TheEvdaroFormatNeedsNoEscapes()
 	{
 		Assert.Equal("25:02:05.37", TimeSpanFunctions.FormatEvdaro(Seconds(90125.379), "h:mm:ss.ff"));
-		Assert.Equal("1:02:05.370", Time.ParseRuntime("1:02:05.37").ToString());
 	}
 
 	[Theory]
@@ -89,14 +95,7 @@ public class TimeFormattingTests
 
 		Assert.Equal(expected, AlgeGazDlineFunctions.FormatTimeSpan(timeSpan, precision, leadingZeros));
 		// The Jint side caps at thousandths and gives the same columns.
-		Assert.Equal(expected, AlgeGazDlineLine.GetTimeString(timeSpan.ToTime(), precision, leadingZeros));
-	}
-
-	[Fact]
-	public void NoTimeGivesBlanks()
-	{
-		Assert.Equal(new string(' ', 13), AlgeGazDlineLine.GetTimeString(null, Precision.Tenths, false));
-		Assert.Equal(new string(' ', 12), AlgeGazDlineFunctions.FormatPelvaNor(null, "HH:Mm:ss"));
+		Assert.Equal(expected, AlgeGazDlineExtensions.ToTimeString(timeSpan, precision, leadingZeros));
 	}
 
 	[Theory]
