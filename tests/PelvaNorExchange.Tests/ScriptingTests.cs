@@ -77,8 +77,9 @@ public class ScriptingTests
 		{ "{{ \"Łódź Zürich\" | string.remove_accents }}|{{ \"12\" | string.TrimPad 4 \"Center\" }}|", "Lodz Zurich| 12 |" },
 		// timespan: a comma stands for the decimal point.
 		{ "{{ timespan.ParseRuntime \"1:02:05,37\" | timespan.FormatRuntime \"Tenths\" }}", "1:02:05.3" },
-		// datetime: a DateTime by its time of day.
+		// datetime: a DateTime by its time of day; Add and Subtract take a DateTime or a TimeSpan.
 		{ "{{ datetime.FormatPelvaNor Start \"hh:mm:ss\" }}/{{ datetime.Subtract Start Start }}", "10:15:30/00:00:00" },
+		{ "{{ datetime.Add Start Start | datetime.FormatPelvaNor \"hh:mm\" }}/{{ datetime.Subtract Start Runtime | datetime.FormatPelvaNor \"hh:mm:ss\" }}", "20:31/10:13:24" },
 		// math: cut, not rounded.
 		{ "{{ math.Trim 3.789 2 }}", "3.78" },
 		// array: one-based position.

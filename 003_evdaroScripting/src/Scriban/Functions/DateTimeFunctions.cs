@@ -70,10 +70,18 @@ namespace evdaro.Scripting.Scriban.Functions
     }
 
     /// <summary>
+    /// A script sees one function per name, so this one takes b as a DateTime or a TimeSpan.
+    /// </summary>
+    public static DateTime? Add(DateTime? a, object b)
+    {
+      return b is TimeSpan span ? Add(a, span) : Add(a, (DateTime?)b);
+    }
+
+    /// <summary>
     /// Only b's time of day is added to a. For example, 08:00 plus a DateTime at 00:30 gives 08:30
     /// on a's date. When one side is missing, the other is returned unchanged.
     /// </summary>
-    public static DateTime? Add(DateTime? a, DateTime? b)
+    private static DateTime? Add(DateTime? a, DateTime? b)
     {
       if (a.HasValue && b.HasValue)
       {
@@ -91,7 +99,7 @@ namespace evdaro.Scripting.Scriban.Functions
       return null;
     }
 
-    public static DateTime? Add(DateTime? a, TimeSpan? b)
+    private static DateTime? Add(DateTime? a, TimeSpan? b)
     {
       if (a.HasValue && b.HasValue)
       {
@@ -105,7 +113,15 @@ namespace evdaro.Scripting.Scriban.Functions
       return null;
     }
 
-    public static DateTime? Subtract(DateTime? a, TimeSpan? b)
+    /// <summary>
+    /// A script sees one function per name, so this one takes b as a DateTime or a TimeSpan.
+    /// </summary>
+    public static object Subtract(DateTime? a, object b)
+    {
+      return b is TimeSpan span ? Subtract(a, span) : Subtract(a, (DateTime?)b);
+    }
+
+    private static DateTime? Subtract(DateTime? a, TimeSpan? b)
     {
       if (a.HasValue && b.HasValue)
       {
@@ -122,7 +138,7 @@ namespace evdaro.Scripting.Scriban.Functions
     /// <summary>
     /// When b is missing, a's time of day is returned, as if it were measured from midnight.
     /// </summary>
-    public static TimeSpan? Subtract(DateTime? a, DateTime? b)
+    private static TimeSpan? Subtract(DateTime? a, DateTime? b)
     {
       if (a.HasValue && b.HasValue)
       {
