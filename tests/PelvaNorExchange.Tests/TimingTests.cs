@@ -21,5 +21,18 @@ namespace PelvaNorExchange.Tests
 			Assert.IsType<PelvanorUbidium>(ITiming.Create(TimingSettings.CreateTimingSettings(settingsTypes[0]), timingTypes));
 			Assert.IsType<AlgeTimyUsb>(ITiming.Create(TimingSettings.CreateTimingSettings(settingsTypes[1]), timingTypes));
 		}
+
+		[Fact]
+		public void TheConverterReadsSettingsBackAsTheirRegisteredType()
+		{
+			var options = new System.Text.Json.JsonSerializerOptions { Converters = { new JsonTimingSettingsConverter(settingsTypes) } };
+			var timings = new List<ITimingSettings> { new PelvanorUbidiumTimingSettings { Hostname = "device", Port = 5443 }, new AlgeTimyUsbTimingSettings() };
+
+			var back = System.Text.Json.JsonSerializer.Deserialize<List<ITimingSettings>>(System.Text.Json.JsonSerializer.Serialize(timings, options), options);
+
+			var ubidium = Assert.IsType<PelvanorUbidiumTimingSettings>(back[0]);
+			Assert.Equal(("device", 5443), (ubidium.Hostname, ubidium.Port));
+			Assert.IsType<AlgeTimyUsbTimingSettings>(back[1]);
+		}
 	}
 }

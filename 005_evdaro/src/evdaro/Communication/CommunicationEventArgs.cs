@@ -10,7 +10,7 @@ public class LineReceivedEventArgs : EventArgs
 	}
 }
 
-// Events that communications declare but nothing raises or reads yet.
+// Events that communications declare but nothing raises or reads.
 public class ClientConnectionStateChangedEventArgs : EventArgs
 {
 }

@@ -8,6 +8,10 @@ public interface ICommunicationControl
 {
 	string InfoString { get; }
 
+	ConnectionState ConnectionState { get; }
+
+	event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
+
 	void Connect();
 
 	void Disconnect(bool isReconnect = false);

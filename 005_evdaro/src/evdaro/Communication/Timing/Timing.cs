@@ -12,6 +12,10 @@ public abstract class Timing : ITiming
 
 	public abstract string InfoString { get; }
 
+	public ConnectionState ConnectionState { get; protected set; }
+
+	public event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
+
 	public abstract void Connect();
 
 	public abstract void Disconnect(bool isReconnect = false);

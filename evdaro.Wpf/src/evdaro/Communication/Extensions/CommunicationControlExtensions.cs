@@ -1,14 +1,16 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace evdaro.Communication.Extensions;
 
 public static class CommunicationControlExtensions
 {
 	/// <summary>
-	/// Makes the element (a status bar item, a label) control the connection: its tool tip names
+	/// Makes the element (a status bar item, a label) show and control the connection: an empty
+	/// element shows the connection's name, its background the connection state, its tool tip names
 	/// the connection, its context menu connects, disconnects and reconnects it. Registering the
-	/// element again replaces both.
+	/// element again replaces the menu and the tool tip.
 	/// </summary>
 	public static void AddElement(this ICommunicationControl communication, FrameworkElement element)
 	{
@@ -19,6 +21,22 @@ public static class CommunicationControlExtensions
 
 		element.ContextMenu = menu;
 		element.ToolTip = communication.InfoString;
+
+		if (element is ContentControl control && control.Content == null)
+			control.Content = communication.InfoString;
+		ShowState(element, communication.ConnectionState);
+		communication.ConnectionStateChanged += (sender, e) => element.Dispatcher.BeginInvoke(() => ShowState(element, e.NewState));
+	}
+
+	private static void ShowState(FrameworkElement element, ConnectionState state)
+	{
+		if (element is Control control)
+			control.Background = state switch
+			{
+				ConnectionState.Connected => Brushes.LightGreen,
+				ConnectionState.Connecting => Brushes.Gold,
+				_ => Brushes.LightCoral,
+			};
 	}
 
 	private static void AddItem(ContextMenu menu, string header, Action action)

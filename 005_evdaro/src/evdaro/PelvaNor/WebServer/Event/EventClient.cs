@@ -12,7 +12,7 @@ namespace evdaro.PelvaNor.WebServer.Event;
 
 /// <summary>
 /// Reads and writes one event through one session made in StartAsync. Requests go to
-/// "{BaseUri}/{EventId}/" with the session ID as the sessid parameter; a failed request is logged
+/// "{BaseUri}/{EventId}/" with the session ID as the sessid parameter; a failed response is logged
 /// and throws.
 /// </summary>
 public class EventClient
