@@ -28,7 +28,9 @@ namespace PelvaNorExchange
 		internal evdaro.Wpf.Application.ApplicationHelper<Settings, Config> AppHelper = null;
 		internal evdaro.Logging.Logging Log { get; set; } = null;
 		internal evdaro.Logging.Logging ApiLog = null;
-		internal PelvaNor ApiServer = null;
+		internal Communication.PelvaNor ApiServer = null;
+		internal Licensing.VirtualLicenseManager License = null;
+		internal DockingPanel Docking = null;
 		internal RabbitMq RabbitMq = null;
 		internal Tcp TcpServer = null;
 		public KeyboardBindings CommandBindings { get; set; }
