@@ -21,12 +21,12 @@ namespace PelvaNorExchange.ListsExporter;
 public class ListsExporter : NotifyPropertyChanged
 {
 	private App app;
-	private PelvaNor convert;
+	private Communication.PelvaNor convert;
 
 	private ListsSettings settings;
 	public ListsSettings Settings { get => settings; set { if (object.Equals(value, settings)) return; settings = value; OnPropertyChanged(); } }
 
-	public ListsExporter(PelvaNor converter)
+	public ListsExporter(Communication.PelvaNor converter)
 	{
 		app = Application.Current as App;
 		convert = converter;
@@ -34,7 +34,7 @@ public class ListsExporter : NotifyPropertyChanged
 
 	public void InitializeConfig()
 	{
-		Settings = app.Config.Config.Value.Lists;
+		Settings = app.AppHelper.Config.Value.Lists;
 	}
 
 	internal async Task Export(ListsExportGroup group)
@@ -126,7 +126,7 @@ public class ListsExporter : NotifyPropertyChanged
 		document.DocumentInformation.Creator = "PelvaNorExchange";
 		document.DocumentInformation.Title = group.Name;
 		document.DocumentInformation.Subject = group.Name;
-		document.DocumentInformation.Author = app.Licensing.GetLicenseeName();
+		document.DocumentInformation.Author = app.License.GetLicenseeName();
 
 		int set_index = 0;
 		foreach (ListsExportSet set in group.Sets.OrderBy(o => o.Order))
@@ -171,7 +171,7 @@ public class ListsExporter : NotifyPropertyChanged
 	private void groupToCsv(ListsExportGroup group)
 	{
 		string group_filename = getExportFilename(group);
-		Encoding encoding = app.Config.Config.Value.Lists.GetExportEncoding();
+		Encoding encoding = app.AppHelper.Config.Value.Lists.GetExportEncoding();
 
 		using (StreamWriter writer = new StreamWriter(group_filename, false, encoding))
 		{
@@ -237,12 +237,12 @@ public class ListsExporter : NotifyPropertyChanged
 		{
 			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
-			var eventClient = await app.Communication.GetEventClientAsync();
+			var eventClient = await app.ApiServer.GetEventClientAsync();
 
 			// Separator and charset come from the saved config, not from Settings, and are
 			// URL-encoded because a separator like ";" or "," would otherwise break the query
 			// string.
-			var response = await eventClient.GetAsync($"export-lists?compress=false&format={group.GetFormat()}&listname={set.EncodedListName}&contestids={set.EncodedContestIds}&list={set.EncodedResultSelector}" + (group.Language.IsNullOrEmpty() ? "" : "&language=" + group.Language) + $"&separator={WebUtility.UrlEncode(app.Config.Config.Value.Lists.GetCsvSeparatorString())}&charset={WebUtility.UrlEncode(app.Config.Config.Value.Lists.GetCharsetString())}");
+			var response = await eventClient.GetAsync($"export-lists?compress=false&format={group.GetFormat()}&listname={set.EncodedListName}&contestids={set.EncodedContestIds}&list={set.EncodedResultSelector}" + (group.Language.IsNullOrEmpty() ? "" : "&language=" + group.Language) + $"&separator={WebUtility.UrlEncode(app.AppHelper.Config.Value.Lists.GetCsvSeparatorString())}&charset={WebUtility.UrlEncode(app.AppHelper.Config.Value.Lists.GetCharsetString())}");
 			if (response.IsSuccessStatusCode)
 			{
 				using (FileStream fs = new FileStream(filename, FileMode.Create))
@@ -251,7 +251,7 @@ public class ListsExporter : NotifyPropertyChanged
 				}
 
 				// Add credits
-				if (!app.Licensing.IsLicensed)
+				if (!app.License.IsLicensed)
 				{
 					// Credits are stamped onto each set file before merging, so an unlicensed
 					// group PDF carries them on every imported page.

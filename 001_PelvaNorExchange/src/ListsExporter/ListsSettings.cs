@@ -83,7 +83,7 @@ public class ListsExportGroup : evdaro.Wpf.NotifyPropertyChanged
 		if (Path.IsPathRooted(Directory))
 			return Directory;
 		else
-			return Path.Combine(Path.GetDirectoryName((Application.Current as App).Config.Filename), Directory ?? "");
+			return Path.Combine(Path.GetDirectoryName((Application.Current as App).AppHelper.Config.Filename), Directory ?? "");
 	}
 
 	public ExportTypes ExportType { get; set; }

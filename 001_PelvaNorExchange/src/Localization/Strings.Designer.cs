@@ -3163,4 +3163,224 @@ public class Strings
             return ResourceManager.GetString("Yes", resourceCulture);
         }
     }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Add a time.
+    /// </summary>
+    public static string AddTimeButtonTooltip
+    {
+        get
+        {
+            return ResourceManager.GetString("AddTimeButtonTooltip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Automatic.
+    /// </summary>
+    public static string Automatic
+    {
+        get
+        {
+            return ResourceManager.GetString("Automatic", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to This feature is available in the licensed version.
+    /// </summary>
+    public static string AvailableFeaturesInTheVersion
+    {
+        get
+        {
+            return ResourceManager.GetString("AvailableFeaturesInTheVersion", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Delete all times online, then send all times.
+    /// </summary>
+    public static string DeleteAllAndSendAllTimeButtonTooltip
+    {
+        get
+        {
+            return ResourceManager.GetString("DeleteAllAndSendAllTimeButtonTooltip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Delete all times online.
+    /// </summary>
+    public static string DeleteAllTimeButtonTooltip
+    {
+        get
+        {
+            return ResourceManager.GetString("DeleteAllTimeButtonTooltip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Delete.
+    /// </summary>
+    public static string DeleteButtonToolTip
+    {
+        get
+        {
+            return ResourceManager.GetString("DeleteButtonToolTip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Error deleting files.
+    /// </summary>
+    public static string ErrorDeletingFiles
+    {
+        get
+        {
+            return ResourceManager.GetString("ErrorDeletingFiles", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Error exporting set .
+    /// </summary>
+    public static string ErrorExportingSet
+    {
+        get
+        {
+            return ResourceManager.GetString("ErrorExportingSet", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Exporting sets for group.
+    /// </summary>
+    public static string ExportingSetsForGroup
+    {
+        get
+        {
+            return ResourceManager.GetString("ExportingSetsForGroup", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Load the times from the results service.
+    /// </summary>
+    public static string LoadTimesFromPelvaNorsButtonTooltip
+    {
+        get
+        {
+            return ResourceManager.GetString("LoadTimesFromPelvaNorsButtonTooltip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to No..
+    /// </summary>
+    public static string Num
+    {
+        get
+        {
+            return ResourceManager.GetString("Num", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Results service.
+    /// </summary>
+    public static string PelvaNors
+    {
+        get
+        {
+            return ResourceManager.GetString("PelvaNors", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Photofinish file.
+    /// </summary>
+    public static string PhotofinishFilename
+    {
+        get
+        {
+            return ResourceManager.GetString("PhotofinishFilename", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Select the photofinish file.
+    /// </summary>
+    public static string PhotofinishFilenameButtonTooltip
+    {
+        get
+        {
+            return ResourceManager.GetString("PhotofinishFilenameButtonTooltip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Open the photofinish file.
+    /// </summary>
+    public static string PhotofinishFilenamePropertiesButtonTooltip
+    {
+        get
+        {
+            return ResourceManager.GetString("PhotofinishFilenamePropertiesButtonTooltip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Reload the photofinish file.
+    /// </summary>
+    public static string PhotofinishReloadFileButtonTooltip
+    {
+        get
+        {
+            return ResourceManager.GetString("PhotofinishReloadFileButtonTooltip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Clear the received results.
+    /// </summary>
+    public static string RefreshSocketResultsButtonToolTip
+    {
+        get
+        {
+            return ResourceManager.GetString("RefreshSocketResultsButtonToolTip", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Removing existing set and group files for.
+    /// </summary>
+    public static string RemovingExistingSetOrGroupFiles
+    {
+        get
+        {
+            return ResourceManager.GetString("RemovingExistingSetOrGroupFiles", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Time.
+    /// </summary>
+    public static string RuntimeAbbreviation
+    {
+        get
+        {
+            return ResourceManager.GetString("RuntimeAbbreviation", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Send all times.
+    /// </summary>
+    public static string SendTimesButtonTooltip
+    {
+        get
+        {
+            return ResourceManager.GetString("SendTimesButtonTooltip", resourceCulture);
+        }
+    }
 }

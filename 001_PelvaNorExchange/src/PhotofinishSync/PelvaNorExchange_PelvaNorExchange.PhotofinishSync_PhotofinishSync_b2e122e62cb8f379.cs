@@ -13,9 +13,7 @@ using evdaro.Competition;
 using evdaro.PelvaNor.WebServer.Event;
 using evdaro.Extensions;
 using evdaro.Logging;
-using evdaro.PelvaNor.Ascii;
 using evdaro.PelvaNor.WebServer;
-using evdaro.PelvaNor.WebServer.Event.Results;
 using evdaro.Wpf;
 using PelvaNorExchange.Communication;
 using PelvaNorExchange.Models;
@@ -30,7 +28,7 @@ public class PhotofinishSync : NotifyPropertyChanged
 	private PhotofinishFileModel fileResults = new PhotofinishFileModel();
 	private FileSystemWatcher fileWatcher;
 	private PhotofinishSyncSettings settings;
-	public PelvaNor Converter { get; set; }
+	public Communication.PelvaNor Converter { get; set; }
 	public PhotofinishSocketPort ResultsPort { get; set; }
 	public PhotofinishSyncSettings Settings
 	{
@@ -80,10 +78,10 @@ public class PhotofinishSync : NotifyPropertyChanged
 	/// read.
 	/// </summary>
 	public PhotofinishBaseModel PhotofinishResults => Settings.Mode ==
-		PhotofinishResultMode.File
+		PhotofinishSyncModes.File
 		? FileResults
 		: (PhotofinishBaseModel)SocketResults;
-	public PhotofinishSync(PelvaNor converter)
+	public PhotofinishSync(Communication.PelvaNor converter)
 	{
 		Converter = converter;
 		fileWatcher = new FileSystemWatcher();
@@ -97,7 +95,7 @@ public class PhotofinishSync : NotifyPropertyChanged
 		Settings =
 			(
 				System.Windows.Application.Current as App
-			).d.Config.Value.PhotofinishSync;
+			).AppHelper.Config.Value.PhotofinishSync;
 		// Auto sync always starts off after loading the config, so uploads only begin once the
 		// user turns it on again.
 		Settings.AutoSyncPhotofinish = false;
@@ -123,19 +121,19 @@ public class PhotofinishSync : NotifyPropertyChanged
 			await LoadPhotofinishFileAsync(
 					fileName,
 
-					new LifHandler()
+					new PhotofinishParserMobileTiming()
 				);
 		}
 	}
 
-	private async Task LoadPhotofinishFileAsync(string fileName, PhotofinishParser parser)
+	private async Task LoadPhotofinishFileAsync(string fileName, IPhotofinishParser parser)
 	{
 		fileWatcher.Path =
 			System.IO.Path.GetDirectoryName(fileName);
 		fileWatcher.EnableRaisingEvents = true;
 		
 		FileResults =
-			await parser.Invoke(fileName) as
+			await parser.Parse(fileName) as
 				PhotofinishFileModel;
 		app.Log.Log(
 			$"PhotofinishResults has {FileResults.Results.Count} results");
@@ -382,9 +380,9 @@ public class PhotofinishSync : NotifyPropertyChanged
 		await AddPhotofinishRanksAsync(list2);
 		// With the online server, the configured wait gives the server time to settle before
 		// callers read the data back.
-		if (app.d.Config.Value.Converter.UsePelvaNorOnline)
+		if (app.AppHelper.Config.Value.Converter.UsePelvaNorOnline)
 		{
-			await System.Threading.Tasks.Task.Delay(app.d.Settings.Value.Converter.
+			await System.Threading.Tasks.Task.Delay(app.AppHelper.Settings.Value.Converter.
 					WaitTimeOnlineSafe
 			);
 		}

@@ -52,11 +52,13 @@ namespace PelvaNorExchange.PhotofinishSync
                         Time = Time.Parse(infoData.GetAttribute("ElapsedTime")),
                         Runtime = Time.Parse(infoData.GetAttribute("RaceRunTime")),
                     };
-                    if (!((App)System.Windows.Application.Current).PelvaNorLicense.IsDemoMode && !((App)System.Windows.Application.Current).PelvaNorLicense.IsTestfitMode)
+                    // In demo mode (not in test-fit mode) each time is shifted by 1-10 s, so demo
+                    // results can't be used in earnest.
+                    if (((App)System.Windows.Application.Current).License.IsDemoMode && !((App)System.Windows.Application.Current).License.IsTestfitMode)
                         item.Time = item.Time.AddSeconds(RandomExtensions.Get(1, 10));
                     // The bib offset applies only when it is set and positive, and only to entries
                     // that have a bib.
-                    if (((App)System.Windows.Application.Current).ConfigManager.Config.Value.Converter.BibOffset is { } bo && bo > 0 && item.Bib != null)
+                    if (((App)System.Windows.Application.Current).AppHelper.Config.Value.Converter.BibOffset is { } bo && bo > 0 && item.Bib != null)
                         item.Bib.BibInteger += bo;
                     // A missing or zero elapsed time falls back to the run time.
                     if (item.Time == null || item.Time.Value == 0)

@@ -43,7 +43,9 @@ namespace PelvaNorExchange.PhotofinishSync
                 // The time is the seventh column, and the same value is used as both time and run
                 // time.
                 var time = Time.Parse(line.Skip(6).FirstOrDefault());
-                if (!((App)System.Windows.Application.Current).PelvaNorLicense.IsDemoMode && !((App)System.Windows.Application.Current).PelvaNorLicense.IsTestfitMode)
+                // In demo mode (not in test-fit mode) each time is shifted by 1-10 s, so demo
+                // results can't be used in earnest.
+                if (((App)System.Windows.Application.Current).License.IsDemoMode && !((App)System.Windows.Application.Current).License.IsTestfitMode)
                     time = time.AddSeconds(RandomExtensions.Get(1, 10));
                 var item = new PhotofinishResult
                 {
@@ -52,7 +54,7 @@ namespace PelvaNorExchange.PhotofinishSync
                     Time = time,
                     Runtime = time,
                 };
-                if (((App)System.Windows.Application.Current).ConfigManager.Config.Value.Converter.BibOffset is { } bo && bo > 0 &&
+                if (((App)System.Windows.Application.Current).AppHelper.Config.Value.Converter.BibOffset is { } bo && bo > 0 &&
                     Bib.FromString(bib) is { } _bib)
                     item.Bib.BibInteger += bo;
                 model.Results.Add(item);

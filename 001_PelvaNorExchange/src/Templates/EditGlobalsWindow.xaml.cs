@@ -1,6 +1,5 @@
 using evdaro.Wpf.Extensions;
 using PelvaNorExchange.Communication;
-using PelvaNorExchange.Shared;
 using PelvaNorExchange.Templates.PelvaNorLists;
 using PelvaNorExchange.Templates.Variables;
 using System.Windows;
@@ -32,12 +31,12 @@ public partial class EditGlobalsWindow : Window
     {
         // Lists are refreshed before DataContext is set, so bindings first see the refreshed
         // lists.
-        await this.App.Converter.RefreshListsAsync();
+        await this.App.ApiServer.RefreshListsAsync();
 
-        DataContext = App.Settings.Config.Value.Converter;
+        DataContext = App.AppHelper.Config.Value.Converter;
         // The script tab binds to the live converter, while the rest of the window edits the
         // stored configuration.
-        JintScriptTabItem.DataContext = App.Converter;
+        JintScriptTabItem.DataContext = App.ApiServer;
 
 
     }
@@ -118,7 +117,7 @@ public class JintScript : evdaro.Scripting.Jint.JintScript
         App App = Application.Current as App;
         // Every script run sees the current converter under the name "Converter", set before the
         // base start logic runs.
-        SetValue("Converter", App.Converter);
+        SetValue("Converter", App.ApiServer);
         base.OnScriptStarted();
     }
 }

@@ -11,7 +11,7 @@ namespace PelvaNorExchange.Templates {
         /// Matches a single-brace placeholder "{key attrs:format}"; the lookarounds keep "{{" and
         /// "}}" from being read as its braces.
         /// </summary>
-        protected static Regex _placeholderRegex = new(@"(?<!{){(?<Match>(?<PlaceholderKey>.+?)( (?<PlaceholderAttributes>.+?))?)(:?:(?<FormatString>.+?))?(??<!})}(?!})", RegexOptions.Compiled);
+        protected static Regex _placeholderRegex = new(@"(?<!{){(?<Match>(?<PlaceholderKey>.+?)( (?<PlaceholderAttributes>.+?))?)(:?:(?<FormatString>.+?))?(?<!})}(?!})", RegexOptions.Compiled);
         /// <summary>
         /// Splits attribute text on spaces, keeping a quoted run like 'a b' as one piece; quotes
         /// are stripped afterwards.

@@ -26,12 +26,12 @@ namespace PelvaNorExchange.Templates {
             // The base functions are registered without a name; the others sit under the given
             // names, and two names share AlgeGazDlineFunctions.
             base.AddFunction(typeof(BaseFunctions));
-            base.AddFunction("AlgeGazDline", typeof(AlgeGazDlineFunctions));
-            base.AddFunction("AlgeDline", typeof(AlgeGazDlineFunctions));
-            base.AddFunction("AlgDline", typeof(FdsMledFunctions));
-            base.AddFunction("Trailing0", typeof(Hl980Functions));
-            base.AddFunction("MicrotabTime", typeof(MicrotabFunctions));
-            base.AddFunction("MicrotabNumber", typeof(MicrotabFunctions));
+            base.AddFunction("gaz", typeof(AlgeGazDlineFunctions));
+            base.AddFunction("dline", typeof(AlgeGazDlineFunctions));
+            base.AddFunction("mled", typeof(FdsMledFunctions));
+            base.AddFunction("hl980", typeof(Hl980Functions));
+            base.AddFunction("microtab", typeof(MicrotabFunctions));
+            base.AddFunction("micrograph", typeof(MicrotabFunctions));
             base.AddFunction("String", typeof(StringFunctions));
             base.AddFunction("TimeSpan", typeof(TimeSpanFunctions));
             base.AddFunction("DateTime", typeof(evdaro.Scripting.Scriban.Functions.DateTimeFunctions));
@@ -40,7 +40,7 @@ namespace PelvaNorExchange.Templates {
             base.AddFunction("Date", typeof(DateTimeFunctions));
             base.AddFunction("Html", typeof(HtmlFunctions));
             base.AddFunction("Object", typeof(ObjectFunctions));
-            base.AddFunction("Regexp", typeof(RegexFunctions));
+            base.AddFunction("regex", typeof(RegexFunctions));
         }
 
         /// <summary>

@@ -53,14 +53,14 @@ namespace PelvaNorExchange.Views
         {
             // Both collections are rebuilt sorted by Order every time the view opens, so edits to
             // Order in the grids only change the row sequence after the next open.
-            app.Config.Value.Lists.ExportGroups = new ObservableCollection<ListsExportGroup>(app.Config.Value.Lists.ExportGroups.OrderBy(g => g.Order));
+            app.AppHelper.Config.Value.Lists.ExportGroups = new ObservableCollection<ListsExportGroup>(app.AppHelper.Config.Value.Lists.ExportGroups.OrderBy(g => g.Order));
 
-            foreach (var group in app.Config.Value.Lists.ExportGroups)
+            foreach (var group in app.AppHelper.Config.Value.Lists.ExportGroups)
             {
                 group.Sets = new(group.Sets.OrderBy(s => s.Order));
             }
 
-            Converter = app.Converter;
+            Converter = app.ApiServer;
             DataContext = this;
         }
 
@@ -78,7 +78,7 @@ namespace PelvaNorExchange.Views
 
         private async void RefreshContests_Click(object sender, RoutedEventArgs e)
         {
-            await app.Converter.RefreshContestsAsync().RunAsync(sender as FrameworkElement);
+            await app.ApiServer.RefreshContestsAsync().RunAsync(sender as FrameworkElement);
         }
 
         private void AddGroup_Click(object sender, RoutedEventArgs e)
@@ -312,7 +312,7 @@ namespace PelvaNorExchange.Views
             {
                 // Duplicate gets the whole lists configuration, so the copy can be set up against
                 // the other groups.
-                var duplicate = template.Duplicate(app.Config.Value.Lists);
+                var duplicate = template.Duplicate(app.AppHelper.Config.Value.Lists);
                 Converter.ResultBooks.Settings.ExportGroups.Add(duplicate);
                 // With several groups duplicated, the selection ends on the last copy.
                 ExportTemplateGroupsDataGrid.SelectedItem = duplicate;
@@ -400,7 +400,7 @@ namespace PelvaNorExchange.Views
                 return;
             }
 
-            var result_book_folder = Path.GetDirectoryName(app.Config.Filename);
+            var result_book_folder = Path.GetDirectoryName(app.AppHelper.Config.Filename);
             var folder = group.Directory;
             // A missing or relative folder that does not resolve from the working directory falls
             // back to the folder of the config file.

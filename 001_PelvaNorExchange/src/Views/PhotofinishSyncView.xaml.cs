@@ -35,12 +35,12 @@ namespace PelvaNorExchange.Views
 
             // PhotofinishSync is shared with the app's PelvaNor instance, so settings edited
             // here are that instance's settings.
-            PhotofinishSync = app.PelvaNor.PhotofinishSync;
+            PhotofinishSync = app.ApiServer.PhotofinishSync;
 
             #region Demo Panel
 
             // The demo panel is shown only when the PhotofinishSync feature is not licensed.
-            DemoPanel.Visibility = app.License.Has(LicensesFeatures.PhotofinishSync) ? Visibility.Collapsed : Visibility.Visible;
+            DemoPanel.Visibility = app.License.IsFeatureEnabled(LicensesFeatures.PhotofinishSync) ? Visibility.Collapsed : Visibility.Visible;
 
             #endregion Demo Panel
 
@@ -91,7 +91,7 @@ namespace PelvaNorExchange.Views
                 // Uploads first, then reloads the online list so it shows what was sent.
                 await PhotofinishSync.UploadPhotofinishResultsAsync();
 
-                await PhotofinishSync.LoadPelvaNorRawDataAsync(true);
+                await PhotofinishSync.LoadRawDataFromServerAsync(true);
             }
             catch (Exception ex)
             {
@@ -118,14 +118,14 @@ namespace PelvaNorExchange.Views
                 (sender as FrameworkElement).IsEnabled = false;
 
                 // The time is added to the timing point currently selected in the settings.
-                await app.PelvaNor.AddTimeAsync(
+                await app.ApiServer.AddTimeAsync(
                     PhotofinishSync.Settings.PelvaNorTimingPointName,
                     bib,
                     Time.ParseRuntime(dialog.TimebTextBox.Text)
                 );
 
                 // Reloads so the new time appears in the online list.
-                await PhotofinishSync.LoadPelvaNorRawDataAsync(true);
+                await PhotofinishSync.LoadRawDataFromServerAsync(true);
 
                 (sender as FrameworkElement).IsEnabled = true;
             }
@@ -149,9 +149,9 @@ namespace PelvaNorExchange.Views
             {
                 (sender as FrameworkElement).IsEnabled = false;
 
-                await app.PelvaNor.DeleteTimeAsync(PhotofinishSync.Settings.PelvaNorTimingPointName, rawData);
+                await app.ApiServer.DeleteTimeAsync(PhotofinishSync.Settings.PelvaNorTimingPointName, rawData);
 
-                await PhotofinishSync.LoadPelvaNorRawDataAsync(true);
+                await PhotofinishSync.LoadRawDataFromServerAsync(true);
 
                 (sender as FrameworkElement).IsEnabled = true;
             }
@@ -172,7 +172,7 @@ namespace PelvaNorExchange.Views
         {
             var openFileDialog = new OpenFileDialog
             {
-                Filter = "CSV files (*.csv)|*.csv",
+                Filter = "Photofinish files (*.zip;*.lif)|*.zip;*.lif",
                 FileName = PhotofinishSync.Settings.PhotofinishFilename
             };
 
@@ -218,13 +218,13 @@ namespace PelvaNorExchange.Views
                 // The steps run in order: delete online, reload, upload, reload again. The first
                 // reload makes the online list show the emptied state before the upload. If any
                 // step throws, the later steps are skipped and only the log entry remains.
-                await app.PelvaNor.DeleteAllTimesOnlineAsync(PhotofinishSync.Settings.PelvaNorTimingPointName, PhotofinishSync.Settings.PelvaNorContestId);
+                await app.ApiServer.DeleteAllTimesOnlineAsync(PhotofinishSync.Settings.PelvaNorTimingPointName, PhotofinishSync.Settings.PelvaNorContestId);
 
-                await PhotofinishSync.LoadPelvaNorRawDataAsync(true);
+                await PhotofinishSync.LoadRawDataFromServerAsync(true);
 
                 await PhotofinishSync.UploadPhotofinishResultsAsync();
 
-                await PhotofinishSync.LoadPelvaNorRawDataAsync(true);
+                await PhotofinishSync.LoadRawDataFromServerAsync(true);
             }
             catch (Exception ex)
             {
@@ -246,9 +246,9 @@ namespace PelvaNorExchange.Views
             {
                 (sender as FrameworkElement).IsEnabled = false;
 
-                await app.PelvaNor.DeleteAllTimesOnlineAsync(PhotofinishSync.Settings.PelvaNorTimingPointName, PhotofinishSync.Settings.PelvaNorContestId);
+                await app.ApiServer.DeleteAllTimesOnlineAsync(PhotofinishSync.Settings.PelvaNorTimingPointName, PhotofinishSync.Settings.PelvaNorContestId);
 
-                await PhotofinishSync.LoadPelvaNorRawDataAsync(true);
+                await PhotofinishSync.LoadRawDataFromServerAsync(true);
 
                 (sender as FrameworkElement).IsEnabled = true;
             }
@@ -266,7 +266,7 @@ namespace PelvaNorExchange.Views
             PelvaNorExchange.PhotofinishSync.PhotofinishSyncSettings settings = PhotofinishSync.Settings;
 
             settings.PelvaNorContestId = await SelectContestDialog
-                .SelectAsync(PhotofinishSync.Settings.PelvaNorContestId);
+                .ShowAsync(PhotofinishSync.Settings.PelvaNorContestId);
 
             // The refresh button is passed, not the sender, so the download button is disabled
             // while the times reload for the new contest.
@@ -278,7 +278,7 @@ namespace PelvaNorExchange.Views
             PelvaNorExchange.PhotofinishSync.PhotofinishSyncSettings settings = PhotofinishSync.Settings;
 
             settings.PelvaNorTimingPointName = await SelectTimingPointDialog
-                .SelectAsync(PhotofinishSync.Settings.PelvaNorTimingPointName);
+                .ShowWeb(PhotofinishSync.Settings.PelvaNorTimingPointName);
 
             // Changing the timing point reloads the online times, and the refresh button is
             // disabled during the load.
@@ -298,7 +298,7 @@ namespace PelvaNorExchange.Views
                 // overlapping loads. Both the success and the failure path enable it again.
                 element.IsEnabled = false;
 
-                await PhotofinishSync.LoadPelvaNorRawDataAsync(false);
+                await PhotofinishSync.LoadRawDataFromServerAsync(false);
 
                 element.IsEnabled = true;
             }

@@ -22,7 +22,7 @@ namespace PelvaNorExchange.Templates.PelvaNorLists
         private PelvaNorListResponse? _response;
 
         [JsonIgnore]
-        public List<Models.PelvaNorList> Lists => ((App)System.Windows.Application.Current).Server.PelvaNorLists;
+        public List<Models.PelvaNorList> Lists => ((App)System.Windows.Application.Current).ApiServer.PelvaNorLists;
 
         public string? ResultSelector { get; set; }
 
@@ -64,7 +64,7 @@ namespace PelvaNorExchange.Templates.PelvaNorLists
                     return;
 
                 var client = ((App)System.Windows.Application.Current)
-                    .Server.GetEventClientAsync(false).Result;
+                    .ApiServer.GetEventClientAsync(false).Result;
 
                 // Contest is sent only when positive and SelectorResult only when non-empty; e.g.
                 // ContestId 3 and ListName "Top" give listname=Top&contest=3.

@@ -21,7 +21,7 @@ public class GlobalHttpRequest : NotifyPropertyChanged {
     public DateTime UpdatedAt { get; set; } = DateTime.MinValue;
 
     [JsonIgnore]
-    public System.Collections.Generic.List<PelvaNorList> Lists => (System.Windows.Application.Current as App).PelvaNorConnection.PelvaNorLists;
+    public System.Collections.Generic.List<PelvaNorList> Lists => (System.Windows.Application.Current as App).ApiServer.PelvaNorLists;
 
     [NonSerialized] GlobalHttpRequestResponse _response;
 
@@ -43,7 +43,7 @@ public class GlobalHttpRequest : NotifyPropertyChanged {
             if (System.Windows.Application.Current == null) {
                 return;
             }
-            var eventClient = (System.Windows.Application.Current as App).PelvaNorConnection.GetEventClientAsync(false).Result;
+            var eventClient = (System.Windows.Application.Current as App).ApiServer.GetEventClientAsync(false).Result;
             var response = eventClient.GetAsync(Url).Result;
             var content = response.Content.ReadAsStringAsync().Result;
 
