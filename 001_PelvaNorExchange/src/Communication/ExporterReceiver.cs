@@ -12,7 +12,7 @@ public class ExporterReceiver : evdaro.Communication.Communication
     private readonly PelvaNor _conv;
     private bool _hasMessageAlreadyBeenShown = false;
 
-    public ExporterReceiver(PelvaNor converter) : base(((App)Application.Current).AppConfig.Config.Value.ExporterReceiver)
+    public ExporterReceiver(PelvaNor converter) : base(((App)Application.Current).AppHelper.Config.Value.ExporterReceiver)
     {
         _app = (Application.Current as App)!;
         _conv = converter;
@@ -21,15 +21,14 @@ public class ExporterReceiver : evdaro.Communication.Communication
     public override void OnLineReceived(LineReceivedEventArgs e)
     {
         ExporterPassing? passing = ExporterPassing.CreateFromExporterLine(e.Line);
-        _app.ConLog.Log(e.Line);
+        _app.ApiLog.Log(e.Line);
 
         // A null passing or a purely numeric timing point name means the exporter sends the wrong
         // field order; the warning appears once per receiver and that line is dropped.
         if (!_hasMessageAlreadyBeenShown && (passing is null || int.TryParse(passing.TimingPointName, out _)))
         {
             _hasMessageAlreadyBeenShown = true;
-            string conv = Strings.Converter;
-            MessageBox.Show($"{Strings.ExporterCommunicationIssue}\n\n{Strings.Received}:{e.Line}\n\n{Strings.Expected}: {conv}-{Strings.Bib};{Strings.TimingPoint};{Strings.Milliseconds}{Strings.ExporterCommunicationIssueMessageBoxExplanation}",
+            MessageBox.Show($"{Strings.ExporterCommunicationIssue}\n\n{Strings.Received}:{e.Line}\n\n{Strings.Expected}: {Strings.TimingPoint};{Strings.Bib};{Strings.Milliseconds}{Strings.ExporterCommunicationIssueMessageBoxExplanation}",
                 Strings.ExporterCommunicationIssue, MessageBoxButton.OK, MessageBoxImage.Exclamation);
             return;
         }

@@ -12,7 +12,6 @@ using evdaro.Extensions;
 using evdaro.Logging;
 using evdaro.PelvaNor.WebServer;
 using evdaro.PelvaNor.WebServer.Event;
-using evdaro.Serializing;
 using evdaro.Wpf;
 using Polly.Retry;
 using PelvaNorExchange.BulkSending;
@@ -23,7 +22,6 @@ using PelvaNorExchange.Templates;
 using PelvaNorExchange.Templates.PelvaNorLists;
 using PelvaNorExchange.Templates.Variables;
 using PelvaNorExchange.TriggeredActions;
-using PelvaNorExchange.TriggeredActions.TriggerActions;
 using ContestModel = evdaro.PelvaNor.WebServer.Event.ContestModel;
 using EventModel = evdaro.PelvaNor.WebServer.Event.EventModel;
 using FieldModel = evdaro.PelvaNor.WebServer.Event.FieldModel;
@@ -50,7 +48,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
             _selectedEvent                                  = value;
             // A null selection keeps the previously configured event id, so clearing the selection
             // does not wipe the stored event.
-            _app.d.Config.Value.Converter.EventId              = value?.Id ?? _app.d.Config.Value.Converter.EventId;
+            _app.AppHelper.Config.Value.Converter.EventId              = value?.Id ?? _app.AppHelper.Config.Value.Converter.EventId;
             OnPropertyChanged(nameof(SelectedEvent));
         }
     }
@@ -83,18 +81,18 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
     /// Application.Current rather than through _app, which is still unassigned at that point.
     /// </summary>
     public PelvaNor()
-        : base(((App)Application.Current).d.Settings.Value.Converter, ((App)Application.Current).d.Config.Value.Converter) 
+        : base(((App)Application.Current).AppHelper.Settings.Value.Converter, ((App)Application.Current).AppHelper.Config.Value.Converter) 
     {
         _app               = Application.Current as App;
-        Settings           = _app.d.Settings.Value.Converter;
-        JintScript         = new JintScript(_app.d.Config.Value.Converter.JintScript);
-        Webserver          = new Webserver(_app.d.Config.Value.Webserver);
+        Settings           = _app.AppHelper.Settings.Value.Converter;
+        JintScript         = new JintScript(_app.AppHelper.Config.Value.Converter.JintScript);
+        Webserver          = new Webserver(_app.AppHelper.Config.Value.Webserver);
         Webserver.Start();
         ExporterReceiver = new ExporterReceiver(this);
         ExporterReceiver.Connect();
         
-        RemoteRedirectSignalR                              = new RemoteRedirectSignalR(_app.d.Config.Value.RemoteRedirect, Webserver);
-        RemoteRedirectSignalR.Connect(_app.d.Config.Value.Converter.EventId);
+        RemoteRedirectSignalR                              = new RemoteRedirectSignalR(_app.AppHelper.Config.Value.RemoteRedirect, Webserver);
+        RemoteRedirectSignalR.Connect(_app.AppHelper.Config.Value.Converter.EventId);
 
         Webserver.NewCompetitorReceived                    += Webserver_NewCompetitorReceived;
         Webserver.UpdateCompetitorReceived                 += Webserver_UpdateCompetitorReceived;
@@ -175,20 +173,20 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
                         // to waiting.
                         if (participant is NewParticipant newParticipant)
                         {
-                            await Triggers.OnPartipantAdded(item);
+                            await Triggers.NewParticipantAsync(item);
                             continue;
                         }
 
                         if (participant is UpdateParticipant updateParticipant)
                         {
-                            await Triggers.OnPartipantUpdatedAsync(item);
+                            await Triggers.ReceivedParticipantAsync(item);
                             continue;
                         }
                     }
                     catch (ThreadAbortException) {break;}
                     catch (Exception e)
                     {
-                        _app.Log.Log(e, $"Error OnParticipantsThread(): Triggers.OnPartipantXXX(): {e.Message}");
+                        _app.Log.Log(e, $"Error OnParticipantsThread(): Triggers.NewParticipantAsync/ReceivedParticipantAsync(): {e.Message}");
                     }
                 }
             }
@@ -217,12 +215,12 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
     
     public async Task InitializeAsync()
     {
-        Displayboards.Initialize();
-        BulkSender.Initialize();
+        Displayboards.Load();
+        BulkSender.Load();
         ResultBooks.InitializeConfig();
         await PhotofinishSync.InitializeConfigAsync();
         ImpulsesPush.InitializeConfig();
-        Triggers.Initialize();
+        Triggers.Load();
 
         await RefreshAllAsync();
         JintScript.StartScript();
@@ -288,32 +286,32 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
                             // triggers, then the PassingReceived event.
                             try
                             {
-                                Displayboards.OnPassingReceived(passing);
+                                Displayboards.AddPassing(passing);
                             }
                             catch (ThreadAbortException) { return; }
                             catch (Exception e)
                             {
-                                _app.Log.Log(e, $"Error OnPassingsThread(): Displayboards.OnPassingReceived(): {e.Message}");
+                                _app.Log.Log(e, $"Error OnPassingsThread(): Displayboards.AddPassing(): {e.Message}");
                             }
 
                             try
                             {
-                                await BulkSender.OnPassingReceived(passing);
+                                await BulkSender.SendAsync(passing);
                             }
                             catch (ThreadAbortException) { return; }
                             catch (Exception e)
                             {
-                                _app.Log.Log(e, $"Error OnPassingsThread(): BulkSender.OnPassingReceived(): {e.Message}");
+                                _app.Log.Log(e, $"Error OnPassingsThread(): BulkSender.SendAsync(): {e.Message}");
                             }
 
                             try
                             {
-                                await Triggers.OnPassingReceived(passing);
+                                await Triggers.NewPassingAsync(passing);
                             }
                             catch (ThreadAbortException) { return; }
                             catch (Exception e)
                             {
-                                _app.Log.Log(e, $"Error OnPassingsThread(): Triggers.OnPassingReceived(): {e.Message}");
+                                _app.Log.Log(e, $"Error OnPassingsThread(): Triggers.NewPassingAsync(): {e.Message}");
                             }
 
                             try
@@ -397,7 +395,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
                 // core.
                 Thread.Sleep(1);
 
-                foreach (var pelvaNorList in _app.d.Config.Value.Converter.GlobalPelvaNorLists)
+                foreach (var pelvaNorList in _app.AppHelper.Config.Value.Converter.GlobalPelvaNorLists)
                 {
                     // Entries without both a list name and a display name are never fetched.
                     if (pelvaNorList.ListName.IsNotNullOrEmpty() && pelvaNorList.Name.IsNotNullOrEmpty())
@@ -413,7 +411,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
                 }
                 
                 
-                foreach (var httpGet in _app.d.Config.Value.Converter.GlobalHttpRequests)
+                foreach (var httpGet in _app.AppHelper.Config.Value.Converter.GlobalHttpRequests)
                 {
                     // Requests without a URL are skipped.
                     if (httpGet.Url.IsNotNullOrEmpty())
@@ -438,13 +436,13 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         // The bib is always requested because returned records are matched to passings and
         // participants by bib.
         var fields                                     = new List<string> { "bib" };
-        Displayboards.OnCheckFilterInUse(fields);
-        BulkSender.OnCheckFilterInUse(fields);
-        Triggers.OnCheckFilterInUse(fields);
+        Displayboards.AddTemplateFields(fields);
+        BulkSender.AddHttpFields(fields);
+        Triggers.AddTypesToList(fields);
             
         // The collected names go through the template parser's field filter before they are used
         // as the query field list.
-        fields                                         = PelvaNorTemplateParser.GetFilteredFields(fields);
+        fields                                         = PelvaNorTemplateParser.RemoveEmptyOrDuplicate(fields);
         _pelvaNorTemplateFieldsInUse                    = fields;
     }
     
@@ -457,7 +455,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
             // them missing counts as an error.
             return Settings.Username.IsNullOrEmpty() ||
                    Settings.Password.IsNullOrEmpty() ||
-                   _app.d.Config.Value.Converter.EventId.IsNullOrEmpty();
+                   _app.AppHelper.Config.Value.Converter.EventId.IsNullOrEmpty();
         }
     }
     
@@ -488,10 +486,10 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
 
             // The customer number is compared as a string with the license username. Any mismatch,
             // including formatting differences, activates demo mode.
-            if (userInfo.CustomerNumber.ToString() != _app.f.Settings.Username)
+            if (userInfo.CustomerNumber.ToString() != _app.ApiServer.Settings.Username)
             {
-                _app.Log.Log(LogTypes.Error, $"Logged in user {userInfo.CustomerNumber} does not match customer number from license ({_app.f.Settings.Username}). Demo mode will be activated.");
-                await _app.g.ActivateDemoModeAsync();
+                _app.Log.Log(LogTypes.Error, $"Logged in user {userInfo.CustomerNumber} does not match customer number from license ({_app.ApiServer.Settings.Username}). Demo mode will be activated.");
+                await _app.License.ActivateDemoModeAsync();
             }
         }
         catch (Exception e)
@@ -541,7 +539,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
             
             // If the configured id is not among the fetched events, the selection becomes null
             // while the stored event id is kept.
-            SelectedEvent                              = PelvaNorEvents.FirstOrDefault(r => r.Id == _app.d.Config.Value.Converter.EventId);
+            SelectedEvent                              = PelvaNorEvents.FirstOrDefault(r => r.Id == _app.AppHelper.Config.Value.Converter.EventId);
         }
         catch (Exception e)
         {
@@ -581,7 +579,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         PelvaNorTimingPoints                         = new();
         try
         {
-            List<TimingPointModel> points= await (await _app.f.GetEventClientAsync(false)).GetTimingPointsAsync();
+            List<TimingPointModel> points= await (await _app.ApiServer.GetEventClientAsync(false)).GetTimingPointsAsync();
             PelvaNorTimingPoints                         = points.Select(t => new PelvaNorTimingPoint{ Name = t.Name }).ToList();
             
             _app.Log.Log($"Fetched {points.Count} timing points from server");
@@ -596,7 +594,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         var lst                                        = new List<PelvaNorContest>();
         try
         {
-            var dtos                                   = await (await _app.f.GetEventClientAsync(false)).GetContestsAsync();
+            var dtos                                   = await (await _app.ApiServer.GetEventClientAsync(false)).GetContestsAsync();
             lst                                        = dtos.ToList().Select(l => new PelvaNorContest { Id = l.Id, Name = l.Name, NameShort = l.NameShort }).ToList();
             
             _app.Log.Log($"Fetched {lst.Count} contests from server");
@@ -620,7 +618,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         
         try
         {
-            PelvaNorExporters                            = await (await _app.f.GetEventClientAsync(false)).GetExportersAndStatusAsync();
+            PelvaNorExporters                            = await (await _app.ApiServer.GetEventClientAsync(false)).GetExportersAndStatusAsync();
 
             bool exporterForLocalHostIsConfigured          = false;
             // Own exporters are the local TCP, local HTTP and remote HTTP exporters. Without one,
@@ -650,7 +648,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         // error handling.
         try
         {
-            PelvaNorWebhooks                             = await (await _app.f.GetEventClientAsync(false)).GetWebhooksAsync();
+            PelvaNorWebhooks                             = await (await _app.ApiServer.GetEventClientAsync(false)).GetWebhooksAsync();
             _app.Log.Log($"Fetched {PelvaNorWebhooks.Count} webhooks from server");
         }
         catch (Exception e)
@@ -780,7 +778,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
             ReceivedAt                                   = DateTime.Now,
             TimingPoint                                  = timingPointName,
             ContestId                                    = contestId,
-            EventId                                      = _app.d.Config.Value.Converter.EventId,
+            EventId                                      = _app.AppHelper.Config.Value.Converter.EventId,
         };
     }
     
@@ -908,7 +906,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
     {
         // The remote redirect connection is switched to the new event id before the data for that
         // event is reloaded.
-        _app.f.RemoteRedirectSignalR.Reconnect(_app.d.Config.Value.Converter.EventId);
+        _app.ApiServer.RemoteRedirectSignalR.Reconnect(_app.AppHelper.Config.Value.Converter.EventId);
         await RefreshAllAsync();
     }
 }

@@ -2,7 +2,6 @@ using evdaro.Communication;
 using evdaro.Competition;
 using evdaro.Communication.Tcp;
 using evdaro.Logging;
-using PelvaNorExchange.Services;
 using PelvaNorExchange.PhotofinishSync;
 using System;
 using System.Collections.Generic;
@@ -24,7 +23,7 @@ namespace PelvaNorExchange.Communication
         /// <summary>
         /// Creates a new Photofinish Port
         /// </summary>
-        public PhotofinishSocketPort(PhotofinishSync.PhotofinishSync sync) : base((Application.Current as App).Configuration.Config.Value.ResultsPort)
+        public PhotofinishSocketPort(PhotofinishSync.PhotofinishSync sync) : base((Application.Current as App).AppHelper.Config.Value.ResultsPort)
         {
             // The handler is attached before the app and sync references are assigned.
             LineReceived += Resultports_LineReceived;
@@ -43,7 +42,7 @@ namespace PelvaNorExchange.Communication
         /// </summary>
         public void InitializeConfig()
         {
-            Settings = _app.Configuration.Config.Value.ResultsPort;
+            Settings = _app.AppHelper.Config.Value.ResultsPort;
             Reconnect();
         }
 
@@ -102,10 +101,10 @@ namespace PelvaNorExchange.Communication
             if (_photofinishSync.Settings.AutoSyncPhotofinish)
             {
                 _app.Log.Log("Sincronizando automáticamente los datos del foto-finish adjuntados por OptiEvent... ");
-                (int results, int updates) = await _photofinishSync.SyncAsync();
-                // Saving happens only after the sync has finished, so the stored socket model
-                // reflects the synced state.
-                await _photofinishSync.SaveSocketModelAsync(true);
+                (int results, int updates) = await _photofinishSync.SyncResultsAsync();
+                // The server's raw data is read back only after the sync has finished, so the
+                // result states reflect the synced data.
+                await _photofinishSync.LoadRawDataFromServerAsync(wait: true);
 
                 _app.Log.Log($"Sincronizar datos foto-finish completado {(results > 0 || updates > 0 ? $"-> Sincronizados {results} resultados y {updates} actualizaciones" : "(sin nuevos datos)")}.");
             }
@@ -120,7 +119,7 @@ namespace PelvaNorExchange.Communication
 
             try
             {
-                PhotofinishSyncParser.ParseResponse(line, photofinishSocketModel.Results);
+                PhotofinishParserLynx.ParseXml(line, photofinishSocketModel.Results);
             }
             catch (Exception ex)
             {
@@ -134,8 +133,8 @@ namespace PelvaNorExchange.Communication
             if (_photofinishSync.Settings.AutoSyncPhotofinish)
             {
                 _app.Log.Log("Sincronizando automáticamente los datos del foto-finish adjuntados por el port... ");
-                (int results, int updates) = await _photofinishSync.SyncAsync();
-                await _photofinishSync.SaveSocketModelAsync(true);
+                (int results, int updates) = await _photofinishSync.SyncResultsAsync();
+                await _photofinishSync.LoadRawDataFromServerAsync(wait: true);
 
                 _app.Log.Log($"Sincronizar datos foto-finish completado {(results > 0 || updates > 0 ? $"-> Sincronizados {results} resultados y {updates} actualizaciones" : "(sin nuevos datos)")}.");
             }

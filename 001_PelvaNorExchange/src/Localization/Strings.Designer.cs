@@ -3163,4 +3163,59 @@ public class Strings
             return ResourceManager.GetString("Yes", resourceCulture);
         }
     }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Exporter communication issue.
+    /// </summary>
+    public static string ExporterCommunicationIssue
+    {
+        get
+        {
+            return ResourceManager.GetString("ExporterCommunicationIssue", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Received.
+    /// </summary>
+    public static string Received
+    {
+        get
+        {
+            return ResourceManager.GetString("Received", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Expected.
+    /// </summary>
+    public static string Expected
+    {
+        get
+        {
+            return ResourceManager.GetString("Expected", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Milliseconds.
+    /// </summary>
+    public static string Milliseconds
+    {
+        get
+        {
+            return ResourceManager.GetString("Milliseconds", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Set the exporter's data in the results service to the timing point, the bib and the time, in this order and separated by semicolons..
+    /// </summary>
+    public static string ExporterCommunicationIssueMessageBoxExplanation
+    {
+        get
+        {
+            return ResourceManager.GetString("ExporterCommunicationIssueMessageBoxExplanation", resourceCulture);
+        }
+    }
 }

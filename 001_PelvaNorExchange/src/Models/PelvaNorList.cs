@@ -4,22 +4,22 @@ using evdaro.Extensions;
 namespace PelvaNorExchange.Models;
 
 /// <summary>
-/// A list name in the service's "Group\Name" form.
+/// A list name in the service's "Group|Name" form.
 /// </summary>
 public class PelvaNorList
 {
     /// <summary>
-    /// With no group, this yields a leading backslash before the name.
+    /// With no group, this yields a leading pipe before the name.
     /// </summary>
     public string ApiName => 
-        Group + "\\" + Name;
+        Group + "|" + Name;
     public string Group { get; set; }
     public string Name { get;set; }
 
     public PelvaNorList(string listNameWithGroup)
     {
-        // Splits at the first backslash only, so any later backslashes stay in the name.
-        var index = listNameWithGroup.IndexOf('\\');
+        // Splits at the first pipe only, so any later pipes stay in the name.
+        var index = listNameWithGroup.IndexOf('|');
         if (index < 0)
         {
             Name = listNameWithGroup;
