@@ -363,13 +363,13 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         if (dtos != null)
         {
             var passings                                   = new List<PelvaNorPassing>();
-            foreach (var dto in dtos)
+            foreach (var exporterPassing in exporterPassings)
             {
-                // Each returned record is matched back to the first queued passing with the same
-                // bib. The passing supplies the timing point and the received time, and the record
-                // supplies the field values.
-                var exporterPassing                        = exporterPassings.FirstOrDefault(e => e.Bib == dto.Bib);
-                if (exporterPassing != null)
+                // Each queued passing is matched to the returned record with the same bib, so a
+                // bib passing twice in one batch gives two passings. The passing supplies the
+                // timing point and the received time, and the record supplies the field values.
+                var dto                                    = dtos.FirstOrDefault(d => d.Bib == exporterPassing.Bib);
+                if (dto != null)
                 {
                     var passing                                = new PelvaNorPassing(exporterPassing, dto.Item, fields) { ReceivedAt = exporterPassing.ReceivedAt };
                     passings.Add(passing);
