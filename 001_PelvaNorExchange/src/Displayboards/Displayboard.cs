@@ -1,15 +1,7 @@
-using evdaro.Communication.AlgeTimyUsb.Configuration;
-using evdaro.Communication.AlgeTimyUsb.Data.Drawing;
-using evdaro.Communication.AlgeTimyUsb.Displayboard.ConfigurationData;
-using evdaro.Communication.AlgeTimyUsb.Displayboard.Sizes;
-using evdaro.Communication.AlgeTimyUsb.Text;
 using evdaro.Extensions;
 using evdaro.Logging;
 using evdaro.Wpf;
-using PelvaNorExchange.Data.EntityFramework;
 using PelvaNorExchange.Models;
-using PelvaNorExchange.Pages;
-using PelvaNorExchange.Properties;
 using PelvaNorExchange.Templates;
 using PelvaNorExchange.Templates.Variables;
 using System;
@@ -98,13 +90,13 @@ namespace PelvaNorExchange.Displayboards
         {
             if (!string.IsNullOrEmpty(BaseSettings.PelvaNorGapLeaderTimeOfDayField))
             {
-                list.Add(PelvaNorTemplateParser.GetPelvaNorFieldName(
+                list.Add(PelvaNorTemplateParser.GetSingleFieldFromTemplate(
                     BaseSettings.PelvaNorGapLeaderTimeOfDayField));
             }
 
             if (!string.IsNullOrEmpty(BaseSettings.PelvaNorGapLeaderRuntimeField))
             {
-                list.Add(PelvaNorTemplateParser.GetPelvaNorFieldName(
+                list.Add(PelvaNorTemplateParser.GetSingleFieldFromTemplate(
                     BaseSettings.PelvaNorGapLeaderRuntimeField));
             }
         }
@@ -120,24 +112,24 @@ namespace PelvaNorExchange.Displayboards
             if (BaseSettings.TakeLeaderTimeFromPelvaNorField)
             {
                 var rrRuntimeField =
-                    PelvaNorTemplateParser.GetPelvaNorFieldName(
+                    PelvaNorTemplateParser.GetSingleFieldFromTemplate(
                         BaseSettings.PelvaNorGapLeaderRuntimeField);
 
                 if (!string.IsNullOrEmpty(rrRuntimeField))
                 {
-                    var RrRuntime = passing.GetDateTimeOffset(rrRuntimeField);
+                    var RrRuntime = passing.GetDateTimeOffset(rrRuntimeField, null);
                     // Only the time-of-day part of the field's value is kept as the leader
                     // runtime.
                     BaseSettings.GapLeaderRuntime = RrRuntime?.TimeOfDay;
                 }
 
                 var rrTODField =
-                    PelvaNorTemplateParser.GetPelvaNorFieldName(
+                    PelvaNorTemplateParser.GetSingleFieldFromTemplate(
                         BaseSettings.PelvaNorGapLeaderTimeOfDayField);
 
                 if (!string.IsNullOrEmpty(rrTODField))
                 {
-                    var rrTod = passing.GetDateTimeOffset(rrTODField);
+                    var rrTod = passing.GetDateTimeOffset(rrTODField, null);
                     BaseSettings.GapLeaderTimeOfDay = rrTod?.DateTime;
                 }
             }
@@ -301,7 +293,7 @@ namespace PelvaNorExchange.Displayboards
 
             var panelCount = BaseSettings.ScrollingPassingsPassingsPanelCount;
 
-            var list = (Application.Current as App).Data.Config.Value.Converter.GlobalPelvaNorLists.FirstOrDefault(l => l.Name == BaseSettings.ScrollPassingsPelvaNorList);
+            var list = (Application.Current as App).AppHelper.Config.Value.Converter.GlobalPelvaNorLists.FirstOrDefault(l => l.Name == BaseSettings.ScrollPassingsPelvaNorList);
 
             // M
             if (list?.Response?.List != null)
@@ -664,11 +656,11 @@ namespace PelvaNorExchange.Displayboards
             }
 
             // Global values
-            foreach (var globalVariable in (Application.Current as App).Data.Config.Value.Converter.GlobalVariables)
+            foreach (var globalVariable in (Application.Current as App).AppHelper.Config.Value.Converter.GlobalVariables)
                 Add(globalVariable.Key, globalVariable.Value);
-            foreach (var pelvaNorList in (Application.Current as App).Data.Config.Value.Converter.GlobalPelvaNorLists)
+            foreach (var pelvaNorList in (Application.Current as App).AppHelper.Config.Value.Converter.GlobalPelvaNorLists)
                 Add(pelvaNorList.Name, pelvaNorList.Response);
-            foreach (var globalHttpRequest in (Application.Current as App).Data.Config.Value.Converter.GlobalHttpRequests)
+            foreach (var globalHttpRequest in (Application.Current as App).AppHelper.Config.Value.Converter.GlobalHttpRequests)
                 Add(globalHttpRequest.Name, globalHttpRequest.Response);
 
 
@@ -717,8 +709,8 @@ namespace PelvaNorExchange.Displayboards
         {
         }
 
-        abstract internal void ClearAnnouncementStartTime();
-        abstract internal void SetMode(DisplayboardModes mode);
+        internal void SetMode(DisplayboardModes mode) => BaseSettings.Mode = mode;
+        abstract internal void Dispose();
 
         #region Timetrial
         private void TimetrialSendNext()

@@ -1,3 +1,5 @@
+using evdaro.Wpf;
+
 namespace PelvaNorExchange.Displayboards
 {
     /// <summary>

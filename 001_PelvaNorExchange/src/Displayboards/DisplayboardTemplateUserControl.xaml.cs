@@ -41,7 +41,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
     private void FdsMledItem_Loaded(object sender, RoutedEventArgs e)
     {
         app = Application.Current as App;
-        this.Displayboards = app.ExchangeModule.Displayboards;
+        this.Displayboards = app.ApiServer.Displayboards;
 
         var element = sender as FrameworkElement;
         var displayboard = element.DataContext as Displayboard;
@@ -79,20 +79,20 @@ public partial class DisplayboardTemplateUserControl : UserControl
         // Only a Yes answer removes the board; closing the dialog counts as No.
         if (MessageBox.Show(ReallyDelete.Format(displayboard.BaseSettings.Description), ConfirmDelete, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
         {
-            Displayboards.Remove(displayboard);
+            Displayboards.RemoveBoard(displayboard);
         }
     }
 
     private void MoveUpMenuItem_Click(object sender, RoutedEventArgs e)
     {
         var displayboard = DataContext as Displayboard;
-        displayboard.ExchangeModule.MoveUp(displayboard);
+        displayboard.Displayboards.MoveUp(displayboard);
     }
 
     private void MoveDownMenuItem_Click(object sender, RoutedEventArgs e)
     {
         var displayboard = DataContext as Displayboard;
-        displayboard.ExchangeModule.MoveDown(displayboard);
+        displayboard.Displayboards.MoveDown(displayboard);
     }
 
     private void ClearMenuItem_Click(object sender, RoutedEventArgs e)
@@ -102,32 +102,32 @@ public partial class DisplayboardTemplateUserControl : UserControl
 
     private void ClockRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.Clock);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.Clock);
     }
 
     private void CountdownRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.Countdown);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.Countdown);
     }
 
     private void RunTimeRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.Runtime);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.Runtime);
     }
 
     private void PassingsRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.Passings);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.Passings);
     }
 
     private void ClearRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.Clear);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.Clear);
     }
 
     private void TextRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.Text);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.Text);
     }
 
     private void ReferenceTimeNowButton_Click(object sender, RoutedEventArgs e)
@@ -135,18 +135,18 @@ public partial class DisplayboardTemplateUserControl : UserControl
         DateTime referenceTime = evdaro.Competition.Clock.DateTimeNow;
         // Without full precision the time is cut to whole seconds by building a new DateTime. For
         // example, 14:03:27.845 becomes 14:03:27. The new value has DateTimeKind Unspecified.
-        if ((Application.Current as App).ExchangeModule.Config.Value.Displayboards.ReferenceTimesFullPrecision == false) referenceTime = new DateTime(referenceTime.Year, referenceTime.Month, referenceTime.Day, referenceTime.Hour, referenceTime.Minute, referenceTime.Second);
+        if ((Application.Current as App).AppHelper.Config.Value.Displayboards.ReferenceTimesFullPrecision == false) referenceTime = new DateTime(referenceTime.Year, referenceTime.Month, referenceTime.Day, referenceTime.Hour, referenceTime.Minute, referenceTime.Second);
         (sender as FrameworkElement).DataContext.To<Displayboard>().BaseSettings.ReferenceTime = referenceTime;
     }
 
     private void TimeTrialRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.Timetrial);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.Timetrial);
     }
 
     private void LapCounterRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.LapCounter);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.LapCounter);
     }
 
     private void ClearNextForDisplayMenuItem_Click(object sender, RoutedEventArgs e)
@@ -196,12 +196,12 @@ public partial class DisplayboardTemplateUserControl : UserControl
         Displayboard displayboard = (sender as FrameworkElement).DataContext as Displayboard;
         // This notification uses one property name only; listeners watching other time trial
         // properties are not told about the change.
-        new TimeTrialModeSettingsUserControl() { DataContext = displayboard }.ShowAsPopup(sender as FrameworkElement, () => displayboard.BaseSettings.OnPropertyChanged(nameof(TimeTrialDisplayboardSettings.RiderTimeDecimalsBeforeTime)));
+        new TimeTrialModeSettingsUserControl() { DataContext = displayboard }.ShowAsPopup(sender as FrameworkElement, () => displayboard.BaseSettings.OnPropertyChanged(nameof(DisplayboardSettings.TimeTrialSummaryString)));
     }
 
     private void ScrollingPassingsRadioButton_Click(object sender, RoutedEventArgs e)
     {
-        (sender as FrameworkElement).DataContext.To<Displayboard>().ChangeMode(DisplayboardModes.ScrollingPassings);
+        (sender as FrameworkElement).DataContext.To<Displayboard>().SetMode(DisplayboardModes.ScrollingPassings);
     }
 
     private void ScrollingPassingsModeSettingsButton_Click(object sender, RoutedEventArgs e)
@@ -219,7 +219,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
     private void OpenSelectScreenDialogButton_Click(object sender, RoutedEventArgs e)
     {
         ScreensDisplayboard displayboard = (sender as FrameworkElement).DataContext as ScreensDisplayboard;
-        displayboard.OpenScreensSelectDialog();
+        displayboard.ShowEditTemplateDialog(displayboard.BaseSettings.Mode);
     }
 
     private void ClearScrollingPassingsMenuItem_Click(object sender, RoutedEventArgs e)
@@ -234,7 +234,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
     private void LapCounterModeSettingsButton_Click(object sender, RoutedEventArgs e)
     {
         Displayboard displayboard = (sender as FrameworkElement).DataContext as Displayboard;
-        new LapCounterModeSettingsUserControl() { DataContext = displayboard }.ShowAsPopup(sender as FrameworkElement, () => displayboard.BaseSettings.OnPropertyChanged(nameof(LapCounterDisplayboardSettings.BackgroundColorHex)));
+        new LapCounterModeSettingsUserControl() { DataContext = displayboard }.ShowAsPopup(sender as FrameworkElement, () => displayboard.BaseSettings.OnPropertyChanged(nameof(DisplayboardSettings.LapCounterSummaryString)));
     }
 
     private void GapLeaderTimeNowButton_Click(object sender, RoutedEventArgs e)
@@ -244,7 +244,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
         DateTime gapLeaderTime = evdaro.Competition.Clock.DateTimeNow;
         // Truncated to whole seconds under the same precision setting as the reference time. For
         // example, 09:15:42.310 becomes 09:15:42.
-        if ((Application.Current as App).ExchangeModule.Config.Value.Displayboards.ReferenceTimesFullPrecision == false) gapLeaderTime = new DateTime(gapLeaderTime.Year, gapLeaderTime.Month, gapLeaderTime.Day, gapLeaderTime.Hour, gapLeaderTime.Minute, gapLeaderTime.Second);
+        if ((Application.Current as App).AppHelper.Config.Value.Displayboards.ReferenceTimesFullPrecision == false) gapLeaderTime = new DateTime(gapLeaderTime.Year, gapLeaderTime.Month, gapLeaderTime.Day, gapLeaderTime.Hour, gapLeaderTime.Minute, gapLeaderTime.Second);
         displayboard.BaseSettings.GapLeaderTimeOfDay = gapLeaderTime;
     }
 
@@ -265,20 +265,20 @@ public partial class DisplayboardTemplateUserControl : UserControl
     private void ClearFromAllNextForDisplayListsMenuItem_Click(object sender, RoutedEventArgs e)
     {
         PelvaNorPassing passing = (sender as FrameworkElement).DataContext as PelvaNorPassing;
-        app.ExchangeModule.Displayboards.Boards.ForEach(b => b.NextForPassings.Remove(passing));
+        app.ApiServer.Displayboards.Boards.ForEach(b => b.NextForPassings.Remove(passing));
     }
 
     private void ClearFromAllPassingListsMenuItem_Click(object sender, RoutedEventArgs e)
     {
         PelvaNorPassing passing = (sender as FrameworkElement).DataContext as PelvaNorPassing;
-        app.ExchangeModule.Displayboards.Boards.ForEach(b => b.Passings.Remove(passing));
+        app.ApiServer.Displayboards.Boards.ForEach(b => b.Passings.Remove(passing));
     }
 
     private void ClearFromAllScrollingPassingsListsMenuItem_Click(object sender, RoutedEventArgs e)
     {
         // Scrolling passings are dynamic objects, so Remove matches by reference.
         ExpandoObject passing = (sender as FrameworkElement).DataContext as ExpandoObject;
-        app.ExchangeModule.Displayboards.Boards.ForEach(b => b.ScrollingPassings.Remove(passing));
+        app.ApiServer.Displayboards.Boards.ForEach(b => b.ScrollingPassings.Remove(passing));
     }
 
     private void ScrollingPassingsListBox_KeyDown(object sender, KeyEventArgs e)
@@ -291,7 +291,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
 
             // Delete removes the entry from every board's scrolling list, not only the list that
             // has focus.
-            app.ExchangeModule.Displayboards.Boards.ForEach(b => b.ScrollingPassings.Remove(passing));
+            app.ApiServer.Displayboards.Boards.ForEach(b => b.ScrollingPassings.Remove(passing));
         }
     }
 
@@ -304,7 +304,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
             if (passing is null) return;
 
             // Delete removes the passing from the passing list of every board.
-            app.ExchangeModule.Displayboards.Boards.ForEach(b => b.Passings.Remove(passing));
+            app.ApiServer.Displayboards.Boards.ForEach(b => b.Passings.Remove(passing));
         }
     }
 

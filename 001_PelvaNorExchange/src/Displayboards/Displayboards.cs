@@ -1,3 +1,4 @@
+using evdaro.Wpf;
 using PelvaNorExchange.Communication;
 using PelvaNorExchange.Displayboards.AlgeTiming;
 using PelvaNorExchange.Displayboards.Custom;
@@ -19,11 +20,11 @@ namespace PelvaNorExchange.Displayboards
 
         public DisplayboardsSettings Settings { get; set; }
 
-        public PelvaNor Converter { get; set; }
+        public Communication.PelvaNor Converter { get; set; }
 
         public ObservableCollection<Displayboard> Boards { get; set; } = [];
 
-        public Displayboards(PelvaNor converter)
+        public Displayboards(Communication.PelvaNor converter)
         {
             Converter = converter;
         }
@@ -40,7 +41,7 @@ namespace PelvaNorExchange.Displayboards
             foreach (Displayboard b in Boards.ToList())
                 RemoveBoard(b);
 
-            Settings = Application.Settings.Config.Value.Displayboards;
+            Settings = Application.AppHelper.Config.Value.Displayboards;
 
             foreach (DisplayboardSettings bs in Settings.Displayboards)
             {
@@ -70,7 +71,7 @@ namespace PelvaNorExchange.Displayboards
         /// </summary>
         internal void AddPassing(PelvaNorPassing passing)
         {
-            Boards.ToList().ForEach(b => b.HandlePassing(passing));
+            Boards.ToList().ForEach(b => b.StartNow(passing));
         }
 
         /// <summary>
@@ -90,7 +91,7 @@ namespace PelvaNorExchange.Displayboards
         /// </summary>
         internal void RemoveBoard(Displayboard db)
         {
-            db.Stop();
+            db.Dispose();
 
             Boards.Remove(db);
             Settings.Displayboards.Remove(db.BaseSettings);

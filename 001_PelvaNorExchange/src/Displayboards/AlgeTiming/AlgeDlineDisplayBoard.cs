@@ -207,14 +207,14 @@ namespace PelvaNorExchange.Displayboards.AlgeTiming
             this.SendMessage(message, holders);
         }
 
-        internal override void DisconnectPorts()
+        internal override void Dispose()
         {
             this.DlinePort.Disconnect(false);
         }
 
-        internal override PelvaNorTemplateParser Parser { get => this._parser; set => this._parser = value; }
+        internal override PelvaNorTemplateParser templateParser { get => this._parser; set => this._parser = value; }
 
-        internal override void ShowTemplateEditWindow(DisplayboardModes mode)
+        internal void ShowTemplateEditWindow(DisplayboardModes mode)
         {
             var template = this.GetTemplate(mode);
             var templateWindow = new AlgeDisplayboardEditTemplateWindow(this, template);
@@ -304,34 +304,34 @@ namespace PelvaNorExchange.Displayboards.AlgeTiming
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>()
             {
-                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Clock | gaz.FormatDateTime \"Seconds\" false }}")
+                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Clock | AlgeGazDline.FormatDateTime \"Full\" false }}")
             }
         };
         public AlgeDlineDisplayboardTemplate RuntimeTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>() {
-                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Runtime | gaz.FormatPelvaNor \"HH:Mm:ss\" }}")
+                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Runtime | AlgeGazDline.FormatPelvaNor \"HH:Mm:ss\" }}")
             }
         };
         public AlgeDlineDisplayboardTemplate CountdownTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>()
             {
-                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Countdown | gaz.FormatPelvaNor \"HH:Mm:ss\"  }}")
+                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Countdown | AlgeGazDline.FormatPelvaNor \"HH:Mm:ss\"  }}")
             }
         };
         public AlgeDlineDisplayboardTemplate PassingTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>()
             {
-                new AlgeDlineDisplayboardAddress(0, "{{ \"[RankDisplayboard]\" | trim_pad 2 \"Center\"}}", "{{ \"[Bib]\" | trim_pad 3 \"Center\"}}", "{{ \"[RuntimeDisplayboard]\" | gaz.FormatPelvaNor \"HH:Mm:ss.kk\"   }}"),
+                new AlgeDlineDisplayboardAddress(0, "{{ \"{RankDisplayboard}\" | trim_pad 2 \"Center\"}}", "{{ \"{Bib}\" | trim_pad 3 \"Center\"}}", "{{ \"{RuntimeDisplayboard}\" | AlgeGazDline.FormatPelvaNor \"HH:Mm:ss.kk\"   }}"),
             }
         };
         public AlgeDlineDisplayboardTemplate AnnouncementTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>()
             {
-                new AlgeDlineDisplayboardAddress(0, "", "{{ \"[Bib]\" | trim_pad 3 \"Center\"}}", "{{ RunningTime | gaz.FormatPelvaNor \"HH:Mm:ss.k\"  }}"),
+                new AlgeDlineDisplayboardAddress(0, "", "{{ \"{Bib}\" | trim_pad 3 \"Center\"}}", "{{ RunningTime | AlgeGazDline.FormatPelvaNor \"HH:Mm:ss.k\"  }}"),
             }
         };
         public AlgeDlineDisplayboardTemplate LapCounterTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
@@ -392,7 +392,7 @@ namespace PelvaNorExchange.Displayboards.AlgeTiming
             // 3 gives 'C').
             char? address = this.Address == null || this.Address == 0 ? null : (char)('A' + (this.Address.Value - 1));
 
-            var rankText = display.Parser.ParseTemplateAndProcessMatch(this.RankTemplate.ScriptText);
+            var rankText = display.templateParser.ParseTemplateAndProcessMatch(this.RankTemplate.ScriptText);
             // When the compiled script has errors, a fixed "E" filler of the field's width is
             // shown instead of rendering, so a broken template still fills the rank slot.
             if (this.RankTemplate.ScribanTemplate.HasErrors)
@@ -400,7 +400,7 @@ namespace PelvaNorExchange.Displayboards.AlgeTiming
             else
                 rankText = display.ScribanContext.GetTemplate(rankText)!.Render();
 
-            var bibText = display.Parser.ParseTemplateAndProcessMatch(this.BibTemplate.ScriptText);
+            var bibText = display.templateParser.ParseTemplateAndProcessMatch(this.BibTemplate.ScriptText);
             // Error filler for the bib slot, three characters wide to match the default bib
             // padding.
             if (this.BibTemplate.ScribanTemplate.HasErrors)
@@ -408,7 +408,7 @@ namespace PelvaNorExchange.Displayboards.AlgeTiming
             else
                 bibText = display.ScribanContext.GetTemplate(bibText)!.Render();
 
-            var timeText = display.Parser.ParseTemplateAndProcessMatch(this.TimeTemplate.ScriptText) ?? "";
+            var timeText = display.templateParser.ParseTemplateAndProcessMatch(this.TimeTemplate.ScriptText) ?? "";
             // Error filler for the time slot, twelve characters wide.
             if (this.TimeTemplate.ScribanTemplate.HasErrors)
                 timeText = "E  E  E  E  ";

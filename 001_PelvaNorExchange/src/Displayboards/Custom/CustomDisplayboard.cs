@@ -134,7 +134,7 @@ namespace PelvaNorExchange.Displayboards.Custom
 
         #endregion Sending
 
-        internal override PelvaNorTemplateParser _scribanTemplateParser
+        internal override PelvaNorTemplateParser templateParser
         { get => _templateParser; set => _templateParser = value; }
 
         internal override void Dispose()
@@ -164,7 +164,7 @@ namespace PelvaNorExchange.Displayboards.Custom
             base.AddTemplateFields(templateFieldNames);
         }
 
-        internal override void OpenTemplateEditor(DisplayboardModes mode)
+        internal void OpenTemplateEditor(DisplayboardModes mode)
         {
             var tmp = GetTemplate(mode);
             CustomDisplayboardEditTemplateWindow fdsDisplayboardEditTemplateWindow = new CustomDisplayboardEditTemplateWindow(this, tmp);
@@ -230,8 +230,8 @@ namespace PelvaNorExchange.Displayboards.Custom
         public CustomDisplayboardTemplate ClockTemplate { get; set; } = new("{{\r\nnow = date.Now\r\nif now.Second  %2 == 0\r\n    nowString = now | Format \"HH:mm\"\r\nelse\r\n    nowString = now | Format \"HH mm\"\r\nend\r\nnowString | TrimPad 8 \"Center\"\r\n}}");
         public CustomDisplayboardTemplate RuntimeTemplate { get; set; } = new("{{ Runtime | FormatPelvaNor \"HH:Mm:ss\" | TrimPad 8 \"Right\" }}");
         public CustomDisplayboardTemplate CountdownTemplate { get; set; } = new("{{ Countdown | FormatPelvaNor \"HH:Mm:ss\" | TrimPad 8 \"Right\" }}");
-        public CustomDisplayboardTemplate PassingTemplate { get; set; } = new("{{ \"[Bib]\" | TrimPad 8 \"Center\" }}{{ \"[Nation]\" | TrimPad 8 \"Center\" }}");
-        public CustomDisplayboardTemplate AnnouncementTemplate { get; set; } = new("{{ \"[Bib]\" | TrimPad 8 \"Center\" }}{{ \"[Nation]\" | TrimPad 8 \"Center\" }}");
+        public CustomDisplayboardTemplate PassingTemplate { get; set; } = new("{{ \"{Bib}\" | TrimPad 8 \"Center\" }}{{ \"{Nation}\" | TrimPad 8 \"Center\" }}");
+        public CustomDisplayboardTemplate AnnouncementTemplate { get; set; } = new("{{ \"{Bib}\" | TrimPad 8 \"Center\" }}{{ \"{Nation}\" | TrimPad 8 \"Center\" }}");
         public CustomDisplayboardTemplate LapCounterTemplate { get; set; } = new("{{ Laps | TrimPad 4 \"Center\" }}{{ TotalLaps | TrimPad 4 \"Center\" }}");
         /// <summary>
         /// This board uses the same port settings type as the FDS board, while the port itself is a
@@ -322,8 +322,8 @@ namespace PelvaNorExchange.Displayboards.Custom
         /// </summary>
         public string GetLine(CustomDisplayboard display)
         {
-            var templateWithParsedDataValues = display._scribanTemplateParser.ParseTemplateAndProcessMatch(Template.ScriptText);
-            var output = Template.CompiledTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
+            var templateWithParsedDataValues = display.templateParser.ParseTemplateAndProcessMatch(Template.ScriptText);
+            var output = Template.ScribanTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
             return output;
         }
 

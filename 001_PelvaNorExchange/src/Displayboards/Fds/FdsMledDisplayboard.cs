@@ -142,7 +142,7 @@ namespace PelvaNorExchange.Displayboards.Fds
             }
         }
 
-        internal override PelvaNorTemplateParser _scribanTemplateParser
+        internal override PelvaNorTemplateParser templateParser
         { get => _templateParser; set => _templateParser = value; }
 
         internal override void Dispose()
@@ -186,7 +186,7 @@ namespace PelvaNorExchange.Displayboards.Fds
             base.AddTemplateFields(templateFieldNames);
         }
 
-        internal override void OpenTemplateEditor(DisplayboardModes mode)
+        internal void OpenTemplateEditor(DisplayboardModes mode)
         {
             var tmp = GetTemplate(mode);
             FdsDisplayboardEditTemplateWindow fdsDisplayboardEditTemplateWindow = new FdsDisplayboardEditTemplateWindow(this, tmp);
@@ -300,8 +300,8 @@ namespace PelvaNorExchange.Displayboards.Fds
         {
             Lines = new()
                 {
-                    new FdsMledDisplayboardLine(2,"{{ \"[Bib]\" | TrimPad 8 \"Center\" }}{{ \"[Nation]\" | TrimPad 8 \"Center\" }}"),
-                    new FdsMledDisplayboardLine(3,"{{ \"[RuntimeDisplayboard]\" | TrimPad 8 \"Center\" }}{{ \"[RankDisplayboard]\" | TrimPad 8 \"Center\"}}")
+                    new FdsMledDisplayboardLine(2,"{{ \"{Bib}\" | TrimPad 8 \"Center\" }}{{ \"{Nation}\" | TrimPad 8 \"Center\" }}"),
+                    new FdsMledDisplayboardLine(3,"{{ \"{RuntimeDisplayboard}\" | TrimPad 8 \"Center\" }}{{ \"{RankDisplayboard}\" | TrimPad 8 \"Center\"}}")
 
             }
         };
@@ -310,7 +310,7 @@ namespace PelvaNorExchange.Displayboards.Fds
         {
             Lines = new()
                 {
-                    new FdsMledDisplayboardLine(2,"{{ \"[Bib]\" | TrimPad 8 \"Center\" }}{{ \"[Nation]\" | TrimPad 8 \"Center\" }}"),
+                    new FdsMledDisplayboardLine(2,"{{ \"{Bib}\" | TrimPad 8 \"Center\" }}{{ \"{Nation}\" | TrimPad 8 \"Center\" }}"),
                     new FdsMledDisplayboardLine(3,"{{ RunningTime | FormatRuntime \"Tenths\" | TrimPad 7 \"Right\" }}         ")
 
             }
@@ -376,8 +376,8 @@ namespace PelvaNorExchange.Displayboards.Fds
         /// </summary>
         public FdsMledLine GetHolder(FdsMledDisplayboard display)
         {
-            var templateWithParsedDataValues = display._scribanTemplateParser.ParseTemplateAndProcessMatch(Template.ScriptText);
-            var output = Template.CompiledTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
+            var templateWithParsedDataValues = display.templateParser.ParseTemplateAndProcessMatch(Template.ScriptText);
+            var output = Template.ScribanTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
             var holder = new FdsMledLine(display.Settings.Port, LineNumber, output);
             return holder;
         }
@@ -461,11 +461,11 @@ namespace PelvaNorExchange.Displayboards.Fds
                 {
                     if (pelvaNorPlaceholderMatch.PlaceholderValue is Clock clock)
                     {
-                        pelvaNorPlaceholderMatch.PlaceholderValue = evdaro.Scripting.Scriban.Functions.BaseFunctions.FormatPelvaNor(clock, format);
+                        pelvaNorPlaceholderMatch.PlaceholderValue = evdaro.Scripting.Scriban.Functions.BaseFunctions.FormatPelvaNor(clock.Value, format);
                     }
                     else if (pelvaNorPlaceholderMatch.PlaceholderValue is ITimeSpan runtime)
                     {
-                        pelvaNorPlaceholderMatch.PlaceholderValue = evdaro.Scripting.Scriban.Functions.BaseFunctions.FormatPelvaNor(runtime, format);
+                        pelvaNorPlaceholderMatch.PlaceholderValue = evdaro.Scripting.Scriban.Functions.BaseFunctions.FormatPelvaNor(runtime.Value, format);
                     }
                 }
             }

@@ -1,6 +1,5 @@
 using Polly;
 using evdaro.Communication;
-using evdaro.Common;
 using evdaro.Extensions;
 using evdaro.Screens;
 using evdaro.Scripting;
@@ -24,7 +23,6 @@ using PelvaNorExchange.Dialogs;
 using PelvaNorExchange.Communication;
 using PelvaNorExchange.Models;
 using PelvaNorExchange.Templates;
-using PelvaNorExchange.Units;
 
 namespace PelvaNorExchange.Displayboards.Screens
 {
@@ -195,7 +193,7 @@ namespace PelvaNorExchange.Displayboards.Screens
                         {
                             // Row animations split their rendered value on ";", while SendTemplate
                             // splits on "|".
-                            var animationType = TemplateParser.ParseTemplateAndProcessMatch(property.Value.ScriptText, null);
+                            var animationType = templateParser.ParseTemplateAndProcessMatch(property.Value.ScriptText, null);
                             var value = property.Value.ScribanTemplate.HasErrors ? "" : ScribanContext.GetTemplate(animationType).Render();
                             batchPackets.Add(new CallMethodPacket()
                             {
@@ -207,7 +205,7 @@ namespace PelvaNorExchange.Displayboards.Screens
                         }
                         else
                         {
-                            var scriptText = TemplateParser.ParseTemplateAndProcessMatch(property.Value.ScriptText, null);
+                            var scriptText = templateParser.ParseTemplateAndProcessMatch(property.Value.ScriptText, null);
                             var value = property.Value.ScribanTemplate.HasErrors ? "" : ScribanContext.GetTemplate(scriptText).Render();
                             batchPackets.Add(new SetPropertyPacket()
                             {
@@ -243,9 +241,9 @@ namespace PelvaNorExchange.Displayboards.Screens
 
 
         #region "Template Parser"
-        internal override PelvaNorTemplateParser TemplateParser { get => _screensExporterTemplateParser; set => _screensExporterTemplateParser = value; }
+        internal override PelvaNorTemplateParser templateParser { get => _screensExporterTemplateParser; set => _screensExporterTemplateParser = value; }
 
-        internal override void CloseBaseCommunication()
+        internal override void Dispose()
         {
             ScreensPort.Disconnect(false);
         }
@@ -287,7 +285,7 @@ namespace PelvaNorExchange.Displayboards.Screens
                     // before the suffix. Its rendered value, split on "|", becomes the arguments.
                     if (property.PropertyName.EndsWith(":Animate"))
                     {
-                        var animationType = TemplateParser.ParseTemplateAndProcessMatch(property.Value.ScriptText, null);
+                        var animationType = templateParser.ParseTemplateAndProcessMatch(property.Value.ScriptText, null);
                         if (property.Value.ScribanTemplate.HasErrors)
                             property.Value.CompileScript(null);
                         var value = property.Value.ScribanTemplate.HasErrors ? "" : ScribanContext.GetTemplate(animationType).Render();
@@ -302,7 +300,7 @@ namespace PelvaNorExchange.Displayboards.Screens
                     }
                     else
                     {
-                        var scriptText = TemplateParser.ParseTemplateAndProcessMatch(property.Value.ScriptText, null);
+                        var scriptText = templateParser.ParseTemplateAndProcessMatch(property.Value.ScriptText, null);
                         if (property.Value.ScribanTemplate.HasErrors)
                             property.Value.CompileScript(null);
                         var value = property.Value.ScribanTemplate.HasErrors ? "" : ScribanContext.GetTemplate(scriptText).Render();
@@ -396,7 +394,7 @@ namespace PelvaNorExchange.Displayboards.Screens
             base.AddTemplateFields(fields);
         }
 
-        internal override void ShowEditTemplateDialog(DisplayboardModes mode)
+        internal void ShowEditTemplateDialog(DisplayboardModes mode)
         {
             var template = SelectTemplate(mode);
             new ScreensDisplayboardEditTemplateWindow(this, template).Show();

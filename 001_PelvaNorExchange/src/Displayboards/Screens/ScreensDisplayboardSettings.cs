@@ -59,7 +59,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 			LayoutName = "RuntimeLayout",
 			Properties = new ObservableCollection<ScreensDisplayboardProperty>()
 			{
-				new ScreensDisplayboardProperty("RuntimeTextElement", "StartWithTime()", "{{ Runtime | FormatPelvaNor \"hh:mm:ss\" }}"),
+				new ScreensDisplayboardProperty("RuntimeTextElement", "StartWithTime:Animate", "{{ Runtime | FormatPelvaNor \"hh:mm:ss\" }}"),
 				new ScreensDisplayboardProperty("CaptionTextElement", "Text", "Runtime")
 			}
 		};
@@ -75,7 +75,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 		};
 
 		/// <summary>
-		/// Square-bracket fields use the pelvanor placeholder syntax, not Scriban, so both
+		/// Single-brace fields use the pelvanor placeholder syntax, not Scriban, so both
 		/// syntaxes must keep working in Value.
 		/// </summary>
 		public ScreensDisplayboardTemplate PassingTemplate { get; set; } = new ScreensDisplayboardTemplate()
@@ -83,11 +83,11 @@ namespace PelvaNorExchange.Displayboards.Screens
 			LayoutName = "PassingLayout",
 			Properties = new ObservableCollection<ScreensDisplayboardProperty>()
 			{
-				new ScreensDisplayboardProperty("RuntimeTextElement","Text","[RuntimeDisplayboard]"),
-				new ScreensDisplayboardProperty("NameTextElement", "Text", "[LastName]"),
-				new ScreensDisplayboardProperty("BibTextElement", "Text", "[Bib]"),
-				new ScreensDisplayboardProperty("NationTextElement", "Text", "[Nation.Alpha2]"),
-				new ScreensDisplayboardProperty("RankTextElement", "Text", "[RR12Rank]"),
+				new ScreensDisplayboardProperty("RuntimeTextElement","Text","{RuntimeDisplayboard}"),
+				new ScreensDisplayboardProperty("NameTextElement", "Text", "{LastName}"),
+				new ScreensDisplayboardProperty("BibTextElement", "Text", "{Bib}"),
+				new ScreensDisplayboardProperty("NationTextElement", "Text", "{Nation.Alpha2}"),
+				new ScreensDisplayboardProperty("RankTextElement", "Text", "{RR12Rank}"),
 			}
 		};
 
@@ -97,9 +97,9 @@ namespace PelvaNorExchange.Displayboards.Screens
 			Properties = new ObservableCollection<ScreensDisplayboardProperty>()
 			{
 				new ScreensDisplayboardProperty("RuntimeTextElement","Text","{{ RunningTime | FormatPelvaNor \"HH:Mm:ss.k\" }}"),
-				new ScreensDisplayboardProperty("NameTextElement", "Text", "[LastName]"),
-				new ScreensDisplayboardProperty("BibTextElement", "Text", "[Bib]"),
-				new ScreensDisplayboardProperty("NationTextElement", "Text", "[Nation.Alpha2]"),
+				new ScreensDisplayboardProperty("NameTextElement", "Text", "{LastName}"),
+				new ScreensDisplayboardProperty("BibTextElement", "Text", "{Bib}"),
+				new ScreensDisplayboardProperty("NationTextElement", "Text", "{Nation.Alpha2}"),
 			}
 		};
 
@@ -108,23 +108,23 @@ namespace PelvaNorExchange.Displayboards.Screens
 			LayoutName = "ScrollingPassingsLayout",
 			Properties = new ObservableCollection<ScreensDisplayboardProperty>()
 			{
-				new ScreensDisplayboardProperty("RuntimeTextElement", "StartedAt()", "{{ Runtime | FormatPelvaNor \"hh:mm:ss\" }}")
+				new ScreensDisplayboardProperty("RuntimeTextElement", "StartedAt:Animate", "{{ Runtime | FormatPelvaNor \"hh:mm:ss\" }}")
 			}
 		};
 
 		/// <summary>
-		/// Panel and element names keep a {0} format slot, unlike the layout templates, which name
+		/// Panel and element names keep a {Index} format slot, unlike the layout templates, which name
 		/// single elements.
 		/// </summary>
 		public ScreensDisplayboardPassingTemplate ScrollingPassingsPassingTemplate { get; set; } = new ScreensDisplayboardPassingTemplate()
 		{
-			PanelName = "Passing{0}Panel",
+			PanelName = "Passing{Index}Panel",
 			Properties = new ObservableCollection<ScreensDisplayboardProperty>()
 			{
-				new ScreensDisplayboardProperty("Rank{0}TextElement", "Text", "{{ ScrollingPassingsCurrentItem.RankDisplayboard }}"),
-				new ScreensDisplayboardProperty("Name{0}TextElement", "Text", "{{  ScrollingPassingsCurrentItem.Name }}"),
-				new ScreensDisplayboardProperty("Nation{0}TextElement", "Text", "{{ ScrollingPassingsCurrentItem.Nation }}"),
-				new ScreensDisplayboardProperty("Runtime{0}TextElement", "Text", "{{  ScrollingPassingsCurrentItem.RuntimeDisplayboard }}")
+				new ScreensDisplayboardProperty("Rank{Index}TextElement", "Text", "{{ Passing.RankDisplayboard }}"),
+				new ScreensDisplayboardProperty("Name{Index}TextElement", "Text", "{{  Passing.Name }}"),
+				new ScreensDisplayboardProperty("Nation{Index}TextElement", "Text", "{{ Passing.Nation }}"),
+				new ScreensDisplayboardProperty("Runtime{Index}TextElement", "Text", "{{  Passing.RuntimeDisplayboard }}")
 			}
 		};
 

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using ui = evdaro.PelvaNor.Ui;
 using PelvaNorExchange.Templates;
 
 namespace PelvaNorExchange.Displayboards.Screens
@@ -30,7 +29,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 			this.Settings = displayboard.Settings;
 			// Reads the lists from the running App's device config, so this window only works
 			// inside that application.
-			this.GlobalPelvaNorLists = (System.Windows.Application.Current as App).Device.Config.Value.Converter.GlobalPelvaNorLists;
+			this.GlobalPelvaNorLists = (System.Windows.Application.Current as App).AppHelper.Config.Value.Converter.GlobalPelvaNorLists;
 			Owner = System.Windows.Application.Current.MainWindow;
 			InitializeComponent();
 		}

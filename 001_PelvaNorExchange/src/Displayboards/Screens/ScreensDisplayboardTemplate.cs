@@ -5,8 +5,6 @@ using evdaro.Competition;
 using evdaro.Extensions;
 using evdaro.Screens;
 using PelvaNorExchange.Templates;
-using PelvaNorExchange.Device;
-using evdaro.PelvaNor.Ui;
 using evdaro.Wpf.Extensions;
 
 namespace PelvaNorExchange.Displayboards.Screens
