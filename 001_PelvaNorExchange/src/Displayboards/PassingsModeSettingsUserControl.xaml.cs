@@ -33,7 +33,7 @@ public partial class PassingsModeSettingsUserControl : UserControl
         // settings object even if the DataContext changes while the dialog is open.
         DisplayboardSettings displayboardSettings = displayboard.BaseSettings;
         
-        string timingPointName = await SelectTimingPointDialog.GetTimingPointAsync(displayboard.BaseSettings.PelvaNorTimingPointName);
+        string timingPointName = await SelectTimingPointDialog.ShowWeb(displayboard.BaseSettings.PelvaNorTimingPointName);
 
         // The dialog's result is always assigned, so the returned value, whatever it is, replaces
         // the previous timing point name.

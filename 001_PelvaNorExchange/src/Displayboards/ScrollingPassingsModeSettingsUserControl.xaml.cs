@@ -24,7 +24,7 @@ namespace PelvaNorExchange.Displayboards
                 popup.StaysOpen = true;
             var displayboard = (sender as FrameworkElement).DataContext as Displayboard;
             var baseSettings = displayboard.BaseSettings;
-            var name = await SelectTimingPointDialog.Show(displayboard.BaseSettings.PelvaNorTimingPointName);
+            var name = await SelectTimingPointDialog.ShowWeb(displayboard.BaseSettings.PelvaNorTimingPointName);
             // Whatever the dialog returns is stored as the new timing point.
             baseSettings.PelvaNorTimingPointName = name;
             if (popup != null)

@@ -25,7 +25,7 @@ namespace PelvaNorExchange.Displayboards
                 popup.StaysOpen = true;
             var displayboard = (sender as FrameworkElement).DataContext as Displayboard;
             var baseSettings = displayboard.BaseSettings;
-            var name = await SelectTimingPointDialog.Show(displayboard.BaseSettings.PelvaNorTimingPointName);
+            var name = await SelectTimingPointDialog.ShowWeb(displayboard.BaseSettings.PelvaNorTimingPointName);
             baseSettings.PelvaNorTimingPointName = name;
             if (popup != null)
                 popup.StaysOpen = false;
@@ -41,7 +41,7 @@ namespace PelvaNorExchange.Displayboards
                 popup.StaysOpen = true;
             var displayboard = (sender as FrameworkElement).DataContext as Displayboard;
             var baseSettings = displayboard.BaseSettings;
-            var name = await SelectTimingPointDialog.Show(displayboard.BaseSettings.PelvaNorAnnoucementTimingPointName);
+            var name = await SelectTimingPointDialog.ShowWeb(displayboard.BaseSettings.PelvaNorAnnoucementTimingPointName);
             baseSettings.PelvaNorAnnoucementTimingPointName = name;
             if (popup != null)
                 popup.StaysOpen = false;
@@ -76,10 +76,10 @@ namespace PelvaNorExchange.Displayboards
                 TimingPointName = displayboard.BaseSettings.PelvaNorAnnoucementTimingPointName,
                 Bib = bib
             };
-            var passingWithTemplates = await (App.Current as App).ExporterService.GetPassingWithTemplatesAsync(passing);
+            var passingWithTemplates = await (App.Current as App).ApiServer.GetPassingWithTemplatesAsync(passing);
             // When the service returns null, nothing is shown on the board.
             if (passingWithTemplates != null)
-                displayboard.ProcessPassing(passingWithTemplates);
+                displayboard.StartNow(passingWithTemplates);
             // The text is selected after each entry so the next start number overwrites it.
             tb.SelectAll();
 

@@ -11,7 +11,7 @@ namespace PelvaNorExchange.ImpulsesPush;
 public class ImpulsesPush : NotifyPropertyChanged
 {
     private readonly App _app;
-    public PelvaNor Converter { get; private set; }
+    public Communication.PelvaNor Converter { get; private set; }
     private ImpulsesPushSettings _settings;
 
     public ImpulsesPushSettings Settings
@@ -26,7 +26,7 @@ public class ImpulsesPush : NotifyPropertyChanged
 
     public ObservableCollection<ImpulsesPushTiming> Timings { get; set; } = new();
 
-    public ImpulsesPush(PelvaNor converter)
+    public ImpulsesPush(Communication.PelvaNor converter)
     {
         _app = Application.Current as App;
         this.Converter = converter;
@@ -47,7 +47,7 @@ public class ImpulsesPush : NotifyPropertyChanged
 
         // Settings is replaced before the rebuild, so each new timing reads the reloaded
         // configuration.
-        Settings = _app!.ConfigManager.Config.Value.ImpulsesPush;
+        Settings = _app!.AppHelper.Config.Value.ImpulsesPush;
 
         foreach (var settings in Settings.Timings)
         {

@@ -47,11 +47,10 @@ public class ImpulsesPushMapping : NotifyPropertyChanged
         {
             var vTasks = new List<Task>();
 
-            if (!(Application.Current as App)!.Debug.KeepTimesForDebug &&
-                !(Application.Current as App)!.Debug.DontChangeTimes)
+            if ((Application.Current as App)!.License.IsDemoMode)
             {
-                // Unless either debug flag is set, this adds a random offset of 1 to 10 seconds to
-                // the time before sending.
+                // In the licence's demo mode this adds a random offset of 1 to 10 seconds to the
+                // time before sending; licensed use sends the real time.
                 impulse.Time = impulse.Time.AddSeconds(RandomExtensions.Get(1, 10));
             }
 
@@ -59,7 +58,7 @@ public class ImpulsesPushMapping : NotifyPropertyChanged
             // time.
             if (_impulsesPushTiming._impulsesPush.Settings.SendImpulsesWithNoBibAsMarker && impulse.Bib <= 0)
             {
-                await _app!.RaceRestClient.AddMarkerAsync(Settings.PelvaNorTimingPointName, impulse.Time);
+                await _app!.ApiServer.AddMarkerAsync(Settings.PelvaNorTimingPointName, impulse.Time);
             }
             else
             {
@@ -74,14 +73,14 @@ public class ImpulsesPushMapping : NotifyPropertyChanged
                     foreach (var pelvaNorRawData in vRawData)
                     {
                         var vDeletion =
-                            _app!.RaceRestClient.DeleteTimeAsync(Settings.PelvaNorTimingPointName,
+                            _app!.ApiServer.DeleteTimeAsync(Settings.PelvaNorTimingPointName,
                                 pelvaNorRawData);
                         vTasks.Add(vDeletion);
                     }
                 }
 
 
-                await _app!.RaceRestClient.AddManualTimeAsync(Settings.PelvaNorTimingPointName, impulse.Bib,
+                await _app!.ApiServer.AddManualTimeAsync(Settings.PelvaNorTimingPointName, impulse.Bib,
                     impulse.Time);
             }
 
@@ -97,7 +96,7 @@ public class ImpulsesPushMapping : NotifyPropertyChanged
     }
 
     internal async Task GetRawDataFromServerAndMatch(bool wait) =>
-        PelvaNorRawData = await _app!.RaceRestClient.GetRawDataFromServerAsync(Settings.PelvaNorTimingPointName,
+        PelvaNorRawData = await _app!.ApiServer.GetRawDataFromServerAsync(Settings.PelvaNorTimingPointName,
             Settings.PelvaNorContestId, wait);
 
     /// <summary>

@@ -48,7 +48,7 @@ namespace PelvaNorExchange.Views
             // The loop body always runs exactly once, because it ends with an unconditional break.
             while(true)
             {
-                Displayboards = app.Config.Displayboards;
+                Displayboards = app.ApiServer.Displayboards;
                 // The demo panel is shown only when the licence lacks the displayboards feature.
                 DemoPanel.Visibility = !app.License.CheckFeature(LicensesFeatures.DisplayBoards) ? Visibility.Visible : Visibility.Collapsed;
 
@@ -78,7 +78,7 @@ namespace PelvaNorExchange.Views
         {
             FdsMledDisplayboardSettings settings = new FdsMledDisplayboardSettings() { Description = "New FDS MLED Displayboard" };
             FdsMledDisplayboard displayboard = new FdsMledDisplayboard(Displayboards, settings);
-            Displayboards.AddDisplayboard(displayboard);
+            Displayboards.AddBoard(displayboard);
         }
 
         private void DisplayboardsSettingsButton_Click(Object a, RoutedEventArgs c)
@@ -90,21 +90,21 @@ namespace PelvaNorExchange.Views
         {
             AlgeDlineDisplayboardSettings settings = new AlgeDlineDisplayboardSettings() { Description = "New Alge Dline Displayboard" };
             AlgeDlineDisplayboard displayboard = new AlgeDlineDisplayboard(Displayboards, settings);
-            Displayboards.AddDisplayboard(displayboard);
+            Displayboards.AddBoard(displayboard);
         }
 
         private void NewDisplayboardWinSEDMenuItem_Click(Object a, RoutedEventArgs c)
         {
             ScreensDisplayboardSettings settings = new ScreensDisplayboardSettings() { Description = "New WinSED Displayboard" };
             ScreensDisplayboard displayboard = new ScreensDisplayboard(Displayboards, settings);
-            Displayboards.AddDisplayboard(displayboard);
+            Displayboards.AddBoard(displayboard);
         }
 
         private void NewCustomDisplayboardMenuItem_Click(Object a, RoutedEventArgs c)
         {
             CustomDisplayboardSettings settings = new CustomDisplayboardSettings() { Description = "New Custom Displayboard" };
             CustomDisplayboard displayboard = new CustomDisplayboard(Displayboards, settings);
-            Displayboards.AddDisplayboard(displayboard);
+            Displayboards.AddBoard(displayboard);
         }
 
         /// <summary>
@@ -123,14 +123,14 @@ namespace PelvaNorExchange.Views
                 PelvaNorPassing result = new PelvaNorPassing();
                 result.TimingPointName = iDisplayboard.BaseSettings.PelvaNorAnnoucementTimingPointName;
 
-                result._bib = random.Get(1, 100);
+                result._bib = RandomExtensions.Get(1, 100);
                 result.Fields["firstname"] = "Alex";
                 result.Fields["lastname"] = "Sample";
                 result.Fields["city"] = "Sampletown";
                 // The start field is written as "HH:mm:ss.ff" so the finish handler below can
                 // parse it back into a start time.
                 result.AddField(iDisplayboard.BaseSettings.PelvaNorStartFieldName, DateTimeOffset.Now.ToString("HH:mm:ss.ff"));
-                Displayboards.AddResult(result);
+                Displayboards.AddPassing(result);
             }
         }
 
@@ -160,7 +160,7 @@ namespace PelvaNorExchange.Views
                 {
                     result = new PelvaNorPassing();
                     result.TimingPointName = iDisplayboard.BaseSettings.PelvaNorTimingPointName;
-                    result._bib = random.Get(1, 100);
+                    result._bib = RandomExtensions.Get(1, 100);
                     result.Fields["index"] = "H";
                     result.Fields["status"] = "S";
                     result.Fields["lanenumber"] = "1";
@@ -179,7 +179,7 @@ namespace PelvaNorExchange.Views
                 else result.Fields["time"] = "Not Started";
 
                 result.Fields["laptimeis1bit"] = RandomExtensions.Get(1, 500);
-                Displayboards.AddResult(result);
+                Displayboards.AddPassing(result);
 
             }
         }

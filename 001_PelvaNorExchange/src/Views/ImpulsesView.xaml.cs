@@ -1,4 +1,3 @@
-using evdaro.Common;
 using evdaro.Communication.Timing;
 using evdaro.Extensions;
 using evdaro.Scripting;
@@ -36,7 +35,7 @@ namespace PelvaNorExchange.Views
 
 
 
-            ImpulsesPush = app.Config.ImpulsesPush;
+            ImpulsesPush = app.ApiServer.ImpulsesPush;
 
             InitializeTimingsMenu();
 
@@ -98,7 +97,7 @@ namespace PelvaNorExchange.Views
                 TimingSettings = TimingSettings.CreateTimingSettings(timingType),
             };
 
-            app.LocalConfig.Config.Value.ImpulsesPush.Timings.Add(timingSettings);
+            app.AppHelper.Config.Value.ImpulsesPush.Timings.Add(timingSettings);
 
             var timing = new ImpulsesPushTiming(ImpulsesPush, timingSettings);
             ImpulsesPush.Timings.Add(timing);
