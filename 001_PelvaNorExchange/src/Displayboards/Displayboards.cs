@@ -1,3 +1,4 @@
+using evdaro.Extensions;
 using evdaro.Wpf;
 using PelvaNorExchange.Communication;
 using PelvaNorExchange.Displayboards.AlgeTiming;

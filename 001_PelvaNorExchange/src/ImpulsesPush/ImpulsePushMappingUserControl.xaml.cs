@@ -76,7 +76,7 @@ public partial class ImpulsePushMappingUserControl : UserControl
             // The TryParse result is ignored, so a bib that does not parse is sent as 0.
             int.TryParse(dialog.BibTextBox.Text, out bib);
             (sender as FrameworkElement)!.IsEnabled = false;
-            await app.Client.AddTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, bib, Time.ParseRuntime(dialog.TimebTextBox.Text));
+            await app.ApiServer.AddTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, bib, Time.ParseRuntime(dialog.TimebTextBox.Text));
             await ImpulsesPushMapping.GetRawDataFromServerAndMatch(true);
             (sender as FrameworkElement)!.IsEnabled = true;
         }
@@ -92,7 +92,7 @@ public partial class ImpulsePushMappingUserControl : UserControl
             if( MessageBox.Show(Strings.DeleteAllQuestion, Strings.Delete, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes )
             {
                 (sender as FrameworkElement)!.IsEnabled = false;
-                await app!.Client.DeleteAllTimesOnlineAsync(ImpulsesPushMapping.Settings.PelvaNorTimingPointName!, ImpulsesPushMapping.Settings.PelvaNorContestId);
+                await app!.ApiServer.DeleteAllTimesOnlineAsync(ImpulsesPushMapping.Settings.PelvaNorTimingPointName!, ImpulsesPushMapping.Settings.PelvaNorContestId);
                 await ImpulsesPushMapping.GetRawDataFromServerAndMatch(true);
                 (sender as FrameworkElement)!.IsEnabled = true;
             }
@@ -105,7 +105,7 @@ public partial class ImpulsePushMappingUserControl : UserControl
         if( MessageBox.Show(Strings.DeleteManualTimeQuestion.Format(rawData!.Bib, rawData.Time), Strings.Delete, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes )
         {
             (sender as FrameworkElement)!.IsEnabled = false;
-            await app!.Client.DeleteTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, rawData);
+            await app!.ApiServer.DeleteTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, rawData);
             await ImpulsesPushMapping.GetRawDataFromServerAndMatch(true);
             (sender as FrameworkElement)!.IsEnabled = true;
         }
@@ -168,7 +168,7 @@ public partial class ImpulsePushMappingUserControl : UserControl
         var settings = ImpulsesPushMapping!.Settings;
         // The dialog result is stored before the refresh starts, so the comparison uses the newly
         // chosen contest.
-        settings.PelvaNorContestId = await SelectContestDialog.Select(ImpulsesPushMapping!.Settings.PelvaNorContestId);
+        settings.PelvaNorContestId = await SelectContestDialog.ShowAsync(ImpulsesPushMapping!.Settings.PelvaNorContestId);
         _ = UpdateAndMatchPelvaNorRawData(RefreshButton);
     }
 
@@ -176,7 +176,7 @@ public partial class ImpulsePushMappingUserControl : UserControl
     {
         var settings = ImpulsesPushMapping!.Settings;
         // As with the contest, the choice is stored first and the refresh reads it.
-        settings.PelvaNorTimingPointName = await SelectTimingPointDialog.Select(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName);
+        settings.PelvaNorTimingPointName = await SelectTimingPointDialog.ShowWeb(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName);
         _ = UpdateAndMatchPelvaNorRawData(RefreshButton);
     }
 
@@ -204,7 +204,7 @@ public partial class ImpulsePushMappingUserControl : UserControl
     {
         var rawData = (sender as FrameworkElement)!.DataContext as PelvaNorRawData;
         (sender as FrameworkElement)!.IsEnabled = false;
-        await app!.Client.ToggleValidityTimeAsync(rawData!);
+        await app!.ApiServer.ToggleValidityTimeAsync(rawData!);
         await ImpulsesPushMapping!.GetRawDataFromServerAndMatch(true);
         (sender as FrameworkElement)!.IsEnabled = true;
     }
@@ -218,7 +218,7 @@ public partial class ImpulsePushMappingUserControl : UserControl
                 // The add and the refresh start together and neither is awaited, so the refresh
                 // can finish before the new time exists online; any exception from either is lost.
                 _ = Task.WhenAll(
-                    app!.Client.AddTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, bib, Clock.Now),
+                    app!.ApiServer.AddTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, bib, evdaro.Competition.Clock.Now),
                     ImpulsesPushMapping!.GetRawDataFromServerAndMatch(true)
                 );
                 // Selecting the text lets the next bib be typed straight over it, so repeated

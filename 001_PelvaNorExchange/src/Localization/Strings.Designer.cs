@@ -3163,4 +3163,26 @@ public class Strings
             return ResourceManager.GetString("Yes", resourceCulture);
         }
     }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Description.
+    /// </summary>
+    public static string Description
+    {
+        get
+        {
+            return ResourceManager.GetString("Description", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Change description.
+    /// </summary>
+    public static string ChangeDescription
+    {
+        get
+        {
+            return ResourceManager.GetString("ChangeDescription", resourceCulture);
+        }
+    }
 }

@@ -50,7 +50,7 @@ namespace PelvaNorExchange.Views
             {
                 Displayboards = app.ApiServer.Displayboards;
                 // The demo panel is shown only when the licence lacks the displayboards feature.
-                DemoPanel.Visibility = !app.License.CheckFeature(LicensesFeatures.DisplayBoards) ? Visibility.Visible : Visibility.Collapsed;
+                DemoPanel.Visibility = !app.License.IsFeatureEnabled(LicensesFeatures.DisplayBoards) ? Visibility.Visible : Visibility.Collapsed;
 
                 // The test passing buttons are shown only while a debugger is attached.
                 FakeAnnouncementButton.Visibility = Debugger.IsAttached ? Visibility.Visible : Visibility.Collapsed;

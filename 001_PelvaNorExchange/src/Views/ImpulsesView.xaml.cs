@@ -40,7 +40,7 @@ namespace PelvaNorExchange.Views
             InitializeTimingsMenu();
 
             // The demo panel is shown unless the licence contains the photofinish sync feature.
-            DemoPanel.Visibility = !app.License.CheckFeature(LicensesFeatures.PhotofinishSync) ? Visibility.Visible : Visibility.Collapsed;
+            DemoPanel.Visibility = !app.License.IsFeatureEnabled(LicensesFeatures.PhotofinishSync) ? Visibility.Visible : Visibility.Collapsed;
 
             DataContext = this;
 
