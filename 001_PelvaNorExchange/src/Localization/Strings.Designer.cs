@@ -3172,6 +3172,13 @@ public class Strings
         get
         {
             return ResourceManager.GetString("ExporterCommunicationIssue", resourceCulture);
+    ///   Looks up a localized string similar to Description.
+    /// </summary>
+    public static string Description
+    {
+        get
+        {
+            return ResourceManager.GetString("Description", resourceCulture);
         }
     }
 
@@ -3216,6 +3223,13 @@ public class Strings
         get
         {
             return ResourceManager.GetString("ExporterCommunicationIssueMessageBoxExplanation", resourceCulture);
+    ///   Looks up a localized string similar to Change description.
+    /// </summary>
+    public static string ChangeDescription
+    {
+        get
+        {
+            return ResourceManager.GetString("ChangeDescription", resourceCulture);
         }
     }
 }

@@ -1,4 +1,3 @@
-using evdaro.Common;
 using evdaro.Communication.Timing;
 using evdaro.Extensions;
 using evdaro.Scripting;
@@ -36,12 +35,12 @@ namespace PelvaNorExchange.Views
 
 
 
-            ImpulsesPush = app.Config.ImpulsesPush;
+            ImpulsesPush = app.ApiServer.ImpulsesPush;
 
             InitializeTimingsMenu();
 
             // The demo panel is shown unless the licence contains the photofinish sync feature.
-            DemoPanel.Visibility = !app.License.CheckFeature(LicensesFeatures.PhotofinishSync) ? Visibility.Visible : Visibility.Collapsed;
+            DemoPanel.Visibility = !app.License.IsFeatureEnabled(LicensesFeatures.PhotofinishSync) ? Visibility.Visible : Visibility.Collapsed;
 
             DataContext = this;
 
@@ -98,7 +97,7 @@ namespace PelvaNorExchange.Views
                 TimingSettings = TimingSettings.CreateTimingSettings(timingType),
             };
 
-            app.LocalConfig.Config.Value.ImpulsesPush.Timings.Add(timingSettings);
+            app.AppHelper.Config.Value.ImpulsesPush.Timings.Add(timingSettings);
 
             var timing = new ImpulsesPushTiming(ImpulsesPush, timingSettings);
             ImpulsesPush.Timings.Add(timing);
