@@ -3172,6 +3172,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("ExporterCommunicationIssue", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Description.
     /// </summary>
     public static string Description
@@ -3223,6 +3227,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("ExporterCommunicationIssueMessageBoxExplanation", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Change description.
     /// </summary>
     public static string ChangeDescription
