@@ -44,7 +44,7 @@ public abstract class BaseSendingItem : NotifyPropertyChanged
         Fields = item.Fields;
         // The check field may be given in template syntax, so the bare field name is extracted
         // before lookup.
-        var checkField = PelvaNorTemplateParser.ExtractFieldName(template.CheckField);
+        var checkField = PelvaNorTemplateParser.CleanTemplateString(template.CheckField);
         if (!checkField.IsNullOrEmpty())
         {
             CheckFieldValue = item.GetBoolean(checkField);
@@ -138,7 +138,7 @@ public abstract class BaseSendingItem : NotifyPropertyChanged
     {
         if (!Template.CheckField.IsNullOrEmpty())
         {
-            if (await (Application.Current as App)!.EventClient.SetFieldAsync(Bib, Template.CheckField!, "false"))
+            if (await (Application.Current as App)!.ApiServer.SetFieldAsync(Bib, Template.CheckField!, "false"))
                 CheckFieldValue = false;
         }
     }

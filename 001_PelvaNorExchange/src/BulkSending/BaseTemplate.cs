@@ -201,7 +201,7 @@ public abstract class BaseTemplate : NotifyPropertyChanged, IScriptingContainer
     /// </summary>
     internal virtual void AddTemplateFields(List<string> fields)
     {
-        CheckField = PelvaNorTemplateParser.ExtractFieldName(CheckField);
+        CheckField = PelvaNorTemplateParser.CleanTemplateString(CheckField);
         fields.Add(CheckField);
 
         if (DisplayExpression.IsNotNullOrEmpty()) fields.Add(DisplayExpression);
@@ -229,12 +229,12 @@ public abstract class BaseTemplate : NotifyPropertyChanged, IScriptingContainer
     public virtual void UpdateScriptingContext()
     {
         var app = Application.Current as App;
-        foreach (var globalVariable in app.ClientService.Config.Value.Converter.GlobalVariables)
+        foreach (var globalVariable in app.AppHelper.Config.Value.Converter.GlobalVariables)
             ScribanContext.Add(globalVariable.Key, globalVariable.Value);
-        foreach (var globalPelvaNorList in app.ClientService.Config.Value.Converter
+        foreach (var globalPelvaNorList in app.AppHelper.Config.Value.Converter
                      .GlobalPelvaNorLists)
             ScribanContext.Add(globalPelvaNorList.Name, globalPelvaNorList.Response);
-        foreach (var globalHttpRequest in app.ClientService.Config.Value.Converter
+        foreach (var globalHttpRequest in app.AppHelper.Config.Value.Converter
                      .GlobalHttpRequests)
             ScribanContext.Add(globalHttpRequest.Name, globalHttpRequest.Response);
     }
@@ -288,8 +288,8 @@ public abstract class BaseTemplate : NotifyPropertyChanged, IScriptingContainer
 
 
         // Field order is shuffled only when neither performance mode is on.
-        if (!(Application.Current as App)!.Settings.IsPerformance &&
-            !(Application.Current as App)!.Settings.IsExtremePerformance)
+        if (!(Application.Current as App)!.AppHelper.Settings.Value.IsPerformance &&
+            !(Application.Current as App)!.AppHelper.Settings.Value.IsExtremePerformance)
             passing.Fields.Shuffle();
 
         await SendPassingAsync(passing);

@@ -17,7 +17,7 @@ public partial class BaseTemplateUserControl : UserControl
     private async void OnFindTimingPointClick(object sender, RoutedEventArgs e)
     {
         var template = ((sender as FrameworkElement)!.DataContext as BaseTemplate)!;
-        template.TimingPointName = await PelvaNorExchange.Dialogs.SelectTimingPointDialog.ShowAsync(template.TimingPointName);
+        template.TimingPointName = await PelvaNorExchange.Dialogs.SelectTimingPointDialog.ShowWeb(template.TimingPointName);
         template.OnPropertyChanged(nameof(BaseTemplate.TimingPointName));
     }
 }

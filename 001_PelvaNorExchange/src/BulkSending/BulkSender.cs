@@ -61,11 +61,11 @@ public class BulkSender : NotifyPropertyChanged
 
     internal void Load()
     {
-        Settings = app.Core.Config.Value.BulkSender;
+        Settings = app.AppHelper.Config.Value.BulkSender;
         // The result is discarded; this query only loads the templates into the context's Local
         // view, which the next line turns into the collection.
-        app.Workspace.GetContext().BulkSendingTemplates.OrderBy(t=>t.Name).ToList();
-        Templates = app.Workspace.GetContext().BulkSendingTemplates.Local.ToObservableCollection();
+        app.DbLoader.GetContext().BulkSendingTemplates.OrderBy(t=>t.Name).ToList();
+        Templates = app.DbLoader.GetContext().BulkSendingTemplates.Local.ToObservableCollection();
                    
         Templates.ForEach(t =>
                           {

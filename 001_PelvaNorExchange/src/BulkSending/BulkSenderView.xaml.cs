@@ -23,7 +23,7 @@ namespace PelvaNorExchange.BulkSending
         /// first.
         /// </summary>
         private App _app;
-        public PelvaNor Converter { get; private set; }
+        public Communication.PelvaNor Converter { get; private set; }
 
         public string Title => Strings.Sender;
         public ImageSource Icon => null;
@@ -45,13 +45,13 @@ namespace PelvaNorExchange.BulkSending
             // The body runs exactly once; the loop condition is always false.
             do
             {
-                Converter = _app._Converter;
+                Converter = _app.ApiServer;
                 DataContext = this;
 
                 DebugPanel.Visibility = System.Diagnostics.Debugger.IsAttached ? Visibility.Visible : Visibility.Collapsed;
             } while (false);
 
-            DemoPanel.Visibility = !_app.License.Have(LicensesFeatures.PassingsSending) ? Visibility.Visible : Visibility.Collapsed;
+            DemoPanel.Visibility = !_app.License.IsFeatureEnabled(LicensesFeatures.PassingsSending) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public void OnClosed()
@@ -60,7 +60,7 @@ namespace PelvaNorExchange.BulkSending
 
         void ShowConfigDialog(object sender, RoutedEventArgs e)
         {
-            _app._Converter.BulkSender.Settings.ShowSettingsWindow();
+            _app.ApiServer.BulkSender.Settings.ShowSettingsWindow();
         }
 
         async void BulkSenderView_Initialized(object sender, EventArgs e)
@@ -74,18 +74,18 @@ namespace PelvaNorExchange.BulkSending
 
         void AddHttpPostTemplate(object sender, RoutedEventArgs e)
         {
-            var template = new HttpPostTemplate(_app._Converter.BulkSender) { Method = "POST" };
+            var template = new HttpPostTemplate(_app.ApiServer.BulkSender) { Method = "POST" };
 
-            _app._Converter.BulkSender.AddTemplate(template);
+            _app.ApiServer.BulkSender.Add(template);
 
             TemplatesDataGrid.SelectedItem = template;
         }
 
         void AddHttpPutTemplate(object sender, RoutedEventArgs e)
         {
-            var template = new HttpPostTemplate(_app._Converter.BulkSender) { Method = "PUT" };
+            var template = new HttpPostTemplate(_app.ApiServer.BulkSender) { Method = "PUT" };
 
-            _app._Converter.BulkSender.AddTemplate(template);
+            _app.ApiServer.BulkSender.Add(template);
 
             TemplatesDataGrid.SelectedItem = template;
         }
@@ -96,7 +96,7 @@ namespace PelvaNorExchange.BulkSending
             // while it is being enumerated.
             foreach (var o in TemplatesDataGrid.SelectedItems.Cast<BaseTemplate>().ToList())
             {
-                _app._Converter.BulkSender.Templates.Remove(o);
+                _app.ApiServer.BulkSender.Templates.Remove(o);
             }
         }
 
@@ -107,7 +107,7 @@ namespace PelvaNorExchange.BulkSending
 
             var clone = template.Clone();
 
-            Converter.BulkSender.AddTemplate(clone);
+            Converter.BulkSender.Add(clone);
 
             TemplatesDataGrid.SelectedItem = clone;
         }
@@ -135,7 +135,7 @@ namespace PelvaNorExchange.BulkSending
                 // without breaking the enumeration.
                 var fields = items.ToList().Select(i => (i.Bib, template.CheckField, (object)false)).ToList();
 
-                var client = await _app._Converter.GetEventClientAsync(false);
+                var client = await _app.ApiServer.GetEventClientAsync(false);
                 await client.SetFieldsAsync(fields);
 
                 foreach (var item in items.ToList())

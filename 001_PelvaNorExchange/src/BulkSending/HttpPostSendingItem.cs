@@ -118,7 +118,7 @@ namespace PelvaNorExchange.BulkSending
                             if (!Template.CheckField.IsNullOrEmpty())
                             {
                                 // CheckFieldValue is set only when the API confirms the write.
-                                if (await ((Application.Current as App)!.ApiClient.SetFieldAsync(Bib, Template.CheckField!, "true")))
+                                if (await ((Application.Current as App)!.ApiServer.SetFieldAsync(Bib, Template.CheckField!, "true")))
                                 {
                                     this.CheckFieldValue = true;
                                 }
@@ -134,7 +134,7 @@ namespace PelvaNorExchange.BulkSending
                         // thrown.
                         if (!Template.ResultField.IsNullOrEmpty())
                         {
-                            await ((Application.Current as App)!.ApiClient.SetFieldAsync(Bib, Template.ResultField!, Result));
+                            await ((Application.Current as App)!.ApiServer.SetFieldAsync(Bib, Template.ResultField!, Result));
                         }
                     }
                 }

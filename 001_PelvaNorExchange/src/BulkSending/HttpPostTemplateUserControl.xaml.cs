@@ -19,7 +19,7 @@ namespace PelvaNorExchange.BulkSending
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            (Application.Current as App)!._dbContext.SaveChanges();
+            (Application.Current as App)!.DbLoader.SaveChanges();
         }
     }
 }

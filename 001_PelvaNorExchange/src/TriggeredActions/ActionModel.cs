@@ -126,27 +126,27 @@ namespace PelvaNorExchange.TriggeredActions
 
             // A new participant without a full name yet is parked in Waiting and nothing is
             // printed.
-            if (IsNewParticipant && Fields.Get<string>("FullName")!.IsNullOrEmpty())
+            if (IsNewParticipant && Fields.Get<string>("FullName", null)!.IsNullOrEmpty())
             {
                 State = ActionStates.Waiting;
                 return;
             }
 
-            DisplayInfo = $"{Fields.Get<string>("FullName", "")} - {Fields.Get<int>("ContestId")}";
+            DisplayInfo = $"{Fields.Get<string>("FullName", "")} - {Fields.Get<int>("ContestId", 0)}";
 
             bool found = false;
             // Triggers are ORed: the first one that passes is enough. A missing or zero ContestId
             // matches any contest, and an empty filter always passes.
             foreach (TriggerEntity t in Entity.Triggers)
             {
-                if (t.ContestId > 0 && Fields.Get<int>("ContestId") != t.ContestId)
+                if (t.ContestId > 0 && Fields.Get<int>("ContestId", 0) != t.ContestId)
                 {
                     continue;
                 }
                 if (t.FilterExpression.IsNotNullOrEmpty())
                 {
                     var expression = t.FilterExpression!;
-                    if (!Fields.Get<bool>(expression))
+                    if (!Fields.Get<bool>(expression, false))
                     {
                         continue;
                     }
@@ -179,7 +179,7 @@ namespace PelvaNorExchange.TriggeredActions
                         // The ".pdf" suffix is added to a name GetTempFileName has already
                         // created, so that empty file stays behind next to the PDF.
                         var tempFilename = Path.GetTempFileName() + ".pdf";
-                        var webserver = await app!.Communications.GetEventClientAsync(final: false);
+                        var webserver = await app!.ApiServer.GetEventClientAsync(false);
                         await webserver.DownloadCertificatePdfAsync(printCertificate.CertificateName!, tempFilename, Bib);
                         // The viewer is a WPF control, so it is created and used on the UI thread.
                         app.Dispatcher.Invoke(() =>

@@ -20,7 +20,7 @@ namespace PelvaNorExchange.TriggeredActions
         private async void Button_Click(object sender, RoutedEventArgs e)
         {
             var entity = DataContext as NewRawDataTriggerEntity;
-            entity.ContestId = await Dialogs.SelectContestDialog.Select(entity.ContestId);
+            entity.ContestId = await Dialogs.SelectContestDialog.ShowAsync(entity.ContestId);
         }
     }
 }

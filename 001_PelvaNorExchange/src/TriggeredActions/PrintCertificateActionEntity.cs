@@ -21,7 +21,7 @@ public class PrintCertificateActionEntity : ActionEntity
     /// </summary>
     [JsonIgnore]
     [NotMapped]
-    public List<CertificateModel> Certificates => (Application.Current as App).f.PelvaNorCertificates;
+    public List<CertificateModel> Certificates => (Application.Current as App).ApiServer.PelvaNorCertificates;
 
     public string PrinterName { get; set; }
 

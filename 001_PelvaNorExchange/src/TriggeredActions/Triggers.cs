@@ -23,9 +23,9 @@ public class Triggers : NotifyPropertyChanged
     public ObservableCollection<TriggeredActionEntity> Items { get; set; } = [];
     public TriggersSettings Settings { get; set; }
 
-    private readonly PelvaNor race;
+    private readonly Communication.PelvaNor race;
     private App app;
-    public Triggers(PelvaNor converter)
+    public Triggers(Communication.PelvaNor converter)
     {
         app = Application.Current as App;
         race = converter;
@@ -155,7 +155,7 @@ public class Triggers : NotifyPropertyChanged
                     waiting = item.Log.Where(l => l.State == ActionStates.Waiting).ToList();
 
                 foreach (var log in waiting)
-                    await log.ExecAsync();
+                    await log.Execute();
             }
 
             // This blocks a pool thread between passes; an entry is run about two seconds at most
@@ -166,8 +166,9 @@ public class Triggers : NotifyPropertyChanged
 
     internal void Load()
     {
-        Settings = app.d.Config.Value.Triggers;
-        Items = app.i.GetContext().TriggeredActions.OrderBy(a => a.Order).ThenBy(x => x.Name).ToList().ToObservableCollection();
+        Settings = app.AppHelper.Config.Value.Triggers;
+        app.DbLoader.GetContext().TriggeredActions.OrderBy(a => a.Order).ThenBy(x => x.Name).ToList();
+        Items = app.DbLoader.GetContext().TriggeredActions.Local.ToObservableCollection();
         OnPropertyChanged(nameof(Items));
     }
     internal void Add(TriggeredActionEntity triggeredActionEntity)
@@ -182,9 +183,13 @@ public class Triggers : NotifyPropertyChanged
     internal void AddTypesToList(List<string> list)
     {
         foreach (var item in Items)
-            item.AddFieldTypes(list);
+            item.AddFilterExpressions(list);
         // Added after every action's own field types.
         list.Add("TriggeredAction");
+        // Read by ActionModel (new participants wait for FullName) and by NewPassingAsync.
+        list.Add("FullName");
+        list.Add("ContestId");
+        list.Add("Contest.ID");
     }
 }
 

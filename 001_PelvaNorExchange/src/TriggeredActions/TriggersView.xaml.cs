@@ -17,9 +17,9 @@ public partial class TriggersView : UserControl, IDockingView
 {
     App App;
 
-    public PelvaNor Converter { get; private set; }
+    public Communication.PelvaNor Converter { get; private set; }
 
-    public string Title => Localization.TriggersView;
+    public string Title => Localization.Strings.Triggers;
 
     public ImageSource? Icon => null;
 
@@ -32,7 +32,7 @@ public partial class TriggersView : UserControl, IDockingView
     public async void OnOpened()
     {
         App = Application.Current as App;
-        Converter = App.Converter;
+        Converter = App.ApiServer;
         DataContext = this;
 
 
@@ -51,13 +51,13 @@ public partial class TriggersView : UserControl, IDockingView
 
     private void PelvaNorButton_Click(object sender, RoutedEventArgs e)
     {
-        App.Converter.Triggers.Settings.ShowSettingsWindow(onlyEdit: true);
+        App.ApiServer.Triggers.Settings.ShowSettingsWindow(onlyEdit: true);
     }
 
     private void AddButton_Click(object sender, RoutedEventArgs e)
     {
         TriggeredActionEntity entity = new();
-        App.Converter.Triggers.AddTriggeredAction(entity);
+        App.ApiServer.Triggers.Add(entity);
 
         // Selecting the new entity makes it the target of the add-trigger, add-action and settings
         // commands.
@@ -70,7 +70,7 @@ public partial class TriggersView : UserControl, IDockingView
         // collection can change SelectedItems while it is being enumerated.
         foreach (TriggeredActionEntity Entity in ItemsDataGrid.SelectedItems.Cast<TriggeredActionEntity>().ToList())
         {
-            App.Converter.Triggers.Items.Remove(Entity);
+            App.ApiServer.Triggers.Items.Remove(Entity);
         }
     }
 
@@ -186,6 +186,6 @@ public partial class TriggersView : UserControl, IDockingView
     {
         if (ItemsDataGrid.SelectedItem is not TriggeredActionEntity entity)
             return;
-        entity.GetSettingsWindow().ShowDialog();
+        entity.ShowSettingsWindow();
     }
 }
