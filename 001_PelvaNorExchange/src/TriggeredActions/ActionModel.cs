@@ -222,8 +222,29 @@ namespace PelvaNorExchange.TriggeredActions
                         app!.Log.Log(ex, $"Błąd wydruku certyfikatu {printCertificate.CertificateName!} do drukarki {printCertificate.PrinterName!} dla Bib {Bib}: {ex.Message}");
                     }
                 }
+                else if (action is ScriptActionEntity scriptAction && !action.IsDisabled)
+                {
+                    // The script runs once for this entry, as the program's own script does; it
+                    // sees the participant's fields as Participant and the bib as Bib.
+                    var script = new Templates.JintScript(new evdaro.Scripting.Jint.JintScriptSettings(scriptAction.Script));
+                    script.SetValue("Participant", Fields);
+                    script.SetValue("Bib", Bib);
+                    script.StartScript();
+                    if (!script.ParsedSuccessful)
+                        app!.Log.Log(LogTypes.Error, $"Script action {scriptAction.Name} for Bib {Bib}: {script.ErrorMessage}");
+                }
             }
             State = ActionStates.Success;
+        }
+
+        /// <summary>
+        /// Writes this entry (bib, state, info and every field) to the program's log.
+        /// </summary>
+        internal Task WriteToLogAsync()
+        {
+            var app = System.Windows.Application.Current as App;
+            app!.Log.Log(LogTypes.Info, $"# {Entity?.Name} Bib {Bib} ({CompetitorId}): {State} {DisplayInfo}: " + string.Join(", ", (Fields?.Fields ?? new()).Select(c => $"{c.Key}: {c.Value}")));
+            return Task.CompletedTask;
         }
     }
 }
