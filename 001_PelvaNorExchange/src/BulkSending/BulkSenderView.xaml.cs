@@ -190,7 +190,7 @@ namespace PelvaNorExchange.BulkSending
                     ReceivedAt = DateTimeOffset.Now,
                     TimingPointName = template.TimingPointName,
 
-                    Bib = random.Get(1, 3)
+                    Bib = RandomExtensions.Get(1, 3)
                 };
 
                 Converter.OnPassingReceived(passing);
