@@ -304,34 +304,34 @@ namespace PelvaNorExchange.Displayboards.AlgeTiming
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>()
             {
-                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Clock | AlgeGazDline.FormatDateTime \"Full\" false }}")
+                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Clock | gaz.FormatDateTime \"Full\" false }}")
             }
         };
         public AlgeDlineDisplayboardTemplate RuntimeTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>() {
-                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Runtime | AlgeGazDline.FormatPelvaNor \"HH:Mm:ss\" }}")
+                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Runtime | gaz.FormatPelvaNor \"HH:Mm:ss\" }}")
             }
         };
         public AlgeDlineDisplayboardTemplate CountdownTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>()
             {
-                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Countdown | AlgeGazDline.FormatPelvaNor \"HH:Mm:ss\"  }}")
+                new AlgeDlineDisplayboardAddress(0, "", "", "{{ Countdown | gaz.FormatPelvaNor \"HH:Mm:ss\"  }}")
             }
         };
         public AlgeDlineDisplayboardTemplate PassingTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>()
             {
-                new AlgeDlineDisplayboardAddress(0, "{{ \"{RankDisplayboard}\" | trim_pad 2 \"Center\"}}", "{{ \"{Bib}\" | trim_pad 3 \"Center\"}}", "{{ \"{RuntimeDisplayboard}\" | AlgeGazDline.FormatPelvaNor \"HH:Mm:ss.kk\"   }}"),
+                new AlgeDlineDisplayboardAddress(0, "{{ \"{RankDisplayboard}\" | trim_pad 2 \"Center\"}}", "{{ \"{Bib}\" | trim_pad 3 \"Center\"}}", "{{ \"{RuntimeDisplayboard}\" | gaz.FormatPelvaNor \"HH:Mm:ss.kk\"   }}"),
             }
         };
         public AlgeDlineDisplayboardTemplate AnnouncementTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
         {
             Lines = new ObservableCollection<AlgeDlineDisplayboardAddress>()
             {
-                new AlgeDlineDisplayboardAddress(0, "", "{{ \"{Bib}\" | trim_pad 3 \"Center\"}}", "{{ RunningTime | AlgeGazDline.FormatPelvaNor \"HH:Mm:ss.k\"  }}"),
+                new AlgeDlineDisplayboardAddress(0, "", "{{ \"{Bib}\" | trim_pad 3 \"Center\"}}", "{{ RunningTime | gaz.FormatPelvaNor \"HH:Mm:ss.k\"  }}"),
             }
         };
         public AlgeDlineDisplayboardTemplate LapCounterTemplate { get; set; } = new AlgeDlineDisplayboardTemplate()
