@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 
 using Babel.Licensing;
+using dbLicense = Babel.Licensing.License;
+using dbLicenseSignature = Babel.Licensing.LicenseSignature;
 
 /// <summary>
 /// Provides extension methods for configuring <see cref="dbLicense"/> instances with fluent syntax.

@@ -16,7 +16,7 @@ using evdaro.Licensing.Xml;
 using evdaro.PelvaNor.WebServer.Event;
 using evdaro.Wpf.Application;
 using evdaro.Wpf.Extensions;
-using Microsoft.VisualBasic;
+using PelvaNorExchange.Localization;
 
 namespace PelvaNorExchange.Licensing
 {
@@ -53,11 +53,11 @@ namespace PelvaNorExchange.Licensing
             PelvaNorExchange.LicensingSettings.ForExchange)
         {
             app = Application.Current as App;
-            if (app.d.Settings.Value.OnlineActivation == null)
+            if (app.AppHelper.Settings.Value.OnlineActivation == null)
             {
-                app.d.Settings.Value.OnlineActivation = new OnlineActivationSettings();
+                app.AppHelper.Settings.Value.OnlineActivation = new OnlineActivationSettings();
             }
-            AddOnlineActivation(app.d.Settings.Value.OnlineActivation);
+            AddOnlineActivation(app.AppHelper.Settings.Value.OnlineActivation);
             RegisterProductNames(null, new string[] { PelvaNorExchange.LicensingSettings.ForExchangeSuite, PelvaNorExchange.LicensingSettings.ForExchange });
         }
 
@@ -95,9 +95,9 @@ namespace PelvaNorExchange.Licensing
 
             if (State == LicenseStatus.Licensed)
             {
-                if (app.f?.UserInfo != null)
+                if (app.ApiServer?.UserInfo != null)
                 {
-                    if (email != app.f?.UserInfo?.CustomerNumber.ToString())
+                    if (email != app.ApiServer?.UserInfo?.CustomerNumber.ToString())
                     {
                         State = LicenseStatus.Unlicensed;
                         invalidReason = Strings.LicenseFileIsActivatedWithAnotherServerUser;
@@ -115,7 +115,7 @@ namespace PelvaNorExchange.Licensing
                 {
                     if (!email.IsNullOrEmpty())
                     {
-                        app.d.Settings.Value.Converter.Username = email;
+                        app.AppHelper.Settings.Value.Converter.Username = email;
                     }
                     ClearTimeSynchronizationRequirement();
                 }

@@ -3163,4 +3163,202 @@ public class Strings
             return ResourceManager.GetString("Yes", resourceCulture);
         }
     }
+
+    /// <summary>
+    ///   Looks up a localized string similar to The database of this config could not be opened; it is kept as .backup and a new one is created. Error: .
+    /// </summary>
+    public static string ConfigFileCorrupted
+    {
+        get
+        {
+            return ResourceManager.GetString("ConfigFileCorrupted", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to a license is required.
+    /// </summary>
+    public static string LicenseRequired
+    {
+        get
+        {
+            return ResourceManager.GetString("LicenseRequired", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the license is activated for another PelvaNor user.
+    /// </summary>
+    public static string LicenseFileIsActivatedWithAnotherServerUser
+    {
+        get
+        {
+            return ResourceManager.GetString("LicenseFileIsActivatedWithAnotherServerUser", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to  (owned by .
+    /// </summary>
+    public static string OwnedBy
+    {
+        get
+        {
+            return ResourceManager.GetString("OwnedBy", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to Trial version.
+    /// </summary>
+    public static string TrialVersion
+    {
+        get
+        {
+            return ResourceManager.GetString("TrialVersion", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to No valid license was found: .
+    /// </summary>
+    public static string NoValidLicenseFileFound
+    {
+        get
+        {
+            return ResourceManager.GetString("NoValidLicenseFileFound", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to PelvaNorExchange.
+    /// </summary>
+    public static string PelvaNorExchange
+    {
+        get
+        {
+            return ResourceManager.GetString("PelvaNorExchange", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to This is a trial version of PelvaNorExchange..
+    /// </summary>
+    public static string FindTrialVersion
+    {
+        get
+        {
+            return ResourceManager.GetString("FindTrialVersion", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the license lacks this program's feature or is for another application.
+    /// </summary>
+    public static string ResultExchangeFeatureIsMissingFromTheLicenseOrTheLicenseIsForAnotherApplication
+    {
+        get
+        {
+            return ResourceManager.GetString("ResultExchangeFeatureIsMissingFromTheLicenseOrTheLicenseIsForAnotherApplication", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the license file is damaged or its serial number is marked as deactivated.
+    /// </summary>
+    public static string LicenseFileIsDamagedOrTheActiveSerialNumberIsMarkedAsDeactivated
+    {
+        get
+        {
+            return ResourceManager.GetString("LicenseFileIsDamagedOrTheActiveSerialNumberIsMarkedAsDeactivated", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the license has expired.
+    /// </summary>
+    public static string TheLicenseHasExpired
+    {
+        get
+        {
+            return ResourceManager.GetString("TheLicenseHasExpired", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to features of the license are missing or have expired.
+    /// </summary>
+    public static string FeaturesFromTheLicenseAreMissingOrHaveExpired
+    {
+        get
+        {
+            return ResourceManager.GetString("FeaturesFromTheLicenseAreMissingOrHaveExpired", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the validation failed.
+    /// </summary>
+    public static string ValidationFailed
+    {
+        get
+        {
+            return ResourceManager.GetString("ValidationFailed", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the license file has expired or its serial number is marked as deactivated.
+    /// </summary>
+    public static string TheLicenseFileHasExpiredOrTheActiveSerialNumberIsMarkedAsDeactivated
+    {
+        get
+        {
+            return ResourceManager.GetString("TheLicenseFileHasExpiredOrTheActiveSerialNumberIsMarkedAsDeactivated", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the license file could not be read.
+    /// </summary>
+    public static string LicenseFileParsingError
+    {
+        get
+        {
+            return ResourceManager.GetString("LicenseFileParsingError", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the system time was set back.
+    /// </summary>
+    public static string SystemTimeRollbackDetected
+    {
+        get
+        {
+            return ResourceManager.GetString("SystemTimeRollbackDetected", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to the license has expired.
+    /// </summary>
+    public static string LicenseHasExpired
+    {
+        get
+        {
+            return ResourceManager.GetString("LicenseHasExpired", resourceCulture);
+        }
+    }
+
+    /// <summary>
+    ///   Looks up a localized string similar to a restriction of the license has expired.
+    /// </summary>
+    public static string RestrictionExpired
+    {
+        get
+        {
+            return ResourceManager.GetString("RestrictionExpired", resourceCulture);
+        }
+    }
 }

@@ -176,5 +176,84 @@ namespace evdaro.Licensing.Localization {
                 return ResourceManager.GetString("sv9iq13_556", resourceCulture);
             }
         }
+    
+
+        public static string sdf {
+            get {
+                return ResourceManager.GetString("sdf", resourceCulture);
+            }
+        }
+
+        public static string sdh {
+            get {
+                return ResourceManager.GetString("sdh", resourceCulture);
+            }
+        }
+
+        public static string sdj {
+            get {
+                return ResourceManager.GetString("sdj", resourceCulture);
+            }
+        }
+
+        public static string sdk {
+            get {
+                return ResourceManager.GetString("sdk", resourceCulture);
+            }
+        }
+
+        public static string sdl {
+            get {
+                return ResourceManager.GetString("sdl", resourceCulture);
+            }
+        }
+
+        public static string sdm {
+            get {
+                return ResourceManager.GetString("sdm", resourceCulture);
+            }
+        }
+
+        public static string sdn {
+            get {
+                return ResourceManager.GetString("sdn", resourceCulture);
+            }
+        }
+
+        public static string sdo {
+            get {
+                return ResourceManager.GetString("sdo", resourceCulture);
+            }
+        }
+
+        public static string sdp {
+            get {
+                return ResourceManager.GetString("sdp", resourceCulture);
+            }
+        }
+
+        public static string sdq {
+            get {
+                return ResourceManager.GetString("sdq", resourceCulture);
+            }
+        }
+
+        public static string sds {
+            get {
+                return ResourceManager.GetString("sds", resourceCulture);
+            }
+        }
+
+        public static string sdw {
+            get {
+                return ResourceManager.GetString("sdw", resourceCulture);
+            }
+        }
+
+        public static string sdx {
+            get {
+                return ResourceManager.GetString("sdx", resourceCulture);
+            }
+        }
     }
 }

@@ -375,6 +375,17 @@ namespace evdaro.Licensing.Xml
             return new Field { Name = featureName, Value = field.Value };
         }
 
+        public Babel.Licensing.LicenseRestriction GetRestriction(string name)
+        {
+            return _license?.Restrictions.FirstOrDefault(r => r.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase));
+        }
+
+        public LicensingState GetFeature(string featureName)
+        {
+            var field = GetLicenseField(featureName);
+            return field == null ? null : new LicensingState { IsExpired = field.Expired };
+        }
+
         public List<Field> GetFields(string fieldName)
         {
             // Returns every field with the name, for names that can repeat; GetField gives only
@@ -427,7 +438,7 @@ namespace evdaro.Licensing.Xml
                 if (!HasRestrictions)
                     return String.Empty;
                 List<string> restrictions = new List<string>();
-                foreach (Babel.Licensing.Restriction restriction in _license.Restrictions)
+                foreach (Babel.Licensing.LicenseRestriction restriction in _license.Restrictions)
                 {
                     if (restriction is Babel.Licensing.ValueRestriction valueRestriction)
                         restrictions.Add(valueRestriction.Name + " <" + valueRestriction.Value);

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using Babel.Licensing;
 
 namespace evdaro.Licensing.Xml {
     internal class XmlLicensing {
@@ -112,7 +113,7 @@ namespace evdaro.Licensing.Xml {
         }
 
         private XmlLicense Evaluate(string filename) {
-            return XmlLicense.Create(filename, _stringsCode);
+            return XmlLicense.DeserializeLicenseFile(filename, _stringsCode);
         }
 
         public string Licensee => License?.Licensee ?? "";
@@ -124,13 +125,16 @@ namespace evdaro.Licensing.Xml {
 
         public bool HasAnyLicense { get; private set; }
         public string GetLicenseSummary() {
-            return License?.GetLicenseSummary();
+            return License?.GetSummaryText();
         }
         public LicenseRestriction GetRestriction(string name) {
             return License?.GetRestriction(name);
         }
         public Field GetField(string name) {
             return License?.GetField(name);
+        }
+        public LicensingState GetFeature(string name) {
+            return License?.GetFeature(name);
         }
 
         public List<Field> GetFields(string name) {
@@ -140,6 +144,18 @@ namespace evdaro.Licensing.Xml {
                 if (fields2.Any()) fields.AddRange(fields2);
             }
             return fields;
+        }
+
+        /// <summary>
+        /// The public key the licence files are signed for, an embedded resource of the program;
+        /// null when the program carries none (as here: no key is made).
+        /// </summary>
+        internal static byte[] GetKeyDataFromResources() {
+            using var stream = typeof(XmlLicensing).Assembly.GetManifestResourceStream("evdaro.Licensing.Xml.LicenseKey.snk");
+            if (stream == null) return null;
+            using var memory = new MemoryStream();
+            stream.CopyTo(memory);
+            return memory.ToArray();
         }
 
         internal static string GetStateText(Exception ex) {
