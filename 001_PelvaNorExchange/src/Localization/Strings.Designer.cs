@@ -3172,6 +3172,20 @@ public class Strings
         get
         {
             return ResourceManager.GetString("ConfigFileCorrupted", resourceCulture);
+    ///   Looks up a localized string similar to Exporter communication issue.
+    /// </summary>
+    public static string ExporterCommunicationIssue
+    {
+        get
+        {
+            return ResourceManager.GetString("ExporterCommunicationIssue", resourceCulture);
+    ///   Looks up a localized string similar to Description.
+    /// </summary>
+    public static string Description
+    {
+        get
+        {
+            return ResourceManager.GetString("Description", resourceCulture);
         }
     }
 
@@ -3183,6 +3197,13 @@ public class Strings
         get
         {
             return ResourceManager.GetString("LicenseRequired", resourceCulture);
+    ///   Looks up a localized string similar to Received.
+    /// </summary>
+    public static string Received
+    {
+        get
+        {
+            return ResourceManager.GetString("Received", resourceCulture);
         }
     }
 
@@ -3194,6 +3215,13 @@ public class Strings
         get
         {
             return ResourceManager.GetString("LicenseFileIsActivatedWithAnotherServerUser", resourceCulture);
+    ///   Looks up a localized string similar to Expected.
+    /// </summary>
+    public static string Expected
+    {
+        get
+        {
+            return ResourceManager.GetString("Expected", resourceCulture);
         }
     }
 
@@ -3205,6 +3233,13 @@ public class Strings
         get
         {
             return ResourceManager.GetString("OwnedBy", resourceCulture);
+    ///   Looks up a localized string similar to Milliseconds.
+    /// </summary>
+    public static string Milliseconds
+    {
+        get
+        {
+            return ResourceManager.GetString("Milliseconds", resourceCulture);
         }
     }
 
@@ -3359,6 +3394,20 @@ public class Strings
         get
         {
             return ResourceManager.GetString("RestrictionExpired", resourceCulture);
+    ///   Looks up a localized string similar to Set the exporter's data in the results service to the timing point, the bib and the time, in this order and separated by semicolons..
+    /// </summary>
+    public static string ExporterCommunicationIssueMessageBoxExplanation
+    {
+        get
+        {
+            return ResourceManager.GetString("ExporterCommunicationIssueMessageBoxExplanation", resourceCulture);
+    ///   Looks up a localized string similar to Change description.
+    /// </summary>
+    public static string ChangeDescription
+    {
+        get
+        {
+            return ResourceManager.GetString("ChangeDescription", resourceCulture);
         }
     }
 }
