@@ -104,11 +104,11 @@ namespace PelvaNorExchange
 			{
 				// migrate
 				string json = File.ReadAllText( filename );
-				// This replacement maps the text to itself and leaves the file unchanged.
+				// The old comparison names become their operators: "leq" "<=", "geq" ">=", "neq" "<>".
 				json = json.Replace( """
 				"leq"
 				""", """
-				"leq"
+				"<="
 				""" );
 				json = json.Replace( """
 				"geq"

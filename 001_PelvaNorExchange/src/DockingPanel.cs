@@ -1,6 +1,4 @@
-using evdaro.Communication.AlgeTimyUsb.Serialization;
 using evdaro.Extensions;
-using evdaro.PelvaNor.Packets;
 using evdaro.Wpf.Application;
 using evdaro.Wpf.CommandBindings;
 using evdaro.Wpf.Docking;
@@ -39,7 +37,7 @@ namespace PelvaNorExchange
         {
             // The view list must contain every dockable view; a type missing here cannot be
             // rebuilt from the saved layout file.
-            base.Show(app.Helper.GetWindowLayoutFilename(), [
+            base.Show(app.AppHelper.GetWindowLayoutFilename(), [
                 typeof(LogView),
                 typeof(PhotofinishSyncView),
                 typeof(ImpulsesView),

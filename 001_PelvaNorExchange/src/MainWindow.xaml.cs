@@ -25,7 +25,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using evdaro.PelvaNor.WebServer.Remote;
 using evdaro.Wpf.CommandBindings;
 using evdaro.Extensions;
 
@@ -37,7 +36,7 @@ namespace PelvaNorExchange
         private App Instance { get; set; }
         private SoftwareUpdateService SoftwareUpdateService { get; set; }
 
-        public PelvaNor Converter { get; set; }
+        public Communication.PelvaNor Converter { get; set; }
 
 
         public MainWindow()
@@ -52,12 +51,12 @@ namespace PelvaNorExchange
             UpdateTitle();
 
             //Restore window position
-            new WindowPersistance(this, Instance.Helper.Settings.Value.WindowPosition);
+            new WindowPersistance(this, Instance.AppHelper.Settings.Value.WindowPosition);
 
             // The license must be initialized before the keyboard bindings are started.
-            await Instance.License.InitializeAsync();
+            await Instance.License.StartLicensing();
 
-            Instance.CommandBindings.Start(Instance.Helper.KeyboardBindingsFilename, this);
+            Instance.CommandBindings.Start(Instance.AppHelper.KeyboardBindingsFilename, this);
             
             // The debug menu is shown only when a debugger is attached at initialization.
             DebugMenuItem.Visibility = Debugger.IsAttached ? Visibility.Visible : Visibility.Collapsed;
@@ -67,18 +66,18 @@ namespace PelvaNorExchange
         {
             // Example: config "D:\Events\Race.json" gives the title "(Race) - " followed by
             // Strings.Title.
-            Title = $"({Path.GetFileNameWithoutExtension(Instance.Helper.Config.Filename)}) - {Strings.Title}";
+            Title = $"({Path.GetFileNameWithoutExtension(Instance.AppHelper.Config.Filename)}) - {Strings.Title}";
         }
         
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            Instance.Result = new PelvaNor();
+            Instance.ApiServer = new Communication.PelvaNor();
 
             // The body always ends in break, so it runs exactly once.
             while (true)
             {
                 //Force initial cloud settings
-                if (Instance.Result.SettingsError)
+                if (Instance.ApiServer.SettingsError)
                 {
                     // When the cloud settings are invalid, the modal settings dialog opens before
                     // any config is loaded.
@@ -89,14 +88,14 @@ namespace PelvaNorExchange
                 // await, which can happen before Result.InitializeAsync has finished.
                 _ = LoadConfig();
 
-                Converter = Instance.Result;
+                Converter = Instance.ApiServer;
                 // Set after Converter is assigned so the exporter bindings in the XAML resolve
                 // against Converter.PelvaNorExporters.
                 DataContext = this;
             
-                if (Instance.Helper.Config.Value.Converter.UsePelvaNorOnline)
+                if (Instance.AppHelper.Config.Value.Converter.UsePelvaNorOnline)
                 {
-                    if (Instance.Result.SelectedEvent != null && Instance.Result.SelectedEvent.IsCheckedOut)
+                    if (Instance.ApiServer.SelectedEvent != null && Instance.ApiServer.SelectedEvent.IsCheckedOut)
                     {
                         MessageBox.Show(Strings.EventIsCheckedOutButStillSendingToOnline,
                             Strings.Warning, MessageBoxButton.OK,
@@ -104,14 +103,14 @@ namespace PelvaNorExchange
                     }
                 }
                 
-                Instance.Result.ExporterReceiver.AddElement(ExporterReceiverItem);
-                Instance.Result.RemoteRedirectSignalR.AddElement(RemoteRedirectSignalRItem);
+                Instance.ApiServer.ExporterReceiver.AddElement(ExporterReceiverItem);
+                Instance.ApiServer.RemoteRedirectSignalR.AddElement(RemoteRedirectSignalRItem);
 
-                Instance.Docking = new DockingWrapper(DockingManager);
+                Instance.Docking = new DockingPanel(DockingManager);
                 Instance.Docking.Show();
                 
                 // The splash screen closes only after the docking layout is shown.
-                Instance.Splash.Close(TimeSpan.Zero);
+                Instance.SplashScreen.Close(TimeSpan.Zero);
                 
                 break;
             }
@@ -146,7 +145,7 @@ namespace PelvaNorExchange
         private async void MenuItem_Click_14(object sender, RoutedEventArgs e)
         {
             // Always controls exporter id 2.
-            var client = await Instance.Result.GetEventClientAsync();
+            var client = await Instance.ApiServer.GetEventClientAsync();
             var export = await client.GetExportersAndStatusAsync();
 
             await client.ControlExporterAsync(2, true);
@@ -159,9 +158,9 @@ namespace PelvaNorExchange
         {
             // The database context is closed first, then the docking layout and the helper are
             // shut down.
-            Instance.Autosave.CloseContext();
+            Instance.DbLoader.CloseContext();
             Instance.Docking.Close();
-            Instance.Helper.Close();
+            Instance.AppHelper.Close();
         }
 
         /// <summary>
@@ -169,7 +168,7 @@ namespace PelvaNorExchange
         /// </summary>
         private void LicenseMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            Instance.License.Show();
+            Instance.License.ShowLicenseInformation();
         }
 
         /// <summary>
@@ -195,9 +194,9 @@ namespace PelvaNorExchange
         {
             // Writes pending changes to the current database before the prompt can switch to
             // another config.
-            Instance.Autosave.SaveChanges();
+            Instance.DbLoader.SaveChanges();
 
-            if (Instance.Helper.PromptForNewConfig())
+            if (Instance.AppHelper.PromptForNewConfig())
             {
                 await LoadConfig();
                 UpdateTitle();
@@ -209,9 +208,9 @@ namespace PelvaNorExchange
         /// </summary>
         private async void MenuItem_Click_6(object sender, RoutedEventArgs e)
         {
-            Instance.Autosave.SaveChanges();
+            Instance.DbLoader.SaveChanges();
 
-            if (Instance.Helper.PromptForLoadConfig())
+            if (Instance.AppHelper.PromptForLoadConfig())
             {
                 await LoadConfig();
                 UpdateTitle();
@@ -225,16 +224,16 @@ namespace PelvaNorExchange
         {
             // Read before the prompt, which switches Helper.Config to the new file. After the
             // prompt this still points to the database of the previous config.
-            var oldFilename = Instance.Autosave.Filename;
+            var oldFilename = Instance.DbLoader.Filename;
 
-            if (Instance.Helper.PromptForSaveConfigAs())
+            if (Instance.AppHelper.PromptForSaveConfigAs())
             {
                 //Save current config first
-                Instance.Autosave.SaveChanges();
+                Instance.DbLoader.SaveChanges();
                 
                 // Built the same way as in LoadConfig, so the copied file is exactly the one
                 // LoadConfig opens next.
-                var newFilename = Path.Combine(Path.GetDirectoryName(Instance.Helper.Config.Filename), $"{Path.GetFileNameWithoutExtension(Instance.Helper.Config.Filename)}.{Instance.Helper.ApplicationId}.db");
+                var newFilename = Path.Combine(Path.GetDirectoryName(Instance.AppHelper.Config.Filename), $"{Path.GetFileNameWithoutExtension(Instance.AppHelper.Config.Filename)}.{Instance.AppHelper.ApplicationId}.db");
                 File.Copy(oldFilename, newFilename, true);
                 
                 await LoadConfig();
@@ -247,13 +246,13 @@ namespace PelvaNorExchange
         /// </summary>
         private async Task LoadConfig()
         {
-            Instance.Result.EventSettings = Instance.Helper.Config.Value.Converter;
+            Instance.ApiServer.EventSettings = Instance.AppHelper.Config.Value.Converter;
             
-            var config = Instance.Helper.Config;
+            var config = Instance.AppHelper.Config;
 
             // Example: config "D:\Events\Race.json" with ApplicationId "X" gives
             // "D:\Events\Race.X.db", so each config file has its own database next to it.
-            var filename = Path.Combine(Path.GetDirectoryName(config.Filename), $"{Path.GetFileNameWithoutExtension(config.Filename)}.{Instance.Helper.ApplicationId}.db");
+            var filename = Path.Combine(Path.GetDirectoryName(config.Filename), $"{Path.GetFileNameWithoutExtension(config.Filename)}.{Instance.AppHelper.ApplicationId}.db");
 
             // An empty DatabaseFilename marks a config that has never been linked to a database.
             // In that case the shared autosave file from the documents folder is moved to this
@@ -262,7 +261,7 @@ namespace PelvaNorExchange
             if (config.Value.DatabaseFilename.IsNullOrEmpty())
             {
                 //old version, move file from config folder to new files path
-                var oldFilename = Instance.Helper.GetDocumentsFilename("PelvaNorAutosave.db");
+                var oldFilename = Instance.AppHelper.GetDocumentsFilename("PelvaNorAutosave.db");
                 
                 try
                 {
@@ -280,27 +279,27 @@ namespace PelvaNorExchange
                 // If loading throws, the damaged file is renamed to "<name>.db.backup", replacing
                 // any earlier backup, and the same path is loaded again. An exception from that
                 // second load is not caught here.
-                Instance.Autosave.Load(filename, true);
+                Instance.DbLoader.Load(filename, true);
             }
             catch (Exception e)
             {
                 MessageBox.Show($"{Strings.ConfigFileCorrupted}{e.Message}", Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Error);
                 
                 //corrupted
-                Instance.Autosave.CloseContext();
+                Instance.DbLoader.CloseContext();
                 
                 //Keep a copy
                 if(File.Exists(filename))
                     File.Move(filename, $"{filename}.backup", true);
                 
-                Instance.Autosave.Load(filename, true);
+                Instance.DbLoader.Load(filename, true);
             }
 
             // Only the file name is stored. The folder is always taken from the config file's own
             // location.
             config.Value.DatabaseFilename = Path.GetFileName(filename);
             
-            await Instance.Result.InitializeAsync();
+            await Instance.ApiServer.InitializeAsync();
             UpdateTitle();
         }
 
@@ -315,10 +314,10 @@ namespace PelvaNorExchange
 
             try
             {
-                var client = await Instance.Result.GetEventClientAsync();
+                var client = await Instance.ApiServer.GetEventClientAsync();
                 // The returned list replaces PelvaNorExporters, which refreshes the Start/Stop
                 // rows. Errors are ignored and leave the list unchanged.
-                Instance.Result.PelvaNorExporters = await client.ControlExporterAsync(exporter.Exporter.Id, true);
+                Instance.ApiServer.PelvaNorExporters = await client.ControlExporterAsync(exporter.Exporter.Id, true);
             }
             catch (Exception)
             {
@@ -335,8 +334,8 @@ namespace PelvaNorExchange
 
             try
             {
-                var client = await Instance.Result.GetEventClientAsync();
-                Instance.Result.PelvaNorExporters = await client.ControlExporterAsync(exporter.Exporter.Id, false);
+                var client = await Instance.ApiServer.GetEventClientAsync();
+                Instance.ApiServer.PelvaNorExporters = await client.ControlExporterAsync(exporter.Exporter.Id, false);
             }
             catch (Exception)
             {
@@ -349,7 +348,7 @@ namespace PelvaNorExchange
         /// </summary>
         private async void MenuItem_Click_1(object sender, RoutedEventArgs e)
         {
-            await SelectEventDialog.Show();
+            await SelectEventDialog.ShowAsync();
         }
 
         /// <summary>
@@ -404,7 +403,7 @@ namespace PelvaNorExchange
         /// </summary>
         private void MenuItem_Click_17(object sender, RoutedEventArgs e)
         {
-            Instance.Helper.OpenSettingsFolder();
+            Instance.AppHelper.OpenSettingsFolder();
         }
 
         private void Window_Activated(object? sender, EventArgs e)
@@ -456,7 +455,7 @@ namespace PelvaNorExchange
 
         private async void MenuItem_Click_10(object sender, RoutedEventArgs e)
         {
-            await Instance.Result.RefreshAllAsync();
+            await Instance.ApiServer.RefreshAllAsync();
         }
 
         /// <summary>
@@ -464,7 +463,7 @@ namespace PelvaNorExchange
         /// </summary>
         private void MenuItem_Click_22(object sender, RoutedEventArgs e)
         {
-            Instance.Helper.Config.Filename.OpenExplorerWithFileSelected();
+            Instance.AppHelper.Config.Filename.OpenExplorerWithFileSelected();
         }
         
         /// <summary>
@@ -472,7 +471,7 @@ namespace PelvaNorExchange
         /// </summary>
         private void MenuItem_Click_24(object sender, RoutedEventArgs e)
         {
-            Instance.Docking.ResetDockingState(Instance.Helper.GetFilename(Instance.Helper.DocumentsPath, "DockingState.xml"));
+            Instance.Docking.ResetDockingState(Instance.AppHelper.GetFilename(Instance.AppHelper.DocumentsPath, "DockingState.xml"));
         }
     }
 }

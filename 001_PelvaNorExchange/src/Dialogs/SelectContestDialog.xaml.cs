@@ -22,9 +22,9 @@ public partial class SelectContestDialog : Window
     {
         var app = Application.Current as App;
         app.ShowWait();
-        await app.Converter.RefreshContestsAsync();
+        await app.ApiServer.RefreshContestsAsync();
         app.HideWait();
-        if (!app.Converter.PelvaNorContests.Any())
+        if (!app.ApiServer.PelvaNorContests.Any())
         {
             MessageBox.Show(Strings.NoTimingPointsFound, Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
             // An empty list never opens the dialog, so the caller keeps its previous contest.
@@ -56,7 +56,7 @@ public partial class SelectContestDialog : Window
     {
         _app = Application.Current as App;
         // DataContext is set only on load, so the ListBox binding has no items until then.
-        Converter = (Application.Current as App).Converter;
+        Converter = (Application.Current as App).ApiServer;
         DataContext = this;
         // Preselects the current contest; an id not in the fresh list leaves nothing selected.
         ContestsComboBox.SelectedItem = Converter.PelvaNorContests.FirstOrDefault(t => t.Id == ContestId);

@@ -22,9 +22,9 @@ public partial class SelectEventDialog : Window
     {
         var app = Application.Current as App;
         app.ShowWait();
-        await app.Converter.RefreshEventsAsync();
+        await app.ApiServer.RefreshEventsAsync();
         app.HideWait();
-        if (!app.Converter.PelvaNorEvents.Any())
+        if (!app.ApiServer.PelvaNorEvents.Any())
         {
             MessageBox.Show(Strings.NoEventsFound, Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
             return;
@@ -41,10 +41,10 @@ public partial class SelectEventDialog : Window
     private async void WindowLoaded(object sender, RoutedEventArgs e)
     {
         _app = Application.Current as App;
-        Converter = _app.Converter;
+        Converter = _app.ApiServer;
         DataContext = this;
         // Preselects the stored active event; an unknown id leaves nothing selected.
-        EventsListBox.SelectedItem = Converter.PelvaNorEvents.FirstOrDefault(m => m.Id == _app.Settings.Config.Value.Converter.EventId);
+        EventsListBox.SelectedItem = Converter.PelvaNorEvents.FirstOrDefault(m => m.Id == _app.AppHelper.Config.Value.Converter.EventId);
     }
     private void EventsListBoxMouseDoubleClick(object sender, MouseButtonEventArgs e) => Ok();
     private void OkButtonClick(object sender, RoutedEventArgs e) => Ok();
@@ -77,10 +77,10 @@ public partial class SelectEventDialog : Window
         {
             // The event id is written both to the converter's event settings and to the saved
             // config before the change handler runs.
-            _app.Converter.EventSettings.EventId = pelvaNorEvent.Id;
-            _app.Settings.Config.Value.Converter.EventId = pelvaNorEvent.Id;
-            _app.Converter.SelectedEvent = pelvaNorEvent;
-            await _app.Converter.OnEventIdChangedAsync();
+            _app.ApiServer.EventSettings.EventId = pelvaNorEvent.Id;
+            _app.AppHelper.Config.Value.Converter.EventId = pelvaNorEvent.Id;
+            _app.ApiServer.SelectedEvent = pelvaNorEvent;
+            await _app.ApiServer.OnEventIdChangedAsync();
         }
         Close();
     }

@@ -19,7 +19,7 @@ namespace PelvaNorExchange.Dialogs;
 public partial class SelectLinkedAccountsDialog : Window
 {
     private App? _app;
-    public PelvaNor? Converter { get; set; }
+    public Communication.PelvaNor? Converter { get; set; }
 
     private SelectLinkedAccountsDialog()
     {
@@ -32,7 +32,7 @@ public partial class SelectLinkedAccountsDialog : Window
     private async void SelectLinkedAccountsDialog_OnLoaded(object? sender, RoutedEventArgs e)
     {
         _app = Application.Current as App;
-        Converter = _app!.Conv;
+        Converter = _app!.ApiServer;
         
         // The XAML bindings resolve against this window, so the context is set only after
         // Converter is assigned.
@@ -41,7 +41,7 @@ public partial class SelectLinkedAccountsDialog : Window
         // Preselects the account saved in the config; if no account matches, nothing is selected.
         LinkedAccountsListBox.SelectedItem =
             Converter.PelvaNorLinkedAccounts.FirstOrDefault(m =>
-                m.Id == _app.AppConfig.Config.Value.Converter.LinkedAccountId);
+                m.Id == _app.AppHelper.Config.Value.Converter.LinkedAccountId);
     }
 
     internal static async Task ShowWeb()
@@ -51,10 +51,10 @@ public partial class SelectLinkedAccountsDialog : Window
         app!.ShowWait();
         // Accounts are fetched before the dialog is built, so it opens on a filled list and is
         // skipped entirely when the list is empty.
-        await app.Conv.RefreshLinkedAccountsAsync();
+        await app.ApiServer.RefreshLinkedAccountsAsync();
         app.HideWait();
 
-        if (!app.Conv.PelvaNorLinkedAccounts.Any())
+        if (!app.ApiServer.PelvaNorLinkedAccounts.Any())
         {
             MessageBox.Show(Strings.NoLinkedAccountsFound, Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
             return;
@@ -94,10 +94,10 @@ public partial class SelectLinkedAccountsDialog : Window
         {
             // The id goes to both the event settings and the persisted config, then the event
             // reload runs against the new account.
-            _app!.Conv.EventSettings.LinkedAccountId = linkedAccount.Id;
-            _app.AppConfig.Config.Value.Converter.LinkedAccountId = linkedAccount.Id;
+            _app!.ApiServer.EventSettings.LinkedAccountId = linkedAccount.Id;
+            _app.AppHelper.Config.Value.Converter.LinkedAccountId = linkedAccount.Id;
 
-            await _app.Conv.OnEventIdChangedAsync();
+            await _app.ApiServer.OnEventIdChangedAsync();
         }
 
         Close();

@@ -18,7 +18,7 @@ public partial class SelectTimingPointDialog : Window
     public string? TimingPoint { get; private set; }
 
     private App? _app;
-    public PelvaNor? Converter { get; set; }
+    public Communication.PelvaNor? Converter { get; set; }
 
     private SelectTimingPointDialog()
     {
@@ -35,10 +35,10 @@ public partial class SelectTimingPointDialog : Window
         app!.ShowWait();
         // Timing points are fetched before the dialog opens; when none exist the caller's value is
         // returned unchanged.
-        await app.Conv.RefreshAllTimingPointsAsync();
+        await app.ApiServer.RefreshAllTimingPointsAsync();
         app.HideWait();
 
-        if (!app.Conv.PelvaNorTimingPoints.Any())
+        if (!app.ApiServer.PelvaNorTimingPoints.Any())
         {
             MessageBox.Show(Strings.NoTimingPointsFound, Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
             return timingPoint;
@@ -70,7 +70,7 @@ public partial class SelectTimingPointDialog : Window
     private void SelectTimingPointDialog_OnLoaded(object sender, RoutedEventArgs e)
     {
         _app = Application.Current as App;
-        Converter = _app!.Conv;
+        Converter = _app!.ApiServer;
         DataContext = this;
 
         // Names are matched case-insensitively; an unknown or null name leaves the list

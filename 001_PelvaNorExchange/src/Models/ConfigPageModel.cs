@@ -62,13 +62,13 @@ public class ConfigPageModel : NotifyPropertyChanged
     {
         _app = app;
         // Values are set through the properties, so change notifications fire during construction.
-        PelvaNorEventId = app.ConfigManager.Config.Value.Converter.EventId;
-        PelvaNorServerHost = app.ConfigManager.Config.Value.Converter.LocalWebServerHost;
-        PelvaNorServerPort = app.ConfigManager.Config.Value.Converter.LocalWebServerPort;
-        UsePelvaNorOnline = app.ConfigManager.Config.Value.Converter.UsePelvaNorOnline;
-        BibOffset = app.ConfigManager.Config.Value.Converter.BibOffset;
-        PhotofinishRankFieldName = app.ConfigManager.Config.Value.PhotofinishSync.PhotofinishRankFieldName;
-        PelvaNorLinkedAccountId = app.ConfigManager.Config.Value.Converter.LinkedAccountId;
+        PelvaNorEventId = app.AppHelper.Config.Value.Converter.EventId;
+        PelvaNorServerHost = app.AppHelper.Config.Value.Converter.LocalWebServerHost;
+        PelvaNorServerPort = app.AppHelper.Config.Value.Converter.LocalWebServerPort;
+        UsePelvaNorOnline = app.AppHelper.Config.Value.Converter.UsePelvaNorOnline;
+        BibOffset = app.AppHelper.Config.Value.Converter.BibOffset;
+        PhotofinishRankFieldName = app.AppHelper.Config.Value.PhotofinishSync.PhotofinishRankFieldName;
+        PelvaNorLinkedAccountId = app.AppHelper.Config.Value.Converter.LinkedAccountId;
     }
 
     /// <summary>
@@ -77,13 +77,13 @@ public class ConfigPageModel : NotifyPropertyChanged
     /// </summary>
     public void FillSettings()
     {
-        _app.ConfigManager.Config.Value.Converter.EventId = PelvaNorEventId;
-        _app.ConfigManager.Config.Value.Converter.LocalWebServerHost = PelvaNorServerHost;
-        _app.ConfigManager.Config.Value.Converter.LocalWebServerPort = PelvaNorServerPort;
-        _app.ConfigManager.Config.Value.Converter.UsePelvaNorOnline = UsePelvaNorOnline;
-        _app.ConfigManager.Config.Value.Converter.BibOffset = BibOffset;
-        _app.ConfigManager.Config.Value.PhotofinishSync.PhotofinishRankFieldName = PhotofinishRankFieldName;
-        _app.ConfigManager.Config.Value.Converter.LinkedAccountId = PelvaNorLinkedAccountId;
+        _app.AppHelper.Config.Value.Converter.EventId = PelvaNorEventId;
+        _app.AppHelper.Config.Value.Converter.LocalWebServerHost = PelvaNorServerHost;
+        _app.AppHelper.Config.Value.Converter.LocalWebServerPort = PelvaNorServerPort;
+        _app.AppHelper.Config.Value.Converter.UsePelvaNorOnline = UsePelvaNorOnline;
+        _app.AppHelper.Config.Value.Converter.BibOffset = BibOffset;
+        _app.AppHelper.Config.Value.PhotofinishSync.PhotofinishRankFieldName = PhotofinishRankFieldName;
+        _app.AppHelper.Config.Value.Converter.LinkedAccountId = PelvaNorLinkedAccountId;
     }
 
 }

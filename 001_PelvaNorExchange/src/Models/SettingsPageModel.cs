@@ -41,11 +41,11 @@ public class SettingsPageModel : NotifyPropertyChanged
         _app = app;
         // The customer id can be edited only when the license state is not Licensed. A missing
         // state counts as not licensed.
-        PelvaNorCustomerIdEnabled = app.PelvaNorLicense.State.GetValueOrDefault() != PelvaNorLicenseState.Licensed;
-        PelvaNorCustomerId = app.PelvaNorApi.Settings.Username;
-        PelvaNorPassword = app.PelvaNorApi.Settings.Password;
-        PelvaNorApiKey = app.PelvaNorApi.Settings.ApiKey;
-        WaitTime = app.PelvaNorApi.Settings.WaitTimeBeforeRefresh;
+        PelvaNorCustomerIdEnabled = app.License.State.GetValueOrDefault() != LicenseStatus.Licensed;
+        PelvaNorCustomerId = app.ApiServer.Settings.Username;
+        PelvaNorPassword = app.ApiServer.Settings.Password;
+        PelvaNorApiKey = app.ApiServer.Settings.ApiKey;
+        WaitTime = app.ApiServer.Settings.WaitTimeBeforeRefresh;
     }
 
     /// <summary>
@@ -54,10 +54,10 @@ public class SettingsPageModel : NotifyPropertyChanged
     /// </summary>
     public void FillSettings()
     {
-        _app.PelvaNorApi.Settings.Username = PelvaNorCustomerId;
-        _app.PelvaNorApi.Settings.Password = PelvaNorPassword;
-        _app.PelvaNorApi.Settings.ApiKey = PelvaNorApiKey;
-        _app.PelvaNorApi.Settings.WaitTimeBeforeRefresh = WaitTime;
+        _app.ApiServer.Settings.Username = PelvaNorCustomerId;
+        _app.ApiServer.Settings.Password = PelvaNorPassword;
+        _app.ApiServer.Settings.ApiKey = PelvaNorApiKey;
+        _app.ApiServer.Settings.WaitTimeBeforeRefresh = WaitTime;
     }
 
 }

@@ -90,7 +90,7 @@ namespace PelvaNorExchange.Views
 
         private void ProcessClearRuntimeCountdownReferenceTime()
         {
-            foreach(var board in app.Project.Displayboards.Boards)
+            foreach(var board in app.ApiServer.Displayboards.Boards)
             {
                 board.BaseSettings.ReferenceTime = null;
             }
@@ -98,7 +98,7 @@ namespace PelvaNorExchange.Views
 
         private void ProcessClearGapReferenceTime()
         {
-            foreach (var board in app.Project.Displayboards.Boards)
+            foreach (var board in app.ApiServer.Displayboards.Boards)
             {
                 board.BaseSettings.GapLeaderTimeOfDay = null;
             }
@@ -109,11 +109,11 @@ namespace PelvaNorExchange.Views
             var refTime = Clock.DateTimeNow;
             // Without full precision the time is cut to whole seconds, e.g. 14:03:27.845 becomes
             // 14:03:27. The new DateTime has an unspecified Kind regardless of the clock's Kind.
-            if (!app.Helper.Config.Value.Displayboards.ReferenceTimesFullPrecision)
+            if (!app.AppHelper.Config.Value.Displayboards.ReferenceTimesFullPrecision)
                 refTime = new DateTime(refTime.Year, refTime.Month, refTime.Day, refTime.Hour, refTime.Minute, refTime.Second);
 
             // All boards get the same instant so their countdowns stay in step.
-            foreach (var board in app.Project.Displayboards.Boards)
+            foreach (var board in app.ApiServer.Displayboards.Boards)
             {
                 board.BaseSettings.ReferenceTime = refTime;
             }
@@ -122,10 +122,10 @@ namespace PelvaNorExchange.Views
         private void ProcessSetGapReferenceTime()
         {
             var refTime = Clock.DateTimeNow;
-            if (!app.Helper.Config.Value.Displayboards.ReferenceTimesFullPrecision)
+            if (!app.AppHelper.Config.Value.Displayboards.ReferenceTimesFullPrecision)
                 refTime = new DateTime(refTime.Year, refTime.Month, refTime.Day, refTime.Hour, refTime.Minute, refTime.Second);
 
-            foreach (var board in app.Project.Displayboards.Boards)
+            foreach (var board in app.ApiServer.Displayboards.Boards)
             {
                 board.BaseSettings.GapLeaderTimeOfDay = refTime;
             }
@@ -137,7 +137,7 @@ namespace PelvaNorExchange.Views
         /// </summary>
         private void ProcessLapCommand(bool? up=null)
         {
-            foreach (var settings in app.Project.Displayboards.Boards)
+            foreach (var settings in app.ApiServer.Displayboards.Boards)
             {
                 // An unset lap count counts as 0, so the first step up gives 1 and a step down
                 // stays at 0.
