@@ -3179,6 +3179,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("ExporterCommunicationIssue", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Description.
     /// </summary>
     public static string Description
@@ -3401,6 +3405,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("ExporterCommunicationIssueMessageBoxExplanation", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Change description.
     /// </summary>
     public static string ChangeDescription
