@@ -3172,6 +3172,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("ConfigFileCorrupted", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Exporter communication issue.
     /// </summary>
     public static string ExporterCommunicationIssue
@@ -3201,6 +3205,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("LicenseRequired", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Received.
     /// </summary>
     public static string Received
@@ -3219,6 +3227,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("LicenseFileIsActivatedWithAnotherServerUser", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Expected.
     /// </summary>
     public static string Expected
@@ -3237,6 +3249,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("OwnedBy", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Milliseconds.
     /// </summary>
     public static string Milliseconds
@@ -3398,6 +3414,10 @@ public class Strings
         get
         {
             return ResourceManager.GetString("RestrictionExpired", resourceCulture);
+        }
+    }
+
+    /// <summary>
     ///   Looks up a localized string similar to Set the exporter's data in the results service to the timing point, the bib and the time, in this order and separated by semicolons..
     /// </summary>
     public static string ExporterCommunicationIssueMessageBoxExplanation
