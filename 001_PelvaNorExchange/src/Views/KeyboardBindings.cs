@@ -106,7 +106,7 @@ namespace PelvaNorExchange.Views
 
         private void ProcessSetRuntimeCountdownReferenceTime()
         {
-            var refTime = Clock.DateTimeNow;
+            var refTime = evdaro.Competition.Clock.DateTimeNow;
             // Without full precision the time is cut to whole seconds, e.g. 14:03:27.845 becomes
             // 14:03:27. The new DateTime has an unspecified Kind regardless of the clock's Kind.
             if (!app.AppHelper.Config.Value.Displayboards.ReferenceTimesFullPrecision)
@@ -121,7 +121,7 @@ namespace PelvaNorExchange.Views
 
         private void ProcessSetGapReferenceTime()
         {
-            var refTime = Clock.DateTimeNow;
+            var refTime = evdaro.Competition.Clock.DateTimeNow;
             if (!app.AppHelper.Config.Value.Displayboards.ReferenceTimesFullPrecision)
                 refTime = new DateTime(refTime.Year, refTime.Month, refTime.Day, refTime.Hour, refTime.Minute, refTime.Second);
 

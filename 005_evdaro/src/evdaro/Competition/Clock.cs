@@ -6,4 +6,9 @@ namespace evdaro.Competition;
 public static class Clock
 {
 	public static DateTime DateTimeNow => DateTime.Now;
+
+	/// <summary>
+	/// The time of day now.
+	/// </summary>
+	public static Time Now => Time.FromDateTime(DateTimeNow);
 }

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using evdaro.Extensions;
 using evdaro.Licensing.Activation;
+using Activator = evdaro.Licensing.Activation.Activator;
 using evdaro.Wpf.Extensions;
 
 namespace evdaro.Licensing.Wpf.UserControls;
