@@ -15,5 +15,7 @@ namespace PelvaNorExchange
         public WindowPosition WindowPosition { get; set; } = new WindowPosition();
         public Theme Theme { get; set; } = Theme.Castlight;
         public string Locale { get; set; }
+        public bool IsPerformance { get; set; }
+        public bool IsExtremePerformance { get; set; }
     }
 }

@@ -251,7 +251,7 @@ public class ListsExporter : NotifyPropertyChanged
 				}
 
 				// Add credits
-				if (!app.License.IsLicensed)
+				if (app.License.State != LicenseStatus.Licensed)
 				{
 					// Credits are stamped onto each set file before merging, so an unlicensed
 					// group PDF carries them on every imported page.

@@ -288,7 +288,7 @@ namespace PelvaNorExchange.Displayboards.Custom
 
         private void helperButton_Click(object sender, RoutedEventArgs e)
         {
-            _customDisplayboard.ScribanContext.OpenTemplateEditorHelper(this);
+            _customDisplayboard.ScribanContext.ShowDocumentation(this);
         }
     }
     [Serializable()]

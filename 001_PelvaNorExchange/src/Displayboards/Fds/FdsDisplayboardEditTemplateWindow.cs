@@ -52,8 +52,8 @@ namespace PelvaNorExchange.Displayboards.Fds
 
 		private void testRegex_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
-            // The regex test window opens with this window as its owner.
-            fdsMledDisplayboard.ScribanContext.TestRegexLinesWindow(this);
+            // The function reference (the regex functions among them) opens with this window as its owner.
+            fdsMledDisplayboard.ScribanContext.ShowDocumentation(this);
 		}
 	}
 }
