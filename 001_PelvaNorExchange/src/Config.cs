@@ -20,7 +20,8 @@ namespace PelvaNorExchange
         public PelvaNorConfig Converter { get; set; } = new PelvaNorConfig();
         public WebserverSettings Webserver { get; set; } = new WebserverSettings();
         public RemoteRedirectSignalRSettings RemoteRedirect { get; set; } = new RemoteRedirectSignalRSettings();
-        public CommunicationSettings ExporterReceiver { get; set; } = new CommunicationSettings();
+        // The results service's TCP exporter connects to this program on port 3611 (ExporterModel.IsLocalTcpExporter).
+        public CommunicationSettings ExporterReceiver { get; set; } = new CommunicationSettings { Type = CommunicationTypes.TcpServer, TcpServer = { LocalPort = 3611 } };
         public ResultsPortSettings ResultsPort { get; set; } = new ResultsPortSettings();
         public DisplayboardsSettings Displayboards { get; set; } = new DisplayboardsSettings();
         public ImpulsesPushSettings ImpulsesPush { get; set; } = new ImpulsesPushSettings();
