@@ -19,7 +19,7 @@ public class CommunicationTests
 		settings.TcpClient.RemoteHost = "127.0.0.1";
 		settings.TcpClient.RemotePort = ((IPEndPoint)listener.LocalEndpoint).Port;
 
-		var communication = new Communication(settings);
+		var communication = new evdaro.Communication.Communication(settings);
 		var lines = new List<string>();
 		var done = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
 		communication.LineReceived += (s, e) =>
@@ -79,6 +79,6 @@ public class CommunicationTests
 	[Fact]
 	public void SendPlainWithoutAConnectionSendsNothing()
 	{
-		new Communication(new CommunicationSettings()).SendPlain("text");
+		new evdaro.Communication.Communication(new CommunicationSettings()).SendPlain("text");
 	}
 }

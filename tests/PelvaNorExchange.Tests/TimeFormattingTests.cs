@@ -37,7 +37,7 @@ public class TimeFormattingTests
 	public void TextThatIsNoTimeIsRefused(string text)
 	{
 		Assert.Throws<FormatException>(() => Time.ParseRuntime(text));
-		Assert.Null(TimeSpanExtensions.ToTimeSpan(text));
+		Assert.Null(evdaro.Extensions.TimeSpanExtensions.ToTimeSpan(text));
 	}
 
 	[Fact]
