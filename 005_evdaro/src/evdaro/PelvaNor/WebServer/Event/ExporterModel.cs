@@ -29,14 +29,14 @@ public class ExporterModel
   public string DisplayInfo => $"{DestinationType}: {Destination} => {Data}";
 
   /// <summary>
-  /// Data must be the field list Event.ID, RD_TimingPoint, BIB, RD_Time, joined with ";" literals,
-  /// with any spacing and any letter case.
+  /// Data must start with the field list Event.ID, RD_TimingPoint, BIB, RD_Time, joined with ";"
+  /// literals, with any spacing and any letter case: the receivers read the fields by position.
   /// </summary>
-  private static Regex regexDataLocalHttp = new Regex(@"\s*\[Event\.ID\]\s*&\s*""" + ";" + @"""\s*&\s*\[RD_TimingPoint\]\s*&\s*""" + ";" + @"""\s*&\s*\[BIB\]\s*&\s*""" + ";" + @"""\s*&\s*\[RD_Time\]\s*", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+  private static Regex regexDataLocalHttp = new Regex(@"^\s*\[Event\.ID\]\s*&\s*""" + ";" + @"""\s*&\s*\[RD_TimingPoint\]\s*&\s*""" + ";" + @"""\s*&\s*\[BIB\]\s*&\s*""" + ";" + @"""\s*&\s*\[RD_Time\]\s*", RegexOptions.Compiled | RegexOptions.IgnoreCase);
   /// <summary>
   /// Same field list as the HTTP form but without Event.ID.
   /// </summary>
-  private static Regex regexDataLocalTcp = new Regex(@"\s*\[RD_TimingPoint\]\s*&\s*""" + ";" + @"""\s*&\s*\[BIB\]\s*&\s*""" + ";" + @"""\s*&\s*\[RD_Time\]\s*", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+  private static Regex regexDataLocalTcp = new Regex(@"^\s*\[RD_TimingPoint\]\s*&\s*""" + ";" + @"""\s*&\s*\[BIB\]\s*&\s*""" + ";" + @"""\s*&\s*\[RD_Time\]\s*", RegexOptions.Compiled | RegexOptions.IgnoreCase);
   /// <summary>
   /// Any host is accepted, but the port must be 8181 and the path fixed.
   /// </summary>
