@@ -8,7 +8,7 @@ namespace PelvaNorExchange.Tests;
 /// An impulse pushed as a manual time to the results-server stand-in by the results-service client, the
 /// bib's earlier time deleted, as ImpulsesPushMapping.SendImpulseAsync has it done. The mapping itself
 /// (channel match, next-bib override, marker for bib 0, demo-mode offset) takes Application.Current in
-/// its constructor and runs only in the app (see t2-note.md).
+/// its constructor and runs only in the app.
 /// </summary>
 public class ImpulsesPushTests : IClassFixture<EventClientTests.Server>
 {
