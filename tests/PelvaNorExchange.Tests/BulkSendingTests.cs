@@ -10,7 +10,7 @@ namespace PelvaNorExchange.Tests;
 /// A bulk HTTP template (HttpPostTemplate) against the results-server stand-in: the fields it requests,
 /// its items with their check field, and the two-stage render ({field}, then Scriban) of what it sends.
 /// RefreshAsync and HttpPostSendingItem.SendAsync take Application.Current, so the HTTP send and the
-/// check field it sets on success run only in the app (see t2-note.md).
+/// check field it sets on success run only in the app.
 /// </summary>
 public class BulkSendingTests : IClassFixture<EventClientTests.Server>
 {

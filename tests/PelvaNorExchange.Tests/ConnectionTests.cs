@@ -9,7 +9,7 @@ namespace PelvaNorExchange.Tests;
 /// <summary>
 /// The connection's TCP exporter way in: the server's exporter the program counts as its own, the
 /// receiver's port, and an exporter line read as a passing, with the field order both rest on.
-/// ExporterReceiver and PelvaNor themselves read Application.Current (see t3-note.md).
+/// ExporterReceiver and PelvaNor themselves read Application.Current.
 /// </summary>
 public class ConnectionTests : IClassFixture<EventClientTests.Server>
 {

@@ -9,7 +9,7 @@ namespace PelvaNorExchange.Tests;
 /// <summary>
 /// Photofinish sync where it runs without WPF: the socket port's framing for each protocol, and which
 /// compared results are sent to the server. The parsers, the port's line handling and the comparison
-/// with the server's raw data read Application.Current (see t3-note.md).
+/// with the server's raw data read Application.Current.
 /// </summary>
 public class PhotofinishTests
 {

@@ -6,8 +6,7 @@ namespace PelvaNorExchange.Tests;
 /// <summary>
 /// A triggered action's rule hands its triggers' filter expressions to the participant query, whose
 /// answer the trigger matching reads. Triggers (constructor) and ActionModel.Execute take
-/// Application.Current, so queueing, matching and running the action happen only in the app (see
-/// t2-note.md).
+/// Application.Current, so queueing, matching and running the action happen only in the app.
 /// </summary>
 public class TriggersTests
 {
