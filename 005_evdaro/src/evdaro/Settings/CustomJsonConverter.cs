@@ -29,17 +29,31 @@ public class CustomJsonConverter<T> : JsonConverter<T> where T : class
 			?? throw new JsonException($"Unknown {typeof(T).Name} type '{typeName}'.");
 
 		json.Remove(TypeProperty);
-		return (T)json.Deserialize(type, options);
+		return (T)json.Deserialize(type, this.Inner(type, options));
 	}
 
 	public override void Write(Utf8JsonWriter writer, T value, JsonSerializerOptions options)
 	{
 		var json = new JsonObject { [TypeProperty] = value.GetType().Name };
-		foreach (var property in JsonSerializer.SerializeToNode(value, value.GetType(), options).AsObject().ToList())
+		foreach (var property in JsonSerializer.SerializeToNode(value, value.GetType(), this.Inner(value.GetType(), options)).AsObject().ToList())
 		{
 			json[property.Key] = property.Value?.DeepClone();
 		}
 
 		json.WriteTo(writer, options);
+	}
+
+	/// <summary>
+	/// A value of <typeparamref name="T"/> itself is read and written without this converter, which
+	/// would otherwise be called for it again and again.
+	/// </summary>
+	private JsonSerializerOptions Inner(Type type, JsonSerializerOptions options)
+	{
+		if (type != typeof(T))
+			return options;
+
+		var inner = new JsonSerializerOptions(options);
+		inner.Converters.Remove(this);
+		return inner;
 	}
 }
