@@ -68,6 +68,10 @@ public class DatabaseTests : IDisposable
 		Assert.Equal("Finished", loaded.Triggers.OfType<NewCompetitorTriggerEntity>().Single().FilterExpression);
 		Assert.Equal("1", loaded.Actions.OfType<ScriptActionEntity>().Single().Script);
 		Assert.All(loaded.Triggers, t => Assert.Same(loaded, t.TriggeredAction));
+
+		// Closed and opened again (the next start), what was read is kept as it was.
+		this._loader.Load(File("Copy.X.db"), true);
+		Assert.Equal(2, Assert.Single(this._loader.GetContext().TriggeredActions).Triggers.Count);
 	}
 
 	[Fact]
