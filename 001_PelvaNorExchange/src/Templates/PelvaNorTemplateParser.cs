@@ -9,9 +9,10 @@ namespace PelvaNorExchange.Templates {
     public class PelvaNorTemplateParser {
         /// <summary>
         /// Matches a single-brace placeholder "{key attrs:format}"; the lookarounds keep "{{" and
-        /// "}}" from being read as its braces.
+        /// "}}" from being read as its braces, so a field inside a Scriban expression,
+        /// {{ "{Bib}" }}, is found.
         /// </summary>
-        protected static Regex _placeholderRegex = new(@"(?<!{){(?<Match>(?<PlaceholderKey>.+?)( (?<PlaceholderAttributes>.+?))?)(:?:(?<FormatString>.+?))?(?<!})}(?!})", RegexOptions.Compiled);
+        protected static Regex _placeholderRegex = new(@"(?<!{){(?!{)(?<Match>(?<PlaceholderKey>.+?)( (?<PlaceholderAttributes>.+?))?)(:?:(?<FormatString>.+?))?(?<!})}(?!})", RegexOptions.Compiled);
         /// <summary>
         /// Splits attribute text on spaces, keeping a quoted run like 'a b' as one piece; quotes
         /// are stripped afterwards.
