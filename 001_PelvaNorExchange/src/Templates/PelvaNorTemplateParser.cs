@@ -14,8 +14,9 @@ namespace PelvaNorExchange.Templates {
         /// </summary>
         protected static Regex _placeholderRegex = new(@"(?<!{){(?!{)(?<Match>(?<PlaceholderKey>.+?)( (?<PlaceholderAttributes>.+?))?)(:?:(?<FormatString>.+?))?(?<!})}(?!})", RegexOptions.Compiled);
         /// <summary>
-        /// Splits attribute text on spaces, keeping a quoted run like 'a b' as one piece; quotes
-        /// are stripped afterwards.
+        /// Finds the attributes in the attribute text: each word, or a quoted run like 'a b' as one
+        /// piece; quotes are stripped afterwards. (Its matches are the attributes: Regex.Split on it
+        /// gave its groups, so "Right" came as "R" and "ight", with empty pieces between.)
         /// </summary>
         protected static Regex _attributesSplitRegex = new(@"(?<=')(.*?)(?='( |$))|([^' ])([^' ]*)", RegexOptions.Compiled);
 
@@ -52,12 +53,12 @@ namespace PelvaNorExchange.Templates {
                     return match.Value;
                 }
 
-                // Attributes are split before trimming and quote removal, so each element still
+                // Attributes are found before trimming and quote removal, so each element still
                 // needs the cleanup in the loop below.
                 var pelvaNorTemplateMatch = new PelvaNorTemplateMatch() {
                     Match = match,
                     PlaceholderKey = match.Groups["PlaceholderKey"].Value.ToLower(),
-                    PlaceholderAttributes = _attributesSplitRegex.Split(match.Groups["PlaceholderAttributes"]?.Value ?? ""),
+                    PlaceholderAttributes = _attributesSplitRegex.Matches(match.Groups["PlaceholderAttributes"].Value).Select(m => m.Value).ToArray(),
                 };
 
                 if (fields.TryGetValue(pelvaNorTemplateMatch.PlaceholderKey, out object placeholderValue)) {
