@@ -55,10 +55,14 @@ namespace PelvaNorExchange.Templates {
 
                 // Attributes are found before trimming and quote removal, so each element still
                 // needs the cleanup in the loop below.
+                // The format after the colon comes last, where the board parsers take it as the
+                // format; it was captured and dropped, so a format with a colon, "HH:mm", could not
+                // be given at all.
+                var format = match.Groups["FormatString"];
                 var pelvaNorTemplateMatch = new PelvaNorTemplateMatch() {
                     Match = match,
                     PlaceholderKey = match.Groups["PlaceholderKey"].Value.ToLower(),
-                    PlaceholderAttributes = _attributesSplitRegex.Matches(match.Groups["PlaceholderAttributes"].Value).Select(m => m.Value).ToArray(),
+                    PlaceholderAttributes = _attributesSplitRegex.Matches(match.Groups["PlaceholderAttributes"].Value).Select(m => m.Value).Concat(format.Success ? [format.Value] : []).ToArray(),
                 };
 
                 if (fields.TryGetValue(pelvaNorTemplateMatch.PlaceholderKey, out object placeholderValue)) {
