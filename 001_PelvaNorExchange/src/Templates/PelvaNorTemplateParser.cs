@@ -148,16 +148,12 @@ namespace PelvaNorExchange.Templates {
         }
 
         /// <summary>
-        /// Unlike the single-string overload, this returns the whole "key attrs" text without the
-        /// format, keeps numeric matches and removes exact duplicates.
+        /// The keys of all the templates, as the single-string overload finds them, without exact
+        /// duplicates. (It gave the whole "key attrs" text, so the ALGE board asked the results
+        /// service for a field "Rank 2 Right".)
         /// </summary>
         public static List<string> GetFieldsFromTemplate(params string[] templateStrings) {
-            var ret = new List<string>();
-            foreach (var templateString in templateStrings) {
-                var keyMatches = _placeholderRegex.Matches(templateString);
-                ret.AddRange(keyMatches.Select(m => m.Groups["Match"].Value).ToList());
-            }
-            return ret.Distinct().ToList();
+            return templateStrings.SelectMany(t => GetFieldsFromTemplate(t)).Distinct().ToList();
         }
 
         /// <summary>
