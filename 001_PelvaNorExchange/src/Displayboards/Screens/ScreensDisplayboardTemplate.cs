@@ -72,7 +72,8 @@ namespace PelvaNorExchange.Displayboards.Screens
 		/// </summary>
 		protected override string? ProcessMatch(PelvaNorTemplateMatch pelvaNorPlaceholderMatch)
 		{
-			if (pelvaNorPlaceholderMatch.PlaceholderKey.Equals("Rgb"))
+			// The key comes lower-cased, so it is compared ignoring case (as written it never matched).
+			if (pelvaNorPlaceholderMatch.PlaceholderKey.Equals("Rgb", StringComparison.OrdinalIgnoreCase))
 			{
 				if (pelvaNorPlaceholderMatch.PlaceholderAttributes.Length >= 1)
 				{
