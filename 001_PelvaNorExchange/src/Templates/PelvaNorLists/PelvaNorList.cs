@@ -124,7 +124,9 @@ namespace PelvaNorExchange.Templates.PelvaNorLists
         /// <summary>
         /// Throws when List is null, as after a failed request.
         /// </summary>
-        public int ListCount => List.Length;
+        // A failed request leaves List null; 0 then, as GlobalHttpRequestResponse gives (it threw,
+        // so a template asking for the count failed to render).
+        public int ListCount => List?.Length ?? 0;
 
         private DateTime updatedAt;
         public DateTime UpdatedAt
