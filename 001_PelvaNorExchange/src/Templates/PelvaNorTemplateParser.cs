@@ -14,8 +14,9 @@ namespace PelvaNorExchange.Templates {
         /// </summary>
         protected static Regex _placeholderRegex = new(@"(?<!{){(?<Match>(?<PlaceholderKey>[^{}]+?)( (?<PlaceholderAttributes>[^{}]+?))?)(:?:(?<FormatString>[^{}]+?))?(?<!})}(?!})", RegexOptions.Compiled);
         /// <summary>
-        /// Splits attribute text on spaces, keeping a quoted run like 'a b' as one piece; quotes
-        /// are stripped afterwards.
+        /// Finds the attributes in the attribute text: each word, or a quoted run like 'a b' as one
+        /// piece; quotes are stripped afterwards. (Its matches are the attributes: Regex.Split on it
+        /// gave its groups, so "Right" came as "R" and "ight", with empty pieces between.)
         /// </summary>
         protected static Regex _attributesSplitRegex = new(@"(?<=')(.*?)(?='( |$))|([^' ])([^' ]*)", RegexOptions.Compiled);
 
@@ -52,12 +53,16 @@ namespace PelvaNorExchange.Templates {
                     return match.Value;
                 }
 
-                // Attributes are split before trimming and quote removal, so each element still
+                // Attributes are found before trimming and quote removal, so each element still
                 // needs the cleanup in the loop below.
+                // The format after the colon comes last, where the board parsers take it as the
+                // format; it was captured and dropped, so a format with a colon, "HH:mm", could not
+                // be given at all.
+                var format = match.Groups["FormatString"];
                 var pelvaNorTemplateMatch = new PelvaNorTemplateMatch() {
                     Match = match,
                     PlaceholderKey = match.Groups["PlaceholderKey"].Value.ToLower(),
-                    PlaceholderAttributes = _attributesSplitRegex.Split(match.Groups["PlaceholderAttributes"]?.Value ?? ""),
+                    PlaceholderAttributes = _attributesSplitRegex.Matches(match.Groups["PlaceholderAttributes"].Value).Select(m => m.Value).Concat(format.Success ? [format.Value] : []).ToArray(),
                 };
 
                 if (fields.TryGetValue(pelvaNorTemplateMatch.PlaceholderKey, out object placeholderValue)) {
@@ -143,16 +148,12 @@ namespace PelvaNorExchange.Templates {
         }
 
         /// <summary>
-        /// Unlike the single-string overload, this returns the whole "key attrs" text without the
-        /// format, keeps numeric matches and removes exact duplicates.
+        /// The keys of all the templates, as the single-string overload finds them, without exact
+        /// duplicates. (It gave the whole "key attrs" text, so the ALGE board asked the results
+        /// service for a field "Rank 2 Right".)
         /// </summary>
         public static List<string> GetFieldsFromTemplate(params string[] templateStrings) {
-            var ret = new List<string>();
-            foreach (var templateString in templateStrings) {
-                var keyMatches = _placeholderRegex.Matches(templateString);
-                ret.AddRange(keyMatches.Select(m => m.Groups["Match"].Value).ToList());
-            }
-            return ret.Distinct().ToList();
+            return templateStrings.SelectMany(t => GetFieldsFromTemplate(t)).Distinct().ToList();
         }
 
         /// <summary>
