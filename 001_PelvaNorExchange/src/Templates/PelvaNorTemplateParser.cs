@@ -15,8 +15,7 @@ namespace PelvaNorExchange.Templates {
         protected static Regex _placeholderRegex = new(@"(?<!{){(?<Match>(?<PlaceholderKey>[^{}]+?)( (?<PlaceholderAttributes>[^{}]+?))?)(:?:(?<FormatString>[^{}]+?))?(?<!})}(?!})", RegexOptions.Compiled);
         /// <summary>
         /// Finds the attributes in the attribute text: each word, or a quoted run like 'a b' as one
-        /// piece; quotes are stripped afterwards. (Its matches are the attributes: Regex.Split on it
-        /// gave its groups, so "Right" came as "R" and "ight", with empty pieces between.)
+        /// piece; quotes are stripped afterwards.
         /// </summary>
         protected static Regex _attributesSplitRegex = new(@"(?<=')(.*?)(?='( |$))|([^' ])([^' ]*)", RegexOptions.Compiled);
 
@@ -56,8 +55,7 @@ namespace PelvaNorExchange.Templates {
                 // Attributes are found before trimming and quote removal, so each element still
                 // needs the cleanup in the loop below.
                 // The format after the colon comes last, where the board parsers take it as the
-                // format; it was captured and dropped, so a format with a colon, "HH:mm", could not
-                // be given at all.
+                // format.
                 var format = match.Groups["FormatString"];
                 var pelvaNorTemplateMatch = new PelvaNorTemplateMatch() {
                     Match = match,
@@ -149,8 +147,7 @@ namespace PelvaNorExchange.Templates {
 
         /// <summary>
         /// The keys of all the templates, as the single-string overload finds them, without exact
-        /// duplicates. (It gave the whole "key attrs" text, so the ALGE board asked the results
-        /// service for a field "Rank 2 Right".)
+        /// duplicates.
         /// </summary>
         public static List<string> GetFieldsFromTemplate(params string[] templateStrings) {
             return templateStrings.SelectMany(t => GetFieldsFromTemplate(t)).Distinct().ToList();

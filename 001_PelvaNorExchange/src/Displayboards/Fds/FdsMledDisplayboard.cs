@@ -391,7 +391,7 @@ namespace PelvaNorExchange.Displayboards.Fds
             // An FDSColor placeholder whose first attribute names an MledColor (matched
             // case-insensitively) becomes only a colour-start code. Any other placeholder, or an
             // unknown colour name, falls through to the normal handling below. The key comes
-            // lower-cased, so it is compared ignoring case (as written it never matched).
+            // lower-cased, so it is compared ignoring case.
             if (pelvaNorPlaceholderMatch.PlaceholderKey.Equals("FDSColor", StringComparison.OrdinalIgnoreCase) && pelvaNorPlaceholderMatch.PlaceholderAttributes.Length >= 1)
             {
                 try

@@ -72,7 +72,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 		/// </summary>
 		protected override string? ProcessMatch(PelvaNorTemplateMatch pelvaNorPlaceholderMatch)
 		{
-			// The key comes lower-cased, so it is compared ignoring case (as written it never matched).
+			// The key comes lower-cased, so it is compared ignoring case.
 			if (pelvaNorPlaceholderMatch.PlaceholderKey.Equals("Rgb", StringComparison.OrdinalIgnoreCase))
 			{
 				if (pelvaNorPlaceholderMatch.PlaceholderAttributes.Length >= 1)

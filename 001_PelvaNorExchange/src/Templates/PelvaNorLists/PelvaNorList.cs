@@ -122,10 +122,8 @@ namespace PelvaNorExchange.Templates.PelvaNorLists
         public ExpandoObject First => List?.FirstOrDefault();
 
         /// <summary>
-        /// Throws when List is null, as after a failed request.
+        /// 0 when List is null, as after a failed request.
         /// </summary>
-        // A failed request leaves List null; 0 then, as GlobalHttpRequestResponse gives (it threw,
-        // so a template asking for the count failed to render).
         public int ListCount => List?.Length ?? 0;
 
         private DateTime updatedAt;
