@@ -146,6 +146,7 @@ namespace PelvaNorExchange
 
 			RabbitMq = new RabbitMq();
 			DbLoader = new SlimDatabaseContextLoader<DatabaseContext>();
+			License = new Licensing.VirtualLicenseManager();
 			this.MainWindow = new MainWindow();
 
 			this.MainWindow.Show();
