@@ -96,7 +96,7 @@ namespace PelvaNorExchange.BulkSending
                 // bib.
                 List<string> fields = new() { "bib" };
                 AddTemplateFields(fields);
-                IEnumerable<FieldModel> results = await ((Application.Current as App)!.ApiServer.GetFieldsAsync(fields, FilterExpression));
+                IEnumerable<FieldModel> results = await ((Application.Current as App)!.ApiServer.GetFieldsAsync(PelvaNorTemplateParser.RemoveEmptyOrDuplicate(fields), FilterExpression));
                 foreach (FieldModel item in results)
                 {
                     HttpPostSendingItem sendingItem = new(this, item);
