@@ -57,6 +57,7 @@ namespace PelvaNorExchange.BulkSending
 
         protected override async Task SendPassingAsync(PelvaNorPassing passing)
         {
+            UpdateScriptingContext();
             HttpPostSendingItem item = new(this, passing);
 
             // Two stages: field placeholders are replaced with this participant's values first,
