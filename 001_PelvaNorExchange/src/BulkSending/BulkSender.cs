@@ -107,7 +107,9 @@ public class BulkSender : NotifyPropertyChanged
                         // Until _lastTimeSent moves forward, the template is resent on every pass.
                         if (now.Subtract(template._lastTimeSent) >= template.Interval)
                         {
-                            await template.RefreshAsync();
+                            // Refresh clears and fills Items, which the view shows, so it runs on
+                            // the UI thread, as SendPassingAsync adds its items there.
+                            await app.Dispatcher.Invoke(() => template.RefreshAsync());
 
                             await template.SendAllItems();
                         }
