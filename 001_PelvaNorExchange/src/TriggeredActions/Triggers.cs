@@ -58,8 +58,11 @@ public class Triggers : NotifyPropertyChanged
                     State = !participant.Lastname.IsNullOrEmpty() ? ActionStates.Waiting : ActionStates.Pending,
                     Fields = participant
                 };
-                lock (item.Log)
-                    item.Log.Add(newItem);
+                (Application.Current as App).Dispatcher.Invoke(() =>
+                {
+                    lock (item.Log)
+                        item.Log.Add(newItem);
+                });
                 break;
             }
         }
