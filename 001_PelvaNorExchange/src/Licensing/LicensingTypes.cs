@@ -19,8 +19,8 @@ namespace PelvaNorExchange
     /// </summary>
     public enum LicenseStatus
     {
-        Licensed,
         Unlicensed,
+        Licensed,
         Trial,
         Fingerprint,
     }
