@@ -70,7 +70,6 @@ namespace evdaro.Licensing.Activation
         public void Reset()
         {
             Settings.LicenseText = null;
-            License = null;
             State = LicensingStates.NoLicenseFilePresent;
         }
 
