@@ -26,7 +26,7 @@ public partial class SelectContestDialog : Window
         app.HideWait();
         if (!app.ApiServer.PelvaNorContests.Any())
         {
-            MessageBox.Show(Strings.NoTimingPointsFound, Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+            MessageBox.Show(Strings.NoContestsFound, Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
             // An empty list never opens the dialog, so the caller keeps its previous contest.
             return contestId;
         }
