@@ -288,6 +288,7 @@ namespace PelvaNorExchange.Licensing
                 case LicensingStates.LicenseExpired:
                 case LicensingStates.RestrictionExpired:
                 case LicensingStates.LicenseForWrongProduct:
+                case LicensingStates.TimeRollback:
                     newState = LicenseStatus.Unlicensed;
                     break;
 
