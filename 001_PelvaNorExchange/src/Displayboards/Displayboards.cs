@@ -37,10 +37,11 @@ namespace PelvaNorExchange.Displayboards
         /// </summary>
         internal void Load()
         {
-            // Iterates a copy because RemoveBoard changes Boards. It also removes each entry from
-            // the old settings list before Settings is replaced below.
-            foreach (Displayboard b in Boards.ToList())
-                RemoveBoard(b);
+            // Only the running boards are stopped and dropped; their settings stay in the config,
+            // which after "Save config as" is the same list that is loaded again below.
+            foreach (Displayboard b in Boards)
+                b.Dispose();
+            Boards.Clear();
 
             Settings = Application.AppHelper.Config.Value.Displayboards;
 
