@@ -33,17 +33,18 @@ public class ImpulsesPush : NotifyPropertyChanged
     }
 
     /// <summary>
-    /// Removes every existing timing first so a reload does not leave duplicate ports connected to
-    /// the same device.
+    /// Disconnects and drops every existing timing first so a reload does not leave duplicate ports
+    /// connected to the same device.
     /// </summary>
     public void InitializeConfig()
     {
-        // Iterates over a copy because Remove() takes each timing out of Timings while the loop
-        // runs.
-        foreach (ImpulsesPushTiming vTiming in Timings.ToList())
+        // Only the running timings go; their settings stay in the config, which after "Save config
+        // as" is the same list that is loaded again below.
+        foreach (ImpulsesPushTiming vTiming in Timings)
         {
-            vTiming.Remove();
+            vTiming.TimingPort.Disconnect(false);
         }
+        Timings.Clear();
 
         // Settings is replaced before the rebuild, so each new timing reads the reloaded
         // configuration.
