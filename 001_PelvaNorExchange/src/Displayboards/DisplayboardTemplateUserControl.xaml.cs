@@ -216,10 +216,16 @@ public partial class DisplayboardTemplateUserControl : UserControl
         new GapTimeSettingsUserControl() { DataContext = displayboard }.ShowAsPopup(sender as FrameworkElement);
     }
 
+    /// <summary>
+    /// Opens the template editor of the board's type for its current mode.
+    /// </summary>
     private void OpenSelectScreenDialogButton_Click(object sender, RoutedEventArgs e)
     {
-        ScreensDisplayboard displayboard = (sender as FrameworkElement).DataContext as ScreensDisplayboard;
-        displayboard.ShowEditTemplateDialog(displayboard.BaseSettings.Mode);
+        Displayboard displayboard = (sender as FrameworkElement).DataContext as Displayboard;
+        if (displayboard is ScreensDisplayboard screens) screens.ShowEditTemplateDialog(displayboard.BaseSettings.Mode);
+        else if (displayboard is Fds.FdsMledDisplayboard fds) fds.OpenTemplateEditor(displayboard.BaseSettings.Mode);
+        else if (displayboard is AlgeTiming.AlgeDlineDisplayboard alge) alge.ShowTemplateEditWindow(displayboard.BaseSettings.Mode);
+        else if (displayboard is Custom.CustomDisplayboard custom) custom.OpenTemplateEditor(displayboard.BaseSettings.Mode);
     }
 
     private void ClearScrollingPassingsMenuItem_Click(object sender, RoutedEventArgs e)
