@@ -30,9 +30,10 @@ public partial class ImpulsePushMappingUserControl : UserControl
 
     private async void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
-        // This runs for every DataContext change and assumes the new context is an
-        // ImpulsesPushMapping; a null or other context fails here.
-        await ImpulsesPushMapping!.GetRawDataFromServerAndMatch(false);
+        // This runs for every DataContext change. When its mapping or timing is removed from the
+        // view, the list sets the context to a disconnected item, which has nothing to load.
+        if (ImpulsesPushMapping != null)
+            await ImpulsesPushMapping.GetRawDataFromServerAndMatch(false);
     }
 
     private async void UserControl_Initialized(object? sender, EventArgs e)
