@@ -23,7 +23,7 @@ public class BulkSender : NotifyPropertyChanged
     readonly App app = Application.Current as App;
     readonly Thread thread;
 
-    ObservableCollection<BaseTemplate> _templates;
+    ObservableCollection<BaseTemplate> _templates = [];
 
     #endregion
 
@@ -100,8 +100,8 @@ public class BulkSender : NotifyPropertyChanged
             try
             {
                 var now = DateTime.Now;
-                // The loop thread starts in the constructor, before Load sets Templates, so null
-                // must be tolerated.
+                // The loop thread starts in the constructor, before Load sets Templates, which are
+                // empty until then.
                 if (Templates != null)
                     foreach (var template in Templates.Where(t => t.IntervalEnabled && t.Interval.HasValue && t.Interval.Value.TotalSeconds >= 1).ToList())
                     {
