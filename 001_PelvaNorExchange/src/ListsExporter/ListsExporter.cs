@@ -180,9 +180,9 @@ public class ListsExporter : NotifyPropertyChanged
 			{
 				app.ShowWait($"Exporting set {set.DisplayName}, set {set_index + 1} of {group.Sets.Count}");
 
-				// Set files are read with the reader's default encoding, while the group file is
-				// written with the configured charset.
-				using (StreamReader reader = new StreamReader(set.GetFilename(group, true)))
+				// Set files are read in the configured charset they were fetched in, which the group
+				// file is written with too.
+				using (StreamReader reader = new StreamReader(set.GetFilename(group, true), encoding))
 				{
 					int line_index = 0;
 					string line;
