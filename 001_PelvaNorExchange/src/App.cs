@@ -2,6 +2,7 @@ using evdaro.Communication.AlgeTimyUsb;
 using evdaro.Communication.Timing;
 using evdaro.Communication.Timing.Alge;
 using evdaro.EntityFramework;
+using evdaro.Extensions;
 using evdaro.Wpf.Extensions;
 using PelvaNorExchange.Communication;
 using PelvaNorExchange.EntityFramework;
@@ -35,6 +36,11 @@ namespace PelvaNorExchange
 		internal Tcp TcpServer = null;
 		public KeyboardBindings CommandBindings { get; set; }
 		internal SlimDatabaseContextLoader<DatabaseContext> DbLoader = null;
+		/// <summary>
+		/// The commands views bind through the application: Res.Command.OpenOutputFile opens the file
+		/// given as its parameter.
+		/// </summary>
+		public object Res { get; } = new { Command = new { OpenOutputFile = new evdaro.Wpf.Commands.RelayCommand( filename => ( filename as string )?.StartProcess() ) } };
 
 		protected override async void OnStartup( StartupEventArgs e )
 		{
