@@ -20,7 +20,7 @@ public static class ProcessExtensions
 	/// </summary>
 	public static void StartBrowser(this string url)
 	{
-		Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+		url.StartProcess();
 	}
 
 	/// <summary>
