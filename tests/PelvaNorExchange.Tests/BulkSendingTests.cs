@@ -29,8 +29,7 @@ public class BulkSendingTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task ATemplatesItemsAreRenderedPerParticipantAndOneAlreadySentIsNotSentAgain()
 	{
-		var client = await new PelvaNorClient(new EventClientTests.ClientSettings { Username = "demo", Password = "demo" },
-			new EventClientTests.EventSettings { LocalWebServerPort = _server.Port }).GetEventClientAsync();
+		var client = await _server.Client().GetEventClientAsync();
 		// bib 1 was sent before: its check field is set, as a successful send sets it
 		await client.SetFieldAsync(1, "Sent", "true");
 		var template = new HttpPostTemplate { CheckField = "{Sent}", DisplayExpression = "Club" };

@@ -27,8 +27,7 @@ public class ConnectionTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task TheServersTcpExporterIsOwnTargetsTheReceiverAndItsLineIsAPassing()
 	{
-		var client = await new PelvaNorClient(new EventClientTests.ClientSettings { Username = "demo", Password = "demo" },
-			new EventClientTests.EventSettings { LocalWebServerPort = _server.Port }).GetEventClientAsync();
+		var client = await _server.Client().GetEventClientAsync();
 
 		var exporter = Assert.Single(await client.GetExportersAndStatusAsync()).Exporter;
 		var receiver = new Config().ExporterReceiver;

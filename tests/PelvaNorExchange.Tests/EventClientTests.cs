@@ -5,6 +5,7 @@ using evdaro.PelvaNor.WebServer;
 using evdaro.PelvaNor.WebServer.Event;
 using evdaro.PelvaNor.WebServer.Events;
 using Microsoft.AspNetCore.Builder;
+using PelvaNorExchange.Communication;
 using Xunit;
 
 namespace PelvaNorExchange.Tests;
@@ -23,25 +24,16 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 		public int Port => new Uri(App.Urls.First()).Port;
 
 		public void Dispose() => App.StopAsync().GetAwaiter().GetResult();
-	}
 
-	public class ClientSettings : IPelvaNorClientSettings
-	{
-		public string Username { get; set; }
-		public string Password { get; set; }
-		public string ApiKey { get; set; }
-		public TimeSpan WaitTimeOnline { get; set; }
-		public bool Equals(IPelvaNorClientSettings other) => IPelvaNorClientSettings.Equals(this, other);
-	}
-
-	public class EventSettings : IPelvaNorEventSettings
-	{
-		public bool UsePelvaNorOnline { get; set; }
-		public string LocalWebServerHost { get; set; } = "127.0.0.1";
-		public int LocalWebServerPort { get; set; }
-		public string EventId { get; set; } = "101";
-		public int? LinkedAccountId { get; set; }
-		public bool Equals(IPelvaNorEventSettings other) => IPelvaNorEventSettings.Equals(this, other);
+		/// <summary>
+		/// The client as PelvaNor.cs makes it, from the program's own settings and config, set for the
+		/// stand-in on this machine.
+		/// </summary>
+		public PelvaNorClient Client(string user = "demo", string password = "demo", int? linkedAccountId = null)
+		{
+			return new PelvaNorClient(new PelvaNorSettings { Username = user, Password = password },
+				new PelvaNorConfig { EventId = "101", UsePelvaNorOnline = false, LocalWebServerHost = "127.0.0.1", LocalWebServerPort = Port, LinkedAccountId = linkedAccountId });
+		}
 	}
 
 	private readonly Server _server;
@@ -51,16 +43,10 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 		_server = server;
 	}
 
-	private PelvaNorClient Client(string user = "demo", string password = "demo", int? linkedAccountId = null)
-	{
-		return new PelvaNorClient(new ClientSettings { Username = user, Password = password },
-			new EventSettings { LocalWebServerPort = _server.Port, LinkedAccountId = linkedAccountId });
-	}
-
 	[Fact]
 	public async Task SignsInAndListsEventsNewestFirstWithUserInfo()
 	{
-		var events = await Client().GetEventsClientAsync();
+		var events = await _server.Client().GetEventsClientAsync();
 
 		Assert.Equal(new[] { "Autumn Trail", "City Run" }, (await events.GetEventsAsync()).Select(e => e.Name));
 		Assert.Equal(1234, (await events.GetUserInfoAsync()).CustomerNumber);
@@ -69,7 +55,10 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task ReadsContestsListsTimingPointsAndParticipantFields()
 	{
-		var client = await Client().GetEventClientAsync();
+		// a config as the program saves it, with a global list (its Lists are the App's, not the config's)
+		var pelvaNor = _server.Client();
+		((PelvaNorConfig)pelvaNor.EventSettings).GlobalPelvaNorLists.Add(new Templates.PelvaNorLists.PelvaNorList { Name = "top", ListName = "Results|Overall" });
+		var client = await pelvaNor.GetEventClientAsync();
 
 		Assert.Equal(new int?[] { 1, 2 }, (await client.GetContestsAsync()).Select(c => c.Id));
 		Assert.Equal("Results|Overall", Assert.Single(await client.GetListsAsync()).ApiName);
@@ -81,7 +70,7 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task AddedTimeReadsBackAsValidRawDataOfItsContest()
 	{
-		var client = await Client().GetEventClientAsync();
+		var client = await _server.Client().GetEventClientAsync();
 
 		await client.AddTimeAsync("Finish", 2, Time.FromSeconds(3725.12m));
 		await client.AddMarkerAsync("Finish", Time.FromSeconds(3726m));
@@ -93,7 +82,7 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task SetFieldReadsBack()
 	{
-		var client = await Client().GetEventClientAsync();
+		var client = await _server.Client().GetEventClientAsync();
 
 		await client.SetFieldAsync(3, "Club", "East");
 
@@ -103,7 +92,7 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task StartsAndStopsAnExporter()
 	{
-		var client = await Client().GetEventClientAsync();
+		var client = await _server.Client().GetEventClientAsync();
 
 		Assert.False(Assert.Single(await client.ControlExporterAsync(2, true)).IsPaused);
 		Assert.True(Assert.Single(await client.ControlExporterAsync(2, false)).IsPaused);
@@ -112,14 +101,14 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task WrongLoginThrows()
 	{
-		var error = await Assert.ThrowsAsync<Exception>(() => Client(password: "wrong").GetEventClientAsync());
+		var error = await Assert.ThrowsAsync<Exception>(() => _server.Client(password: "wrong").GetEventClientAsync());
 		Assert.Contains("Unauthorized", error.Message);
 	}
 
 	[Fact]
 	public async Task LinkedAccountsAreListedAndSignInNeedsOneChosen()
 	{
-		var client = Client("club", "club");
+		var client = _server.Client("club", "club");
 
 		var error = await Assert.ThrowsAsync<AccountIsLinkedException>(() => client.GetEventClientAsync());
 		Assert.Equal(new[] { "Club North", "Club South" }, error.Accounts.Select(a => a.Name));
@@ -132,7 +121,7 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task ChangedPortToAnUnreachableServerIsNotServedByTheOldClient()
 	{
-		var client = Client();
+		var client = _server.Client();
 		await client.GetEventsClientAsync();
 		await client.GetEventClientAsync();
 

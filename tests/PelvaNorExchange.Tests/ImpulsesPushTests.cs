@@ -22,8 +22,7 @@ public class ImpulsesPushTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task AManualTimeReplacesTheBibsEarlierTimeAtItsTimingPoint()
 	{
-		var client = await new PelvaNorClient(new EventClientTests.ClientSettings { Username = "demo", Password = "demo" },
-			new EventClientTests.EventSettings { LocalWebServerPort = _server.Port }).GetEventClientAsync();
+		var client = await _server.Client().GetEventClientAsync();
 		await client.AddManualTimeAsync("Finish", 1, Time.FromSeconds(100.5m));
 		await client.AddManualTimeAsync("Finish", 2, Time.FromSeconds(100.5m));
 

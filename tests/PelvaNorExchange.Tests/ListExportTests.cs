@@ -22,8 +22,7 @@ public class ListExportTests : IClassFixture<EventClientTests.Server>
 	[Fact]
 	public async Task AServerListBecomesTheSetsListNameInTheRequest()
 	{
-		var client = await new PelvaNorClient(new EventClientTests.ClientSettings { Username = "demo", Password = "demo" },
-			new EventClientTests.EventSettings { LocalWebServerPort = _server.Port }).GetEventClientAsync();
+		var client = await _server.Client().GetEventClientAsync();
 
 		// PelvaNor.RefreshListsAsync, then ListExportsView.SetList
 		var list = new PelvaNorList(Assert.Single(await client.GetListsAsync()).ApiName);

@@ -1,5 +1,5 @@
+using System.Text.Json;
 using evdaro.Competition;
-using Newtonsoft.Json;
 
 namespace evdaro.Extensions;
 
@@ -7,12 +7,13 @@ public static class ObjectExtensions
 {
 	/// <summary>
 	/// A copy that shares nothing with the original, made by writing it to JSON and reading it
-	/// back as the original's own type.
+	/// back as the original's own type, as the settings files are written (System.Text.Json: a
+	/// TypeConverter does not turn an object into its type name, and [JsonIgnore] holds).
 	/// </summary>
 	public static T DeepCopy<T>(this T obj)
 	{
-		var json = JsonConvert.SerializeObject(obj);
-		return (T)JsonConvert.DeserializeObject(json, obj.GetType());
+		var json = JsonSerializer.Serialize(obj, obj.GetType());
+		return (T)JsonSerializer.Deserialize(json, obj.GetType());
 	}
 
 	/// <summary>
