@@ -31,6 +31,11 @@ public class AlgeTimyUsb : Timing.Timing
 	{
 	}
 
+	public override object GetSettings()
+	{
+		return this.settings;
+	}
+
 	/// <summary>
 	/// The library would give the runtime the device driver's assemblies; the stand-in has none.
 	/// </summary>

@@ -77,6 +77,61 @@ public class CommunicationTests
 	}
 
 	[Fact]
+	public async Task SettingsReachedThroughGetSettingsTakeEffectOnReconnect()
+	{
+		// the exporter receiver's settings as the config gives them (a TCP server), on a free port
+		var receiver = new evdaro.Communication.Communication(new Config().ExporterReceiver);
+		var settings = (CommunicationSettings)receiver.GetSettings();
+		settings.TcpServer.LocalPort = FreePort();
+		var line = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+		receiver.LineReceived += (s, e) => line.TrySetResult(e.Line);
+		receiver.Connect();
+
+		try
+		{
+			// as AddElement's Settings entry edits it, then Reconnect
+			settings.TcpServer.LocalPort = FreePort();
+			receiver.Reconnect();
+
+			using var client = await ConnectWhenListening(settings.TcpServer.LocalPort);
+			await client.GetStream().WriteAsync(Encoding.Latin1.GetBytes("Finish;12;3725.12\n"));
+
+			Assert.Equal("Finish;12;3725.12", await line.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+		}
+		finally
+		{
+			receiver.Disconnect();
+		}
+	}
+
+	private static int FreePort()
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+
+	private static async Task<TcpClient> ConnectWhenListening(int port)
+	{
+		for (var tries = 0; ; tries++)
+		{
+			var client = new TcpClient();
+			try
+			{
+				await client.ConnectAsync(IPAddress.Loopback, port);
+				return client;
+			}
+			catch (SocketException) when (tries < 50)
+			{
+				client.Dispose();
+				await Task.Delay(100);
+			}
+		}
+	}
+
+	[Fact]
 	public void SendPlainWithoutAConnectionSendsNothing()
 	{
 		new evdaro.Communication.Communication(new CommunicationSettings()).SendPlain("text");

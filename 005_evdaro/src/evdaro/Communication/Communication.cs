@@ -87,6 +87,11 @@ public class Communication : ICommunicationControl, INotifyPropertyChanged
 		Connect();
 	}
 
+	public object GetSettings()
+	{
+		return Settings;
+	}
+
 	public void SendPlain(string text)
 	{
 		Send(TextEncoding.GetBytes(text));

@@ -17,6 +17,12 @@ public interface ICommunicationControl
 	void Disconnect(bool isReconnect = false);
 
 	void Reconnect();
+
+	/// <summary>
+	/// The settings object the connection runs on, the one the config saves: a change to it takes
+	/// effect on Reconnect.
+	/// </summary>
+	object GetSettings();
 }
 
 /// <summary>

@@ -25,4 +25,6 @@ public abstract class Timing : ITiming
 		this.Disconnect(true);
 		this.Connect();
 	}
+
+	public abstract object GetSettings();
 }

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using evdaro.Wpf.Extensions;
 
 namespace evdaro.Communication.Extensions;
 
@@ -9,7 +10,8 @@ public static class CommunicationControlExtensions
 	/// <summary>
 	/// Makes the element (a status bar item, a label) show and control the connection: an empty
 	/// element shows the connection's name, its background the connection state, its tool tip names
-	/// the connection, its context menu connects, disconnects and reconnects it. Registering the
+	/// the connection, its context menu connects, disconnects and reconnects it and opens its
+	/// settings (GetSettings) in the settings window, which Reconnect then uses. Registering the
 	/// element again replaces the menu and the tool tip.
 	/// </summary>
 	public static void AddElement(this ICommunicationControl communication, FrameworkElement element)
@@ -18,6 +20,7 @@ public static class CommunicationControlExtensions
 		AddItem(menu, "Connect", communication.Connect);
 		AddItem(menu, "Disconnect", () => communication.Disconnect(false));
 		AddItem(menu, "Reconnect", communication.Reconnect);
+		AddItem(menu, "Settings", () => communication.GetSettings().ShowSettingsWindow(communication.InfoString));
 
 		element.ContextMenu = menu;
 		element.ToolTip = communication.InfoString;
