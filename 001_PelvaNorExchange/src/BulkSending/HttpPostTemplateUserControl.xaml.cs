@@ -24,7 +24,10 @@ namespace PelvaNorExchange.BulkSending
 
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            if (DataContext is HttpBaseTemplate template && PasswordBox.Password != (template.BasicAuthenticationPassword ?? "")) template.BasicAuthenticationPassword = PasswordBox.Password;
+            if (DataContext is HttpBaseTemplate template && PasswordBox.Password != (template.BasicAuthenticationPassword ?? ""))
+            {
+                template.BasicAuthenticationPassword = PasswordBox.Password;
+            }
         }
 
         /// <summary>
