@@ -82,7 +82,7 @@ public class CommunicationTests
 		// the exporter receiver's settings as the config gives them (a TCP server), on a free port
 		var receiver = new evdaro.Communication.Communication(new Config().ExporterReceiver);
 		var settings = (CommunicationSettings)receiver.GetSettings();
-		settings.TcpServer.LocalPort = FreePort();
+		settings.TcpServer.LocalPort = WebServerTests.FreeLoopbackPort();
 		var line = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
 		receiver.LineReceived += (s, e) => line.TrySetResult(e.Line);
 		receiver.Connect();
@@ -90,7 +90,7 @@ public class CommunicationTests
 		try
 		{
 			// as AddElement's Settings entry edits it, then Reconnect
-			settings.TcpServer.LocalPort = FreePort();
+			settings.TcpServer.LocalPort = WebServerTests.FreeLoopbackPort();
 			receiver.Reconnect();
 
 			using var client = await ConnectWhenListening(settings.TcpServer.LocalPort);
@@ -102,15 +102,6 @@ public class CommunicationTests
 		{
 			receiver.Disconnect();
 		}
-	}
-
-	private static int FreePort()
-	{
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
 	}
 
 	private static async Task<TcpClient> ConnectWhenListening(int port)

@@ -19,7 +19,7 @@ public class WebServerTests
 {
 	private const string ParticipantJson = """{"EventID":"1","WebHookID":1,"TimeStamp":"2024-05-18T10:00:00+02:00","Values":{"ID":"7","BIB":"12","LASTNAME":"Muster"}}""";
 
-	private static ushort FreeLoopbackPort()
+	internal static ushort FreeLoopbackPort()
 	{
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
