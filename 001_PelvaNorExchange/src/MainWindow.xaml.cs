@@ -84,9 +84,9 @@ namespace PelvaNorExchange
                     MenuItem_Click_3(null, null);
                 }
                 
-                // Not awaited. The following lines run as soon as LoadConfig reaches its first
-                // await, which can happen before Result.InitializeAsync has finished.
-                _ = LoadConfig();
+                // Awaited, so the selected event checked below is the one InitializeAsync loaded,
+                // and a load error reaches the application's exception handler.
+                await LoadConfig();
 
                 Converter = Instance.ApiServer;
                 // Set after Converter is assigned so the exporter bindings in the XAML resolve
