@@ -420,8 +420,9 @@ namespace PelvaNorExchange
 
         private void Window_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            // Pressing Z with any modifier, or with none, opens the example config page.
-            if (e.Key == Key.Z)
+            // Ctrl+Alt+Shift+Z, the modifiers of the program's other shortcuts, opens the example
+            // config page; Z alone is typing and Ctrl+Z is undo.
+            if ((e.Key == Key.System ? e.SystemKey : e.Key) == Key.Z && Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Alt | ModifierKeys.Shift))
             {
                 MenuItem_Click_13(null, null);
             }
