@@ -42,6 +42,8 @@ public partial class SelectEventDialog : Window
     {
         _app = Application.Current as App;
         Converter = _app.ApiServer;
+        // The shared view may still hold the filter of an earlier dialog's search box.
+        CollectionViewSource.GetDefaultView(Converter.PelvaNorEvents).Filter = null;
         DataContext = this;
         // Preselects the stored active event; an unknown id leaves nothing selected.
         EventsListBox.SelectedItem = Converter.PelvaNorEvents.FirstOrDefault(m => m.Id == _app.AppHelper.Config.Value.Converter.EventId);
@@ -51,8 +53,8 @@ public partial class SelectEventDialog : Window
     private void CancelButtonClick(object sender, RoutedEventArgs e) => Cancel();
     private void SearchTextBoxTextChanged(object sender, TextChangedEventArgs e)
     {
-        // Filters the shared default view of the event collection, so the filter stays on that
-        // view after the dialog closes.
+        // Filters the shared default view of the event collection; the filter stays on that view
+        // after the dialog closes, until the next dialog's load clears it.
         var view = CollectionViewSource.GetDefaultView(Converter.PelvaNorEvents);
         view.Filter = (item) =>
         {

@@ -33,6 +33,8 @@ public partial class SelectLinkedAccountsDialog : Window
     {
         _app = Application.Current as App;
         Converter = _app!.ApiServer;
+        // The shared view may still hold the filter of an earlier dialog's search box.
+        CollectionViewSource.GetDefaultView(Converter.PelvaNorLinkedAccounts).Filter = null;
         
         // The XAML bindings resolve against this window, so the context is set only after
         // Converter is assigned.
