@@ -257,7 +257,7 @@ namespace PelvaNorExchange
             // An empty DatabaseFilename marks a config that has never been linked to a database.
             // In that case the shared autosave file from the documents folder is moved to this
             // config's own database path, replacing any file already there. A failed move is
-            // ignored, so loading continues and opens whatever is at the new path.
+            // shown, and loading continues and opens whatever is at the new path.
             if (config.Value.DatabaseFilename.IsNullOrEmpty())
             {
                 //old version, move file from config folder to new files path
@@ -270,7 +270,7 @@ namespace PelvaNorExchange
                 }
                 catch (Exception e)
                 {
-    
+                    MessageBox.Show(e.Message, Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
             
