@@ -384,17 +384,18 @@ namespace PelvaNorExchange
         {
             try
             {
-                // SoftwareUpdateService is assigned only by the background task in Window_Loaded.
-                // Until then this call throws, and the empty catch below swallows the exception. A
-                // result of true shuts down the whole application.
+                // The background task in Window_Loaded may not have created the service yet, or
+                // failed to; it is then created here. A result of true shuts down the whole
+                // application.
+                SoftwareUpdateService ??= new SoftwareUpdateService(SoftwareUpdateServiceSettings.ForEvdaroAppService("PelvaNorExchange"));
                 if (SoftwareUpdateService.CheckForUpdatesAndShowDialog(updateWindow => updateWindow.SetTheme()) == true)
                 {
                     System.Windows.Application.Current.Shutdown();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-         
+                MessageBox.Show(ex.Message, Strings.Warning, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
