@@ -101,12 +101,11 @@ public class Triggers : NotifyPropertyChanged
         {
             if (item.SuppressDuplicateBibs)
             {
-                // The break stops the whole scan, so actions later in the list also skip this
-                // passing.
+                // Only this action skips the passing; actions later in the list still get it.
                 if (item.Log.Any(l => l.Bib == passing.Bib))
                 {
                     app.Log.Log("Ignoring passing as bib number is a duplicate");
-                    break;
+                    continue;
                 }
             }
             bool matched = false;
