@@ -79,8 +79,11 @@ public class Triggers : NotifyPropertyChanged
             foreach (var trigger in item.Triggers.OfType<NewCompetitorTriggerEntity>())
             {
                 // Only the first open entry for this competitor is refreshed, and that happens
-                // once for each competitor trigger on the action.
-                var log = item.Log.FirstOrDefault(r => (r.State == ActionStates.Waiting || r.State == ActionStates.Pending || r.State == ActionStates.TriggerConditionsDoNotMatch) && r.CompetitorId == participant.CompetitorId);
+                // once for each competitor trigger on the action. The log is searched under its
+                // lock, as entries are added to it from other threads.
+                ActionModel? log;
+                lock (item.Log)
+                    log = item.Log.FirstOrDefault(r => (r.State == ActionStates.Waiting || r.State == ActionStates.Pending || r.State == ActionStates.TriggerConditionsDoNotMatch) && r.CompetitorId == participant.CompetitorId);
                 if (log is not null)
                 {
                     log.IsNewParticipant = false;
@@ -102,7 +105,10 @@ public class Triggers : NotifyPropertyChanged
             if (item.SuppressDuplicateBibs)
             {
                 // Only this action skips the passing; actions later in the list still get it.
-                if (item.Log.Any(l => l.Bib == passing.Bib))
+                bool duplicate;
+                lock (item.Log)
+                    duplicate = item.Log.Any(l => l.Bib == passing.Bib);
+                if (duplicate)
                 {
                     app.Log.Log("Ignoring passing as bib number is a duplicate");
                     continue;

@@ -105,8 +105,10 @@ public partial class TriggersView : UserControl, IDockingView
         foreach (var item in items)
         {
             // Every selected entry is removed from the log of the first selected item's entity, so
-            // all selected entries are expected to share one entity.
-            items.First().Entity.Log.Remove(item);
+            // all selected entries are expected to share one entity. The lock keeps the trigger
+            // loop from reading the log while an entry is removed.
+            lock (items.First().Entity.Log)
+                items.First().Entity.Log.Remove(item);
         }
     }
 
