@@ -100,8 +100,8 @@ namespace PelvaNorExchange.TriggeredActions
         public bool IsNewParticipant { get; set; }
 
         /// <summary>
-        /// Moves State through Processing to one end state: Waiting, TriggerConditionsDoNotMatch or
-        /// Success. A failed print is only logged and still ends in Success.
+        /// Moves State through Processing to one end state: Waiting, TriggerConditionsDoNotMatch,
+        /// Success or, when a print or script failed, Error; the remaining actions still run.
         /// </summary>
         internal async Task Execute()
         {
@@ -162,6 +162,7 @@ namespace PelvaNorExchange.TriggeredActions
                 return;
             }
 
+            bool failed = false;
             foreach(var action in Entity.Actions)
             {
                 if(action is PrintCertificateActionEntity printCertificate)
@@ -176,9 +177,8 @@ namespace PelvaNorExchange.TriggeredActions
 
                     try
                     {
-                        // The ".pdf" suffix is added to a name GetTempFileName has already
-                        // created, so that empty file stays behind next to the PDF.
-                        var tempFilename = Path.GetTempFileName() + ".pdf";
+                        // A random name in the temp folder; no empty placeholder file is created.
+                        var tempFilename = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".pdf");
                         var webserver = await app!.ApiServer.GetEventClientAsync(false);
                         await webserver.DownloadCertificatePdfAsync(printCertificate.CertificateName!, tempFilename, Bib);
                         // The viewer is a WPF control, so it is created and used on the UI thread.
@@ -220,6 +220,7 @@ namespace PelvaNorExchange.TriggeredActions
                     catch (Exception ex)
                     {
                         app!.Log.Log(ex, $"Błąd wydruku certyfikatu {printCertificate.CertificateName!} do drukarki {printCertificate.PrinterName!} dla Bib {Bib}: {ex.Message}");
+                        failed = true;
                     }
                 }
                 else if (action is ScriptActionEntity scriptAction && !action.IsDisabled)
@@ -231,10 +232,13 @@ namespace PelvaNorExchange.TriggeredActions
                     script.SetValue("Bib", Bib);
                     script.StartScript();
                     if (!script.ParsedSuccessful)
+                    {
                         app!.Log.Log(LogTypes.Error, $"Script action {scriptAction.Name} for Bib {Bib}: {script.ErrorMessage}");
+                        failed = true;
+                    }
                 }
             }
-            State = ActionStates.Success;
+            State = failed ? ActionStates.Error : ActionStates.Success;
         }
 
         /// <summary>
