@@ -127,14 +127,21 @@ namespace PelvaNorExchange.BulkSending
             {
                 Order = Order + 1,
                 Name = Name + " Duplicated",
+                Method = Method,
                 CheckField = CheckField,
+                ResultField = ResultField,
                 FilterExpression = FilterExpression,
+                TimingPointName = TimingPointName,
+                TimingPointFilter = TimingPointFilter,
+                AllowOnlyOnePassingForSameBib = AllowOnlyOnePassingForSameBib,
                 ContentTypeHeader = ContentTypeHeader,
                 DisplayExpression = DisplayExpression,
                 BasicAuthenticationUsername = BasicAuthenticationUsername,
                 BasicAuthenticationPassword = BasicAuthenticationPassword,
                 Encoding = Encoding,
                 Interval = Interval,
+                IsManualTriggered = IsManualTriggered,
+                IsPassingTriggered = IsPassingTriggered,
                 IntervalEnabled = IntervalEnabled
             };
             // Each script is recreated from its text so the copy shares no script objects with the
