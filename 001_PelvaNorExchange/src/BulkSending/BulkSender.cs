@@ -101,9 +101,10 @@ public class BulkSender : NotifyPropertyChanged
             {
                 var now = DateTime.Now;
                 // The loop thread starts in the constructor, before Load sets Templates, which are
-                // empty until then.
+                // empty until then. The templates are listed on the UI thread, where they are
+                // added and removed.
                 if (Templates != null)
-                    foreach (var template in Templates.Where(t => t.IntervalEnabled && t.Interval.HasValue && t.Interval.Value.TotalSeconds >= 1).ToList())
+                    foreach (var template in app.Dispatcher.Invoke(() => Templates.Where(t => t.IntervalEnabled && t.Interval.HasValue && t.Interval.Value.TotalSeconds >= 1).ToList()))
                     {
                         // Until _lastTimeSent moves forward, the template is resent on every pass.
                         if (now.Subtract(template._lastTimeSent) >= template.Interval)
@@ -120,8 +121,9 @@ public class BulkSender : NotifyPropertyChanged
             {
                 break;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                app.Log.Log(e, $"Error BulkSender.SendLoop(): {e.Message}");
             }
 
             Thread.Sleep(1000);
