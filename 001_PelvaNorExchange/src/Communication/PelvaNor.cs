@@ -156,10 +156,10 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         {
             try
             {
-                // The timeout wakes the loop even without a signal. Only one participant is
-                // dequeued per wake-up, so a backlog drains one item per signal or per timeout.
+                // The timeout wakes the loop even without a signal. Every queued participant is
+                // handled on each wake-up, as several signals may have collapsed into one.
                 _participantEvent.WaitOne(Settings.WaitTimeQueryPassingsSafe);
-                if (_participantsQueue.TryDequeue(out var participant))
+                while (_participantsQueue.TryDequeue(out var participant))
                 {
                     var item                                     = await GetParticipantWithTemplatesAsync(participant);
                     // A participant whose bib finds no record online is dropped without running
@@ -169,8 +169,8 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
 
                     try
                     {
-                        // A participant is either new or updated. The continue skips straight back
-                        // to waiting.
+                        // A participant is either new or updated. The continue goes straight on to
+                        // the next queued participant.
                         if (participant is NewParticipant newParticipant)
                         {
                             await Triggers.NewParticipantAsync(item);
