@@ -66,6 +66,9 @@ namespace PelvaNorExchange.BulkSending
                                 "Basic " + System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(httpPostTemplate.BasicAuthenticationUsername + ":" + httpPostTemplate.BasicAuthenticationPassword)));
                         }
 
+                        // An unknown encoding name throws here and ends as Error. Content is built
+                        // for every method, but GET and DELETE do not send it.
+                        StringContent content = new StringContent(Body, Encoding.GetEncoding(httpPostTemplate.Encoding), httpPostTemplate.ContentTypeHeader);
                         if (!Headers.IsNullOrEmpty())
                         {
                             // One header per line as "Name: a,b". Lines without a colon are
@@ -77,13 +80,18 @@ namespace PelvaNorExchange.BulkSending
                                 {
                                     string key = line.Substring(0, formatIndex);
                                     string[] values = line.Substring(formatIndex + 1).Trim().Split(",", StringSplitOptions.RemoveEmptyEntries);
-                                    client.DefaultRequestHeaders.Add(key, values);
+                                    // Content headers such as Content-Type belong to the body and
+                                    // replace what it set; the others go on the request.
+                                    if (key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                                    {
+                                        content.Headers.Remove(key);
+                                        content.Headers.Add(key, values);
+                                    }
+                                    else
+                                        client.DefaultRequestHeaders.Add(key, values);
                                 }
                             }
                         }
-                        // An unknown encoding name throws here and ends as Error. Content is built
-                        // for every method, but GET and DELETE do not send it.
-                        StringContent content = new StringContent(Body, Encoding.GetEncoding(httpPostTemplate.Encoding), httpPostTemplate.ContentTypeHeader);
                         HttpResponseMessage response;
                         // Case-insensitive comparison; any method not matched below falls back to
                         // POST.
