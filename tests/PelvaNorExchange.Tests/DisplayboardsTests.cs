@@ -92,7 +92,9 @@ public class DisplayboardsTests : IDisposable
 
 		var alge = (AlgeDlineDisplayboard)Board("Alge");
 		alge.Settings.PassingTemplate.Lines[0].RankTemplate.ScriptText = "{RankDisplayboard 2 Right}";
-		Assert.Equal(["bib", "RankDisplayboard", "RuntimeDisplayboard"], Fields(alge));
+		// a field that only the lap counter names
+		alge.Settings.LapCounterTemplate.Lines[0].TimeTemplate.ScriptText = "{Club}";
+		Assert.Equal(["bib", "RankDisplayboard", "RuntimeDisplayboard", "Club"], Fields(alge));
 
 		Assert.Equal(["bib", "RuntimeDisplayboard", "LastName", "Nation.Alpha2", "RR12Rank"], Fields(Board("Screens")));
 	}

@@ -242,8 +242,6 @@ namespace PelvaNorExchange.Displayboards.AlgeTiming
 
         internal override void AddTemplateFields(List<string> allFields)
         {
-            // The lap counter template is not in this list, so fields used only there are not
-            // collected here.
             foreach (var template in new[] {
                 this.Settings.ClockTemplate,
                 this.Settings.CountdownTemplate,
@@ -251,7 +249,8 @@ namespace PelvaNorExchange.Displayboards.AlgeTiming
                 this.Settings.TextTemplate,
                 this.Settings.PassingTemplate,
                 this.Settings.ClearTemplate,
-                this.Settings.AnnouncementTemplate
+                this.Settings.AnnouncementTemplate,
+                this.Settings.LapCounterTemplate
             })
             {
                 foreach (var line in template.Lines)

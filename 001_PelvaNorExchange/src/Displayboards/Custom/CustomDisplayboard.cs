@@ -152,9 +152,7 @@ namespace PelvaNorExchange.Displayboards.Custom
 
         internal override void AddTemplateFields(List<string> templateFieldNames)
         {
-            // The lap counter template is left out of this list, so its fields are never collected
-            // here.
-            foreach (var template in new CustomDisplayboardTemplate[] { Settings.ClockTemplate, Settings.CountdownTemplate, Settings.RuntimeTemplate, Settings.TextTemplate, Settings.PassingTemplate, Settings.ClearTemplate, Settings.AnnouncementTemplate })
+            foreach (var template in new CustomDisplayboardTemplate[] { Settings.ClockTemplate, Settings.CountdownTemplate, Settings.RuntimeTemplate, Settings.TextTemplate, Settings.PassingTemplate, Settings.ClearTemplate, Settings.AnnouncementTemplate, Settings.LapCounterTemplate })
             {
                 var fields = PelvaNorTemplateParser.GetFieldsFromTemplate(template.Template.ScriptText);
                 templateFieldNames.AddRange(fields);

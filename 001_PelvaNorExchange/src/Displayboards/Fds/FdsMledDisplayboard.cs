@@ -170,8 +170,7 @@ namespace PelvaNorExchange.Displayboards.Fds
 
         internal override void AddTemplateFields(List<string> templateFieldNames)
         {
-            // The lap counter template is not in this list, so its fields are not added here.
-            foreach (var template in new FdsMledDisplayboardTemplate[] { Settings.ClockTemplate, Settings.CountdownTemplate, Settings.RuntimeTemplate, Settings.TextTemplate, Settings.PassingTemplate, Settings.ClearTemplate,Settings.AnnouncementTemplate })
+            foreach (var template in new FdsMledDisplayboardTemplate[] { Settings.ClockTemplate, Settings.CountdownTemplate, Settings.RuntimeTemplate, Settings.TextTemplate, Settings.PassingTemplate, Settings.ClearTemplate,Settings.AnnouncementTemplate, Settings.LapCounterTemplate })
             {
 
                 foreach (var line in template.Lines)
