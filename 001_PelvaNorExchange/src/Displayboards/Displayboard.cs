@@ -755,6 +755,13 @@ namespace PelvaNorExchange.Displayboards
 
             if (announcement == null)
             {
+                // Staying in Timetrial keeps the last athlete shown, as Passings does in SendPassings.
+                if (BaseSettings.BetweenPassings == DisplayboardModes.Timetrial)
+                {
+                    SendPassing(lastPassing);
+                    return;
+                }
+
                 MethodMode(BaseSettings.BetweenPassings);
                 return;
             }
