@@ -324,9 +324,8 @@ public partial class DisplayboardTemplateUserControl : UserControl
     {
         Displayboard displayboard = base.DataContext as Displayboard;
         string title = Interaction.InputBox("Die neue Bezeichnung zur Navigation und zur Anzeige im Displayboard:", "Bezeichnung", displayboard.BaseSettings.Description);
-        // InputBox returns an empty string when cancelled, not null, so this check is always true
-        // and a cancel sets the description to empty.
-        if (title is not null)
+        // InputBox returns an empty string when cancelled, so an empty answer keeps the description.
+        if (title.IsNotNullOrEmpty())
         {
             displayboard.BaseSettings.Description = title;
         }
