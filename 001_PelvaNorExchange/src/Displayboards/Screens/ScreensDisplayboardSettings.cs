@@ -23,11 +23,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 		public override DisplayboardTemplate BasePassingTemplate => PassingTemplate;
 
 		public override DisplayboardTemplate BaseAnnouncementTemplate => AnnouncementTemplate;
-		/// <summary>
-		/// Returns the per-passing panel template, not ScrollingPassingsTemplate. Shared code that
-		/// asks for the scrolling template receives the panel properties.
-		/// </summary>
-		public override DisplayboardTemplate BaseScrollingPassingsTemplate => ScrollingPassingsPassingTemplate;
+		public override DisplayboardTemplate BaseScrollingPassingsTemplate => ScrollingPassingsTemplate;
 
 		public override DisplayboardTemplate BaseLapCounterTemplate => LapCounterTemplate;
 
