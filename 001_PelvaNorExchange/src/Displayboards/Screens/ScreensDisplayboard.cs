@@ -181,7 +181,7 @@ namespace PelvaNorExchange.Displayboards.Screens
                 ScribanContext.Add("Passing", passing);
                 foreach (var property in passingTemplate.Properties)
                 {
-                    var elementName = property.ElementName.Replace("{Index}", i.ToString());
+                    var elementName = property.ElementName?.Replace("{Index}", i.ToString());
                     // A template that failed to compile is compiled again on each use. If it still
                     // has errors the value is sent as an empty string.
                     if (property.Value.ScribanTemplate.HasErrors)
