@@ -108,8 +108,8 @@ public class DisplayboardsTests : IDisposable
 		// ALGE: the clock's and the times' D-line codes; a mask fills the 12-wide time field
 		{ "Alge", "{Clock}|{Countdown}", "hh.;014.;1| 1:05.37.;1" },
 		{ "Alge", "{Bib 3 Right}|{Runtime:hh\\:mm}", "  5|01:02       " },
-		// Screens: a 12-hour clock, runtime in hundredths, trim attributes, colour
-		{ "Screens", "{Clock}|{Runtime}|{Bib 3 RTrim}|{Rgb red}", "02:05|1:02:05.37|  5|" + FdsMledLine.StartColor(MledColor.Red) },
+		// Screens: a 24-hour clock, runtime in hundredths, trim attributes, colour
+		{ "Screens", "{Clock}|{Runtime}|{Bib 3 RTrim}|{Rgb red}", "14:05|1:02:05.37|  5|" + FdsMledLine.StartColor(MledColor.Red) },
 	};
 
 	/// <summary>

@@ -169,7 +169,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 			// each second, for example 10:05:37 gives "10 05" and 10:05:38 gives "10:05".
 			if (pelvaNorPlaceholderMatch.PlaceholderValue is Clock clock2)
 			{
-				pelvaNorPlaceholderMatch.PlaceholderValue = clock2.Value.ToString(clock2.Value.Second % 2 == 0 ? "hh:mm" : "hh mm");
+				pelvaNorPlaceholderMatch.PlaceholderValue = clock2.Value.ToString(clock2.Value.Second % 2 == 0 ? "HH:mm" : "HH mm");
 			}
 			else if (pelvaNorPlaceholderMatch.PlaceholderValue is ITimeSpan timeSpan2)
 			{
