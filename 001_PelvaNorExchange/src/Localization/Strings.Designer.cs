@@ -2252,7 +2252,7 @@ public class Strings
     }
 
     /// <summary>
-    ///   Looks up a localized string similar to Push on.
+    ///   Looks up a localized string similar to Push off.
     /// </summary>
     public static string PushOff
     {
