@@ -83,15 +83,15 @@ namespace PelvaNorExchange.Templates {
         }
 
         /// <summary>
-        /// Always returns false, so ScribanTemplate's Equals check never skips an assignment of a
-        /// ScribanScript.
+        /// Always returns false, so EF Core's change tracking (DatabaseContext stores a script through
+        /// its converter) sees a script whose text was edited in place as modified and saves it.
         /// </summary>
         public bool Equals(ScribanScript other) {
             return false;
         }
 
         /// <inheritdoc />
-        public override bool Equals(object obj) => Equals((ScribanScript)obj);
+        public override bool Equals(object obj) => Equals(obj as ScribanScript);
 
         /// <inheritdoc />
         public override int GetHashCode() => System.HashCode.Combine(_scriptText);
