@@ -38,9 +38,9 @@ namespace PelvaNorExchange.Displayboards.Fds
 
 		private void AddProperty_Click(object sender, System.Windows.RoutedEventArgs e)
 		{
-			// Numbers the new line Count+1, for example 3 lines give line 4. Removing a line does
-			// not renumber the others.
-			FdsMledDisplayboardLine property = new(fdsMledDisplayboard, FdsMledTemplate.Lines.Count+1, "");
+			// Numbers the new line one past the highest, for example lines 1 and 3 give line 4.
+			// Removing a line does not renumber the others.
+			FdsMledDisplayboardLine property = new(fdsMledDisplayboard, FdsMledTemplate.Lines.Select(l => l.LineNumber).DefaultIfEmpty().Max()+1, "");
 			FdsMledTemplate.Lines.Add(property);
 		}
 
