@@ -92,7 +92,9 @@ public class DisplayboardsTests : IDisposable
 
 		var alge = (AlgeDlineDisplayboard)Board("Alge");
 		alge.Settings.PassingTemplate.Lines[0].RankTemplate.ScriptText = "{RankDisplayboard 2 Right}";
-		Assert.Equal(["bib", "RankDisplayboard", "RuntimeDisplayboard"], Fields(alge));
+		// a field that only the lap counter names
+		alge.Settings.LapCounterTemplate.Lines[0].TimeTemplate.ScriptText = "{Club}";
+		Assert.Equal(["bib", "RankDisplayboard", "RuntimeDisplayboard", "Club"], Fields(alge));
 
 		Assert.Equal(["bib", "RuntimeDisplayboard", "LastName", "Nation.Alpha2", "RR12Rank"], Fields(Board("Screens")));
 	}
@@ -106,8 +108,8 @@ public class DisplayboardsTests : IDisposable
 		// ALGE: the clock's and the times' D-line codes; a mask fills the 12-wide time field
 		{ "Alge", "{Clock}|{Countdown}", "hh.;014.;1| 1:05.37.;1" },
 		{ "Alge", "{Bib 3 Right}|{Runtime:hh\\:mm}", "  5|01:02       " },
-		// Screens: a 12-hour clock, runtime in hundredths, trim attributes, colour
-		{ "Screens", "{Clock}|{Runtime}|{Bib 3 RTrim}|{Rgb red}", "02:05|1:02:05.37|  5|" + FdsMledLine.StartColor(MledColor.Red) },
+		// Screens: a 24-hour clock, runtime in hundredths, trim attributes, colour
+		{ "Screens", "{Clock}|{Runtime}|{Bib 3 RTrim}|{Rgb red}", "14:05|1:02:05.37|  5|" + FdsMledLine.StartColor(MledColor.Red) },
 	};
 
 	/// <summary>
