@@ -149,8 +149,9 @@ public class ImpulsesPushMapping : NotifyPropertyChanged
 
         foreach (var vSplittedChannel in vSplittedChannels)
         {
-            // The check is a substring match, so the token "10" also matches channel "1".
-            if (vSplittedChannel.Contains("*") || vSplittedChannel.Contains(impulse.Channel))
+            // The token's channel, after any "tag/", must equal the impulse channel, so the token
+            // "10" does not match channel "1".
+            if (vSplittedChannel.Contains("*") || vSplittedChannel.Substring(vSplittedChannel.IndexOf('/') + 1) == impulse.Channel)
             {
                 // In the form "tag/channel", the text before '/' must equal the impulse tag, and a
                 // missing tag compares as "". A leading '/' means any tag.
