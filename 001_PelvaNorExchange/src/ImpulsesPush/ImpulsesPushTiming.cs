@@ -76,9 +76,11 @@ public class ImpulsesPushTiming : NotifyPropertyChanged
             Tag = null
         };
 
+        // Each mapping gets its own copy, as its bib override and demo-mode offset change the impulse.
         foreach (var impulsesPushMapping in this.Mappings.Where(m => m.Matches(vImpulse)))
         {
-            impulsesPushMapping.OnImpulse(vImpulse);
+            impulsesPushMapping.OnImpulse(new Impulse()
+                { PortNr = vImpulse.PortNr, Bib = vImpulse.Bib, Time = vImpulse.Time, Channel = vImpulse.Channel, Tag = vImpulse.Tag });
         }
     }
 
@@ -113,9 +115,11 @@ public class ImpulsesPushTiming : NotifyPropertyChanged
             Tag = e.Tag
         };
 
+        // Each mapping gets its own copy, as its bib override and demo-mode offset change the impulse.
         foreach (var impulsesPushMapping in this.Mappings.Where(m => m.Matches(vImpulse)))
         {
-            impulsesPushMapping.OnImpulse(vImpulse);
+            impulsesPushMapping.OnImpulse(new Impulse()
+                { PortNr = vImpulse.PortNr, Bib = vImpulse.Bib, Time = vImpulse.Time, Channel = vImpulse.Channel, Tag = vImpulse.Tag });
         }
 
         // Command bindings fire for every press impulse, including ones that no mapping matched.
