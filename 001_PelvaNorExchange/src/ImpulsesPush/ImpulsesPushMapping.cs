@@ -46,26 +46,28 @@ public class ImpulsesPushMapping : NotifyPropertyChanged
         try
         {
             var vTasks = new List<Task>();
+            var vTime = impulse.Time;
 
             if ((Application.Current as App)!.License.IsDemoMode)
             {
                 // In the licence's demo mode this adds a random offset of 1 to 10 seconds to the
-                // time before sending; licensed use sends the real time.
-                impulse.Time = impulse.Time.AddSeconds(RandomExtensions.Get(1, 10));
+                // time sent, not to the impulse, so a resend does not add it again; licensed use
+                // sends the real time.
+                vTime = vTime.AddSeconds(RandomExtensions.Get(1, 10));
             }
 
             // With the marker option on, an impulse with bib 0 or less becomes a marker, not a
             // time.
             if (_impulsesPushTiming._impulsesPush.Settings.SendImpulsesWithNoBibAsMarker && impulse.Bib <= 0)
             {
-                await _app!.ApiServer.AddMarkerAsync(Settings.PelvaNorTimingPointName, impulse.Time);
+                await _app!.ApiServer.AddMarkerAsync(Settings.PelvaNorTimingPointName, vTime);
             }
             else
             {
                 if (_impulsesPushTiming._impulsesPush.Settings.DeleteDuplicatesWhenPushingImpulses)
                 {
                     // Relies on PelvaNorRawData having been fetched earlier; the deletions
-                    // collected here are never awaited before the new time is added.
+                    // collected here finish before the new time is added.
                     var vRawData = PelvaNorRawData.RawData
                         .Where(r => r.Bib == impulse.Bib)
                         .ToList();
@@ -77,11 +79,13 @@ public class ImpulsesPushMapping : NotifyPropertyChanged
                                 pelvaNorRawData);
                         vTasks.Add(vDeletion);
                     }
+
+                    await Task.WhenAll(vTasks);
                 }
 
 
                 await _app!.ApiServer.AddManualTimeAsync(Settings.PelvaNorTimingPointName, impulse.Bib,
-                    impulse.Time);
+                    vTime);
             }
 
             // Set only after the send succeeded, then the raw data is fetched again to refresh the
