@@ -57,8 +57,10 @@ public partial class ImpulsePushMappingUserControl : UserControl
     private void StackPanel_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
         ImpulsesPushMapping? mapping = ImpulsesPushMapping;
-        // InputBox returns an empty string on cancel, which then replaces the description.
+        // InputBox returns an empty string on cancel, which then keeps the description.
         var newDescription = Microsoft.VisualBasic.Interaction.InputBox(Strings.Description, Strings.ChangeDescription, mapping!.Settings.Description);
+        if( newDescription == "" )
+            return;
         mapping.Settings.Description = newDescription;
         // An empty property name raises change notification for every property, so all bindings on
         // Settings refresh.
@@ -216,15 +218,13 @@ public partial class ImpulsePushMappingUserControl : UserControl
         {
             if( int.TryParse(ManualBibTextBox.Text, out int bib) )
             {
-                // The add and the refresh start together and neither is awaited, so the refresh
-                // can finish before the new time exists online; any exception from either is lost.
-                _ = Task.WhenAll(
-                    app!.ApiServer.AddTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, bib, evdaro.Competition.Clock.Now),
-                    ImpulsesPushMapping!.GetRawDataFromServerAndMatch(true)
-                );
                 // Selecting the text lets the next bib be typed straight over it, so repeated
-                // entries need only digits and Enter.
+                // entries need only digits and Enter, also while the add and refresh run.
                 ManualBibTextBox.SelectAll();
+                // The refresh starts once the add is done, so it finds the new time online.
+                ImpulsesPushMapping? mapping = ImpulsesPushMapping;
+                await app!.ApiServer.AddTimeAsync(mapping!.Settings.PelvaNorTimingPointName!, bib, evdaro.Competition.Clock.Now);
+                await mapping.GetRawDataFromServerAndMatch(true);
             }
         }
     }
