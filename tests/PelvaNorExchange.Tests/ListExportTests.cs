@@ -7,8 +7,8 @@ namespace PelvaNorExchange.Tests;
 
 /// <summary>
 /// A list export's set, up to its request: the list name the results-server stand-in gives, through
-/// Models.PelvaNorList into the set's listname, and the CSV settings the request and the group file
-/// take. The export itself (ListsExporter.Export, the group merge) reads Application.Current.
+/// Models.PelvaNorList into the set's listname, a duplicated group, and the CSV settings the request and
+/// the group file take. The export itself (ListsExporter.Export, the group merge) reads Application.Current.
 /// </summary>
 public class ListExportTests : IClassFixture<EventClientTests.Server>
 {
@@ -41,6 +41,17 @@ public class ListExportTests : IClassFixture<EventClientTests.Server>
 
 		Assert.Equal((group, name, serverName), (list.Group, list.Name, list.ApiName));
 		Assert.Equal(listname, new ListsExportSet { ListGroup = list.Group, ListName = list.Name }.EncodedListName);
+	}
+
+	[Fact]
+	public void ADuplicatedGroupExportsInTheGroupsFormat()
+	{
+		// ListExportsView.DuplicateGroup_Click
+		var group = new ListsExportGroup { Order = 1, Name = "Results", ExportType = ExportTypes.Csv };
+		var settings = new ListsSettings { ExportGroups = { group } };
+
+		// the format the duplicate's sets are fetched in
+		Assert.Equal("csv", group.Duplicate(settings).GetFormat());
 	}
 
 	[Theory]

@@ -94,7 +94,7 @@ public class ListsExportGroup : evdaro.Wpf.NotifyPropertyChanged
 		{
 			Order = settings.ExportGroups.Max(t => t.Order) + 1,
 			Name = "Duplicate of " + this.Name, Directory = this.Directory, Filename = this.Filename ?? "",
-			Language = this.Language,
+			Language = this.Language, ExportType = this.ExportType,
 			Sets = new ObservableCollection<ListsExportSet>(this.Sets.Select(s => s.Duplicate(this)))
 		};
 	}
