@@ -41,7 +41,7 @@ internal partial class AlgeDongleUserControl : UserControl
             .Run(() =>
                           {
                               var uri = new Uri(source);
-                              var webClient = new WebClient();
+                              using var webClient = new WebClient();
                               // An existing file at localFilename is overwritten. Network or file
                               // errors surface as the exception passed to the error callback.
                               webClient.DownloadFile(uri, localFilename);
