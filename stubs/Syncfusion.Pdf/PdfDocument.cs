@@ -48,6 +48,11 @@ namespace Syncfusion.Pdf
 
 			document.Save( filename );
 		}
+
+		public void Close( bool completely )
+		{
+			document.Dispose();
+		}
 	}
 
 	public class PdfDocumentInformation

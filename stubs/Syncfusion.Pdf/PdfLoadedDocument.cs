@@ -32,6 +32,14 @@ namespace Syncfusion.Pdf.Parsing
 		{
 			document.Save( filename );
 		}
+
+		/// <summary>
+		/// The file was read into memory, so closing only lets go of the PDFsharp document.
+		/// </summary>
+		public void Close( bool completely )
+		{
+			document.Dispose();
+		}
 	}
 
 	public class PdfLoadedPageCollection : IEnumerable

@@ -128,6 +128,8 @@ public class ListsExporter : NotifyPropertyChanged
 		document.DocumentInformation.Subject = group.Name;
 		document.DocumentInformation.Author = app.License.GetLicenseeName();
 
+		// The set documents stay open until the output is saved, as the imported pages read from them.
+		List<PdfLoadedDocument> loaded_documents = new List<PdfLoadedDocument>();
 		int set_index = 0;
 		foreach (ListsExportSet set in group.Sets.OrderBy(o => o.Order))
 		{
@@ -135,6 +137,7 @@ public class ListsExporter : NotifyPropertyChanged
 
 			string filename = set.GetFilename(group, true);
 			PdfLoadedDocument loaded_document = new PdfLoadedDocument(filename);
+			loaded_documents.Add(loaded_document);
 
 			// Copy pages
 			document.ImportPageRange(loaded_document, 0, loaded_document.Pages.Count - 1);
@@ -157,6 +160,9 @@ public class ListsExporter : NotifyPropertyChanged
 
 		// Save output
 		document.Save(group_filename);
+		document.Close(true);
+		foreach (PdfLoadedDocument loaded_document in loaded_documents)
+			loaded_document.Close(true);
 
 		if (Settings.OpenAfterExport)
 		{
@@ -229,6 +235,7 @@ public class ListsExporter : NotifyPropertyChanged
 		}
 
 		document.Save(filename);
+		document.Close(true);
 	}
 
 	internal async Task Export(ListsExportGroup group, ListsExportSet set, string filename, bool isPartOfGroup)
