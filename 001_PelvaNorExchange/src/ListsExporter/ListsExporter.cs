@@ -206,15 +206,16 @@ public class ListsExporter : NotifyPropertyChanged
 			}
 
 			app.ShowWait($"Saving combined export of {group.Sets.Count} result sets");
+		}
 
-			if (Settings.OpenAfterExport)
+		// Opened once the writer is closed, so the viewer finds the whole file.
+		if (Settings.OpenAfterExport)
+		{
+			try
 			{
-				try
-				{
-					group_filename.StartProcess();
-				}
-				catch (Exception) { }
+				group_filename.StartProcess();
 			}
+			catch (Exception) { }
 		}
 	}
 
