@@ -286,9 +286,10 @@ public class ListsExporter : NotifyPropertyChanged
 		}
 		catch (Exception ex)
 		{
-			// Failures here are only logged, not rethrown, so the group loop in ExportSafe carries
-			// on and its own catch never sees them.
+			// Failures are logged and rethrown, so the group loop in ExportSafe stops at this set
+			// and the caller shows them.
 			app.Log.Log(ex, "Lists export failed: " + ex.Message);
+			throw;
 		}
 	}
 
