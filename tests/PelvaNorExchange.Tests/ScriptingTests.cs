@@ -110,6 +110,8 @@ public class ScriptingTests
 	{
 		var script = new EvaluationScript<TimeSpan>("timespan.Add (timespan.ParseRuntime \"1:00\") Offset", TimeSpan.Zero);
 		script.SetValue("Offset", TimeSpan.FromSeconds(5));
+		// A template in the default mode, made meanwhile, leaves this one's mode alone.
+		_ = new RenderScript("{{ 1 }}");
 
 		script.OnScriptChanged();
 

@@ -143,10 +143,9 @@ public abstract partial class ScribanScriptBase : ObservableObject
     public Guid ScriptId { get; }
 
     /// <summary>
-    /// Static and reassigned by every constructor, so the script mode of the most recently
-    /// constructed instance applies to all later parses.
+    /// Set by the constructor from the settings' script mode, so each instance parses in its own mode.
     /// </summary>
-    protected static LexerOptions _lexerOptions;
+    protected LexerOptions _lexerOptions;
     private static readonly InvariantCaseStringComparer _keyComparer;
     private static readonly MemberRenamerDelegate _memberRenamer;
     protected TemplateContext _templateContext;
@@ -171,8 +170,6 @@ public abstract partial class ScribanScriptBase : ObservableObject
         {
             ParseFloatAsDecimal = true,
         };
-
-        _lexerOptions = new LexerOptions { };
     }
 
     public abstract void OnScriptChanged();
