@@ -78,6 +78,7 @@ public class ScriptingTests
 		// timespan: a comma stands for the decimal point.
 		{ "{{ timespan.ParseRuntime \"1:02:05,37\" | timespan.FormatRuntime \"Tenths\" }}", "1:02:05.3" },
 		// datetime: a DateTime by its time of day; Add and Subtract take a DateTime or a TimeSpan.
+		{ "{{ Start | Format \"dddd d MMMM\" \"de-DE\" }}", "Mittwoch 1 Mai" },
 		{ "{{ datetime.FormatPelvaNor Start \"hh:mm:ss\" }}/{{ datetime.Subtract Start Start }}", "10:15:30/00:00:00" },
 		{ "{{ datetime.Add Start Start | datetime.FormatPelvaNor \"hh:mm\" }}/{{ datetime.Subtract Start Runtime | datetime.FormatPelvaNor \"hh:mm:ss\" }}", "20:31/10:13:24" },
 		// math: cut, not rounded.

@@ -44,12 +44,12 @@ namespace evdaro.Scripting.Scriban.Functions
       if (ci == null) ci = BaseFunctions.GetDefaultCultureInfo();
       // The formatted text uses the local DateTime of the offset value, so the offset itself is
       // dropped.
-      return dateTimeOffset?.DateTime.ToFormattedString(format) ?? "";
+      return dateTimeOffset?.DateTime.ToString(format, ci) ?? "";
     }
 
     public static string FormatDateTime(DateTime? dateTime, string format, CultureInfo? ci = null)
     {
-      return dateTime?.ToFormattedString(format) ?? "";
+      return dateTime?.ToString(format, ci) ?? "";
     }
 
     public static string FormatPelvaNor(object? obj, string pelvaNorFormat)
