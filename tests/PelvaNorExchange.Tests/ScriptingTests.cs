@@ -48,6 +48,7 @@ public class ScriptingTests
 					log('lap for ' + bib);
 					return gaz.CreateProtocol('A', String(bib), '1', gaz.ToTimeString(seconds, 'Tenths', false));
 				}
+				var version = 3;
 				'ready';
 				""",
 		});
@@ -57,6 +58,8 @@ public class ScriptingTests
 		Assert.Equal("ready", script.ExecutionResult);
 		Assert.Equal("A 1 12    1:05.3  \r", script.CallFunction("lapLine", 12, 65.3));
 		Assert.Contains("[Info] lap for 12", File.ReadAllText(file));
+		// A global that is not a function gives null, as a missing one does.
+		Assert.Null(script.CallFunction("version"));
 	}
 
 	public static TheoryData<string, string> LibraryRenders => new()

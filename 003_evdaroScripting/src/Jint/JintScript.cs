@@ -373,7 +373,7 @@ public partial class JintScript : ObservableObject
             {
                 // A value that is defined but not callable is not cached, so it is looked up again
                 // on every call.
-                function = functionValue.AsFunctionInstance();
+                function = functionValue as Function;
 
                 if (function == null)
                     return null;
