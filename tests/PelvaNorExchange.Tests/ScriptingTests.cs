@@ -62,6 +62,60 @@ public class ScriptingTests
 		Assert.Null(script.CallFunction("version"));
 	}
 
+	[Fact]
+	public void AJintTimerWaitsForTheHostAndEndsWithTheScript()
+	{
+		var ticks = 0;
+		var script = new JintScript(new JintScriptSettings
+		{
+			Script = """
+				var busy = false;
+				base.StartTimer(0, 100, function () {
+					busy = true;
+					tick();
+					for (var i = 0; i < 100000; i++) {}
+					busy = false;
+				});
+				function isBusy() { return busy; }
+				""",
+		});
+		script.SetValue("tick", new Action(() => Interlocked.Increment(ref ticks)));
+		script.StartScript();
+
+		// The host's calls never run in the engine while a callback does.
+		var sawBusy = false;
+		Assert.True(SpinWait.SpinUntil(() => { sawBusy |= script.CallFunction("isBusy") is true; return ticks >= 5; }, 10000));
+		Assert.False(sawBusy);
+
+		// Stop ends the timer, and so does Reset after a new start.
+		script.StopScript();
+		var stopped = ticks;
+		Thread.Sleep(300);
+		Assert.Equal(stopped, ticks);
+
+		script.StartScript();
+		Assert.True(SpinWait.SpinUntil(() => ticks > stopped, 5000));
+		script.Reset();
+		var reset = ticks;
+		Thread.Sleep(300);
+		Assert.Equal(reset, ticks);
+	}
+
+	[Fact]
+	public void AJintTimerGoesOnAfterAnErrorAndIsDestroyedQuietly()
+	{
+		var ticks = 0;
+		var script = new JintScript(new JintScriptSettings
+		{
+			Script = "base.StartTimer(0, 100, function () { if (tick() == 1) throw new Error('first tick'); });",
+		});
+		script.SetValue("tick", new Func<int>(() => Interlocked.Increment(ref ticks)));
+		script.StartScript();
+
+		Assert.True(SpinWait.SpinUntil(() => ticks >= 3, 5000));
+		((evdaro.Scripting.Jint.Functions.BaseFunctions.JsTimer)script.ExecutionResult).Destroy();
+	}
+
 	public static TheoryData<string, string> LibraryRenders => new()
 	{
 		// BaseFunctions, at the root: a running time in the results service's format.

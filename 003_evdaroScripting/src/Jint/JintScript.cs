@@ -86,7 +86,7 @@ public partial class JintScript : ObservableObject
         set
         {
             _globalModel = value;
-            Engine.SetValue("Global", value);
+            SetValue("Global", value);
         }
     }
 
@@ -220,28 +220,32 @@ public partial class JintScript : ObservableObject
         if (!ParsedSuccessful)
             return;
 
-        try
+        // The engine's lock keeps the script's timers out while it runs.
+        lock (Engine)
         {
-            var result = Engine!.Evaluate(ref _preparedScript);
-            // A returned promise is waited on here, so an async top-level script blocks
-            // StartScript until it settles.
-            result = result.UnwrapIfPromise(); // <-- wait for promise to resolve
-
-            // A script whose last expression is a function produces no ExecutionResult; the
-            // previous value is kept.
-            if (result is not ScriptFunction)
+            try
             {
-                ExecutionResult = result.ToObject();
+                var result = Engine!.Evaluate(ref _preparedScript);
+                // A returned promise is waited on here, so an async top-level script blocks
+                // StartScript until it settles.
+                result = result.UnwrapIfPromise(); // <-- wait for promise to resolve
+
+                // A script whose last expression is a function produces no ExecutionResult; the
+                // previous value is kept.
+                if (result is not ScriptFunction)
+                {
+                    ExecutionResult = result.ToObject();
+                }
             }
-        }
-        catch (Exception scriptError)
-        {
-            ExecutionResult = null;
-            // A runtime error clears ParsedSuccessful, so OnStart is skipped and CallFunction
-            // returns null until the next successful start.
-            ParsedSuccessful = false;
-            ScriptException = scriptError;
-            ErrorMessage = "Error Executing script: " + scriptError.Message;
+            catch (Exception scriptError)
+            {
+                ExecutionResult = null;
+                // A runtime error clears ParsedSuccessful, so OnStart is skipped and CallFunction
+                // returns null until the next successful start.
+                ParsedSuccessful = false;
+                ScriptException = scriptError;
+                ErrorMessage = "Error Executing script: " + scriptError.Message;
+            }
         }
 
         OnScriptStarted();
@@ -258,7 +262,11 @@ public partial class JintScript : ObservableObject
     /// </summary>
     public virtual void StopScript(bool isStopped = true)
     {
-        OnScriptStopped();
+        // The timers the script started end with it.
+        BaseFunctions.JsTimer.Destroy(_engine);
+
+        lock (Engine)
+            OnScriptStopped();
 
         if (isStopped)
             IsActive = false;
@@ -365,42 +373,45 @@ public partial class JintScript : ObservableObject
         if (!ParsedSuccessful)
             return null;
 
-        if (!_functions.TryGetValue(functionName, out var function))
+        lock (Engine)
         {
-            var functionValue = Engine.GetValue(functionName);
-
-            if (functionValue != null && !functionValue.IsUndefined())
+            if (!_functions.TryGetValue(functionName, out var function))
             {
-                // A value that is defined but not callable is not cached, so it is looked up again
-                // on every call.
-                function = functionValue as Function;
+                var functionValue = Engine.GetValue(functionName);
 
-                if (function == null)
-                    return null;
+                if (functionValue != null && !functionValue.IsUndefined())
+                {
+                    // A value that is defined but not callable is not cached, so it is looked up again
+                    // on every call.
+                    function = functionValue as Function;
 
-                _functions[functionName] = function;
+                    if (function == null)
+                        return null;
+
+                    _functions[functionName] = function;
+                }
+                else
+                {
+                    _functions[functionName] = null;
+                }
             }
-            else
-            {
-                _functions[functionName] = null;
-            }
-        }
 
-        if (function is not null)
-        {
-            try
+            if (function is not null)
             {
-                var result = Engine.Call(function, parameters?.Select(p => JsValue.FromObject(Engine, p)).ToArray());
+                try
+                {
+                    var result = Engine.Call(function, parameters?.Select(p => JsValue.FromObject(Engine, p)).ToArray());
             
-                // Undefined and null results both come back as null, so a caller cannot tell them
-                // apart.
-                if(result != null && result != JsValue.Undefined)
-                    return result.ToObject();
-            }
-            catch (Exception ex)
-            {
-                // Script errors are logged and swallowed; the caller only sees null.
-                AddLog(ex, "Exception calling function " + functionName + ": " + ex.Message);
+                    // Undefined and null results both come back as null, so a caller cannot tell them
+                    // apart.
+                    if(result != null && result != JsValue.Undefined)
+                        return result.ToObject();
+                }
+                catch (Exception ex)
+                {
+                    // Script errors are logged and swallowed; the caller only sees null.
+                    AddLog(ex, "Exception calling function " + functionName + ": " + ex.Message);
+                }
             }
         }
 
@@ -409,7 +420,8 @@ public partial class JintScript : ObservableObject
 
     public void SetValue(string key, object value)
     {
-        Engine.SetValue(key, value);
+        lock (Engine)
+            Engine.SetValue(key, value);
     }
 
     internal void AddLog(Exception ex, string message)
@@ -476,10 +488,15 @@ public partial class JintScript : ObservableObject
         if (_engine == null)
             return;
 
+        BaseFunctions.JsTimer.Destroy(_engine);
+
         // The engine is disposed through the property, which is safe here because the null check
         // above guarantees it already exists.
-        Engine!.Dispose();
-        _engine = null;
+        lock (_engine)
+        {
+            Engine!.Dispose();
+            _engine = null;
+        }
     }
 
     public void StartTimer(int delay, int interval, Action action)
