@@ -48,6 +48,7 @@ public class ScriptingTests
 					log('lap for ' + bib);
 					return gaz.CreateProtocol('A', String(bib), '1', gaz.ToTimeString(seconds, 'Tenths', false));
 				}
+				var version = 3;
 				'ready';
 				""",
 		});
@@ -57,6 +58,62 @@ public class ScriptingTests
 		Assert.Equal("ready", script.ExecutionResult);
 		Assert.Equal("A 1 12    1:05.3  \r", script.CallFunction("lapLine", 12, 65.3));
 		Assert.Contains("[Info] lap for 12", File.ReadAllText(file));
+		// A global that is not a function gives null, as a missing one does.
+		Assert.Null(script.CallFunction("version"));
+	}
+
+	[Fact]
+	public void AJintTimerWaitsForTheHostAndEndsWithTheScript()
+	{
+		var ticks = 0;
+		var script = new JintScript(new JintScriptSettings
+		{
+			Script = """
+				var busy = false;
+				base.StartTimer(0, 100, function () {
+					busy = true;
+					tick();
+					for (var i = 0; i < 100000; i++) {}
+					busy = false;
+				});
+				function isBusy() { return busy; }
+				""",
+		});
+		script.SetValue("tick", new Action(() => Interlocked.Increment(ref ticks)));
+		script.StartScript();
+
+		// The host's calls never run in the engine while a callback does.
+		var sawBusy = false;
+		Assert.True(SpinWait.SpinUntil(() => { sawBusy |= script.CallFunction("isBusy") is true; return ticks >= 5; }, 10000));
+		Assert.False(sawBusy);
+
+		// Stop ends the timer, and so does Reset after a new start.
+		script.StopScript();
+		var stopped = ticks;
+		Thread.Sleep(300);
+		Assert.Equal(stopped, ticks);
+
+		script.StartScript();
+		Assert.True(SpinWait.SpinUntil(() => ticks > stopped, 5000));
+		script.Reset();
+		var reset = ticks;
+		Thread.Sleep(300);
+		Assert.Equal(reset, ticks);
+	}
+
+	[Fact]
+	public void AJintTimerGoesOnAfterAnErrorAndIsDestroyedQuietly()
+	{
+		var ticks = 0;
+		var script = new JintScript(new JintScriptSettings
+		{
+			Script = "base.StartTimer(0, 100, function () { if (tick() == 1) throw new Error('first tick'); });",
+		});
+		script.SetValue("tick", new Func<int>(() => Interlocked.Increment(ref ticks)));
+		script.StartScript();
+
+		Assert.True(SpinWait.SpinUntil(() => ticks >= 3, 5000));
+		((evdaro.Scripting.Jint.Functions.BaseFunctions.JsTimer)script.ExecutionResult).Destroy();
 	}
 
 	public static TheoryData<string, string> LibraryRenders => new()
@@ -78,6 +135,7 @@ public class ScriptingTests
 		// timespan: a comma stands for the decimal point.
 		{ "{{ timespan.ParseRuntime \"1:02:05,37\" | timespan.FormatRuntime \"Tenths\" }}", "1:02:05.3" },
 		// datetime: a DateTime by its time of day; Add and Subtract take a DateTime or a TimeSpan.
+		{ "{{ Start | Format \"dddd d MMMM\" \"de-DE\" }}", "Mittwoch 1 Mai" },
 		{ "{{ datetime.FormatPelvaNor Start \"hh:mm:ss\" }}/{{ datetime.Subtract Start Start }}", "10:15:30/00:00:00" },
 		{ "{{ datetime.Add Start Start | datetime.FormatPelvaNor \"hh:mm\" }}/{{ datetime.Subtract Start Runtime | datetime.FormatPelvaNor \"hh:mm:ss\" }}", "20:31/10:13:24" },
 		// math: cut, not rounded.
@@ -110,6 +168,8 @@ public class ScriptingTests
 	{
 		var script = new EvaluationScript<TimeSpan>("timespan.Add (timespan.ParseRuntime \"1:00\") Offset", TimeSpan.Zero);
 		script.SetValue("Offset", TimeSpan.FromSeconds(5));
+		// A template in the default mode, made meanwhile, leaves this one's mode alone.
+		_ = new RenderScript("{{ 1 }}");
 
 		script.OnScriptChanged();
 
