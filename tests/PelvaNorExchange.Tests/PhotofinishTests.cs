@@ -30,16 +30,18 @@ public class PhotofinishTests
 	}
 
 	[Theory]
-	[InlineData(ResultState.Synced, 5, false, true)]
-	[InlineData(ResultState.TimeDiffers, 5, true, true)]
-	[InlineData(ResultState.BibNotOnOtherSide, 5, true, true)]
-	[InlineData(ResultState.MultipleResultsSameBib, 5, true, true)]
-	[InlineData(ResultState.ZeroTime, 5, false, false)]
-	[InlineData(ResultState.Unknown, 5, false, false)]
-	[InlineData(ResultState.TimeDiffers, 0, false, false)]
-	public void TheStateDecidesWhatTheSyncAndTheUploadSend(ResultState state, int bib, bool sentBySync, bool sentByUpload)
+	[InlineData(ResultState.Synced, "5", false, true)]
+	[InlineData(ResultState.TimeDiffers, "5", true, true)]
+	[InlineData(ResultState.BibNotOnOtherSide, "5", true, true)]
+	[InlineData(ResultState.MultipleResultsSameBib, "5", true, true)]
+	[InlineData(ResultState.ZeroTime, "5", false, false)]
+	[InlineData(ResultState.Unknown, "5", false, false)]
+	[InlineData(ResultState.TimeDiffers, "0", false, false)]
+	[InlineData(ResultState.BibNotOnOtherSide, "", false, false)]
+	public void TheStateDecidesWhatTheSyncAndTheUploadSend(ResultState state, string bib, bool sentBySync, bool sentByUpload)
 	{
-		var result = new PhotofinishResult { Bib = new Bib { BibInteger = bib }, State = state };
+		// As the parsers read it: a row with no bib has none.
+		var result = new PhotofinishResult { Bib = Bib.FromString(bib), State = state };
 
 		Assert.Equal((sentBySync, sentByUpload), (result.NeedsSyncing, result.CanBeUploaded));
 	}

@@ -235,7 +235,7 @@ public class PhotofinishSync : NotifyPropertyChanged
 				result.State = ResultState.MultipleResultsSameBib;
 				continue;
 			}
-			PelvaNorRawData pelvaNorRawData = list.FirstOrDefault((PelvaNorRawData r) => r.Bib == result.Bib.BibInteger);
+			PelvaNorRawData pelvaNorRawData = list.FirstOrDefault((PelvaNorRawData r) => r.Bib == result.Bib?.BibInteger);
 			if (pelvaNorRawData != null)
 			{
 				// The server time is compared with either the time of day or the runtime,
@@ -259,7 +259,7 @@ public class PhotofinishSync : NotifyPropertyChanged
 				rawData.State = ResultState.MultipleResultsSameBib;
 				continue;
 			}
-			PhotofinishResult photofinishResult = list2.FirstOrDefault((PhotofinishResult r) => r.Bib.BibInteger == rawData.Bib);
+			PhotofinishResult photofinishResult = list2.FirstOrDefault((PhotofinishResult r) => r.Bib?.BibInteger == rawData.Bib);
 			if (photofinishResult != null)
 			{
 				rawData.State = (((Settings.SyncTimeOfDayToServer

@@ -58,7 +58,7 @@ public class PhotofinishResult : evdaro.Wpf.NotifyPropertyChanged
     /// Requires a positive bib and a mismatch state; Synced, Unknown and ZeroTime never need
     /// syncing.
     /// </summary>
-    public bool NeedsSyncing => (Bib.BibInteger > 0) &&
+    public bool NeedsSyncing => (Bib?.BibInteger > 0) &&
        (State is ResultState.BibNotOnOtherSide or ResultState.MultipleResultsSameBib
                 or ResultState.TimeDiffers) &&
        (State is not ResultState.ZeroTime);
@@ -66,7 +66,7 @@ public class PhotofinishResult : evdaro.Wpf.NotifyPropertyChanged
     /// <summary>
     /// Unlike NeedsSyncing, already synced results qualify, while ZeroTime and Unknown never do.
     /// </summary>
-    public bool CanBeUploaded => Bib.BibInteger > 0 &&
+    public bool CanBeUploaded => Bib?.BibInteger > 0 &&
         (State is ResultState.BibNotOnOtherSide or ResultState.MultipleResultsSameBib
         or ResultState.Synced or ResultState.TimeDiffers);
 }
