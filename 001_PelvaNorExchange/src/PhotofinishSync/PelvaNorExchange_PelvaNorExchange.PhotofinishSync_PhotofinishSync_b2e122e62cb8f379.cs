@@ -221,9 +221,9 @@ public class PhotofinishSync : NotifyPropertyChanged
 		ObservableCollection<PhotofinishResult> list2 = PhotofinishResults?.Results ?? new ObservableCollection<PhotofinishResult>();
 		foreach (PhotofinishResult result in list2)
 		{
-			// A zero time of day is flagged before the duplicate check, so a zero-time entry never
-			// counts as synced even if its bib is unique.
-			if (result.Time.Value == 0L)
+			// A zero or empty time of day is flagged before the duplicate check, so a zero-time entry
+			// never counts as synced even if its bib is unique.
+			if ((result.Time?.Value ?? 0L) == 0L)
 			{
 				result.State = ResultState.ZeroTime;
 				continue;
