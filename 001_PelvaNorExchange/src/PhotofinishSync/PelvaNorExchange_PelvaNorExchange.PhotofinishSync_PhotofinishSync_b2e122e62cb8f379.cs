@@ -228,9 +228,10 @@ public class PhotofinishSync : NotifyPropertyChanged
 				result.State = ResultState.ZeroTime;
 				continue;
 			}
-			// Any bib appearing more than once locally is excluded from matching, since it is
-			// unclear which entry belongs on the server.
-			if (list2.Count((PhotofinishResult r) => r.Bib == result.Bib) > 1)
+			// Any bib appearing more than once locally or on the server is excluded from matching,
+			// since it is unclear which entry belongs on the server; a sync that deletes the server's
+			// duplicates sends the local result again.
+			if (list2.Count((PhotofinishResult r) => r.Bib == result.Bib) > 1 || list.Count((PelvaNorRawData r) => r.Bib == result.Bib?.BibInteger) > 1)
 			{
 				result.State = ResultState.MultipleResultsSameBib;
 				continue;
