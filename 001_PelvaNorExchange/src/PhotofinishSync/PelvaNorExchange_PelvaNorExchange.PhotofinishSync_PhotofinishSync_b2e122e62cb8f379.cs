@@ -27,6 +27,7 @@ public class PhotofinishSync : NotifyPropertyChanged
 	private PhotofinishSocketModel socketResults = new PhotofinishSocketModel();
 	private PhotofinishFileModel fileResults = new PhotofinishFileModel();
 	private FileSystemWatcher fileWatcher;
+	private readonly System.Threading.SemaphoreSlim autoSync = new System.Threading.SemaphoreSlim(1, 1);
 	private PhotofinishSyncSettings settings;
 	public Communication.PelvaNor Converter { get; set; }
 	public PhotofinishSocketPort ResultsPort { get; set; }
@@ -191,11 +192,25 @@ public class PhotofinishSync : NotifyPropertyChanged
 		if (Settings.AutoSyncPhotofinish)
 		{
 			app.Log.Log("Auto Sync Enabled, Sync Results");
-			(int Added, int Deleted) counts = await SyncResultsAsync();
-			await LoadRawDataFromServerAsync(wait: true);
-			app.Log.Log("AutoSync Results: " + ((counts.Deleted <= 0 && counts.Added <= 0)
-				? "keine Änderungen"
-				: $"{counts.Deleted} Ergebnisse gelöscht und {counts.Added} neue Ergebnisse") + "\n\n");
+			// One save raises several Changed events: one sync runs at a time, so the next one
+			// compares with the server's data read back after it and sends nothing twice.
+			await autoSync.WaitAsync();
+			try
+			{
+				(int Added, int Deleted) counts = await SyncResultsAsync();
+				await LoadRawDataFromServerAsync(wait: true);
+				app.Log.Log("AutoSync Results: " + ((counts.Deleted <= 0 && counts.Added <= 0)
+					? "keine Änderungen"
+					: $"{counts.Deleted} Ergebnisse gelöscht und {counts.Added} neue Ergebnisse") + "\n\n");
+			}
+			catch (System.Exception ex)
+			{
+				app.Log.Log(ex, Localization.Strings.ExceptionSendingTimes.Format(ex.Message));
+			}
+			finally
+			{
+				autoSync.Release();
+			}
 		}
 		else
 		{
