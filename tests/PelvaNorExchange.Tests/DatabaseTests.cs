@@ -1,6 +1,8 @@
 using evdaro.EntityFramework;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Migrations.Operations;
 using PelvaNorExchange.BulkSending;
 using PelvaNorExchange.EntityFramework;
 using PelvaNorExchange.Migrations;
@@ -119,5 +121,18 @@ public class DatabaseTests : IDisposable
 
 		var error = Assert.Throws<NotSupportedException>(() => migration.UpOperations);
 		Assert.EndsWith("is a hidden string; it is not available.", error.Message);
+	}
+
+	/// <summary>
+	/// The column a migration adds and drops is on the table its target model maps its entity to.
+	/// </summary>
+	[Fact]
+	public void AMigrationsColumnIsAddedAndDroppedOnTheTableOfItsTargetModel()
+	{
+		var migration = new Triggersender5 { ActiveProvider = "Microsoft.EntityFrameworkCore.Sqlite" };
+		var table = migration.TargetModel.FindEntityType("PelvaNorExchange.Entities.EntryBase").GetTableName();
+
+		Assert.Equal(table, Assert.IsType<AddColumnOperation>(Assert.Single(migration.UpOperations)).Table);
+		Assert.Equal(table, Assert.IsType<DropColumnOperation>(Assert.Single(migration.DownOperations)).Table);
 	}
 }

@@ -20,7 +20,7 @@ namespace PelvaNorExchange.Migrations
             // value is supplied.
             migrationBuilder.AddColumn<bool>(
                 name: "InsertBusinessRuleImportCountryCodeTimingSystems",
-                table: "EntryBase",
+                table: "Entries",
                 type: "INTEGER",
                 nullable: false,
                 defaultValue: false);
@@ -33,7 +33,7 @@ namespace PelvaNorExchange.Migrations
             // brings it back with all rows reset to false.
             migrationBuilder.DropColumn(
                 name: "InsertBusinessRuleImportCountryCodeTimingSystems",
-                table: "EntryBase");
+                table: "Entries");
         }
         /// <inheritdoc />
         protected override void BuildTargetModel(ModelBuilder modelBuilder)
