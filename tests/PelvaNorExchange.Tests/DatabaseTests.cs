@@ -135,4 +135,18 @@ public class DatabaseTests : IDisposable
 		Assert.Equal(table, Assert.IsType<AddColumnOperation>(Assert.Single(migration.UpOperations)).Table);
 		Assert.Equal(table, Assert.IsType<DropColumnOperation>(Assert.Single(migration.DownOperations)).Table);
 	}
+
+	/// <summary>
+	/// A migration whose strings are all given builds its target model.
+	/// </summary>
+	[Theory]
+	[InlineData(typeof(bulksendingmerge))]
+	[InlineData(typeof(sendduration))]
+	[InlineData(typeof(intervalsending))]
+	public void AMigrationsTargetModelBuilds(Type type)
+	{
+		var migration = (Migration)Activator.CreateInstance(type);
+
+		Assert.NotEmpty(migration.TargetModel.GetEntityTypes());
+	}
 }

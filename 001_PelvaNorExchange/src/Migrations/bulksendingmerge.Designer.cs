@@ -351,7 +351,7 @@ namespace PelvaNorExchange.Migrations
                     b.Navigation(@"Course");
                 });
 
-            modelBuilder.Entity(@"PelvaNorExchange.Data.Add", b =>
+            modelBuilder.Entity(@"PelvaNorExchange.Data.ActionSender", b =>
                 {
                     b.Navigation(@"Actions");
                 });

@@ -343,7 +343,7 @@ namespace PelvaNorExchange.Migrations
                     b.Navigation("Transponder");
                 });
 
-            modelBuilder.Entity("PelvaNorExchange.EntityFramework.Arm", b =>
+            modelBuilder.Entity("PelvaNorExchange.EntityFramework.RawTransponder", b =>
                 {
                     b.Navigation("Detections");
                 });

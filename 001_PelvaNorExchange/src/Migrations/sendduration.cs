@@ -206,7 +206,7 @@ namespace PelvaNorExchange.Migrations
                 b.Navigation("Collector");
             });
 
-            modelBuilder.Entity("PelvaNorExchange.EntityFramework.Entity", b =>
+            modelBuilder.Entity("PelvaNorExchange.EntityFramework.PelvaNorExchangeCollector", b =>
             {
                 b.Navigation("NameMappings");
             });
