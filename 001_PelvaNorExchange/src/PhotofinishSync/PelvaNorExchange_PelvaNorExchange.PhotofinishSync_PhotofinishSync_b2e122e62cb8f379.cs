@@ -27,6 +27,7 @@ public class PhotofinishSync : NotifyPropertyChanged
 	private PhotofinishSocketModel socketResults = new PhotofinishSocketModel();
 	private PhotofinishFileModel fileResults = new PhotofinishFileModel();
 	private FileSystemWatcher fileWatcher;
+	private readonly System.Threading.SemaphoreSlim autoSync = new System.Threading.SemaphoreSlim(1, 1);
 	private PhotofinishSyncSettings settings;
 	public Communication.PelvaNor Converter { get; set; }
 	public PhotofinishSocketPort ResultsPort { get; set; }
@@ -191,11 +192,25 @@ public class PhotofinishSync : NotifyPropertyChanged
 		if (Settings.AutoSyncPhotofinish)
 		{
 			app.Log.Log("Auto Sync Enabled, Sync Results");
-			(int Added, int Deleted) counts = await SyncResultsAsync();
-			await LoadRawDataFromServerAsync(wait: true);
-			app.Log.Log("AutoSync Results: " + ((counts.Deleted <= 0 && counts.Added <= 0)
-				? "keine Änderungen"
-				: $"{counts.Deleted} Ergebnisse gelöscht und {counts.Added} neue Ergebnisse") + "\n\n");
+			// One save raises several Changed events: one sync runs at a time, so the next one
+			// compares with the server's data read back after it and sends nothing twice.
+			await autoSync.WaitAsync();
+			try
+			{
+				(int Added, int Deleted) counts = await SyncResultsAsync();
+				await LoadRawDataFromServerAsync(wait: true);
+				app.Log.Log("AutoSync Results: " + ((counts.Deleted <= 0 && counts.Added <= 0)
+					? "keine Änderungen"
+					: $"{counts.Deleted} Ergebnisse gelöscht und {counts.Added} neue Ergebnisse") + "\n\n");
+			}
+			catch (System.Exception ex)
+			{
+				app.Log.Log(ex, Localization.Strings.ExceptionSendingTimes.Format(ex.Message));
+			}
+			finally
+			{
+				autoSync.Release();
+			}
 		}
 		else
 		{
@@ -221,21 +236,22 @@ public class PhotofinishSync : NotifyPropertyChanged
 		ObservableCollection<PhotofinishResult> list2 = PhotofinishResults?.Results ?? new ObservableCollection<PhotofinishResult>();
 		foreach (PhotofinishResult result in list2)
 		{
-			// A zero time of day is flagged before the duplicate check, so a zero-time entry never
-			// counts as synced even if its bib is unique.
-			if (result.Time.Value == 0L)
+			// A zero or empty time of day is flagged before the duplicate check, so a zero-time entry
+			// never counts as synced even if its bib is unique.
+			if ((result.Time?.Value ?? 0L) == 0L)
 			{
 				result.State = ResultState.ZeroTime;
 				continue;
 			}
-			// Any bib appearing more than once locally is excluded from matching, since it is
-			// unclear which entry belongs on the server.
-			if (list2.Count((PhotofinishResult r) => r.Bib == result.Bib) > 1)
+			// Any bib appearing more than once locally or on the server is excluded from matching,
+			// since it is unclear which entry belongs on the server; a sync that deletes the server's
+			// duplicates sends the local result again.
+			if (list2.Count((PhotofinishResult r) => r.Bib == result.Bib) > 1 || list.Count((PelvaNorRawData r) => r.Bib == result.Bib?.BibInteger) > 1)
 			{
 				result.State = ResultState.MultipleResultsSameBib;
 				continue;
 			}
-			PelvaNorRawData pelvaNorRawData = list.FirstOrDefault((PelvaNorRawData r) => r.Bib == result.Bib.BibInteger);
+			PelvaNorRawData pelvaNorRawData = list.FirstOrDefault((PelvaNorRawData r) => r.Bib == result.Bib?.BibInteger);
 			if (pelvaNorRawData != null)
 			{
 				// The server time is compared with either the time of day or the runtime,
@@ -259,7 +275,7 @@ public class PhotofinishSync : NotifyPropertyChanged
 				rawData.State = ResultState.MultipleResultsSameBib;
 				continue;
 			}
-			PhotofinishResult photofinishResult = list2.FirstOrDefault((PhotofinishResult r) => r.Bib.BibInteger == rawData.Bib);
+			PhotofinishResult photofinishResult = list2.FirstOrDefault((PhotofinishResult r) => r.Bib?.BibInteger == rawData.Bib);
 			if (photofinishResult != null)
 			{
 				rawData.State = (((Settings.SyncTimeOfDayToServer
