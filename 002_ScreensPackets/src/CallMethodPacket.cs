@@ -18,11 +18,11 @@ namespace Screens.Packets
 		public object[] Values { get; set; }
 
 		/// <summary>
-		/// Calls ToString on each element of Values, so Values should be set before logging.
+		/// Lists each element of Values; a missing Values or a null element shows as empty.
 		/// </summary>
 		public override string ToString()
 		{
-			return "CallMethodPacket: ElementName=" + this.ElementName + ", MethodName=" + this.MethodName + ", Values=" + string.Join(", ", this.Values.Select(v => v.ToString()));
+			return "CallMethodPacket: ElementName=" + this.ElementName + ", MethodName=" + this.MethodName + ", Values=" + string.Join(", ", (this.Values ?? new object[0]).Select(v => v?.ToString()));
 		}
 	}
 }

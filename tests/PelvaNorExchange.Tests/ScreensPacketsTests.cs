@@ -33,6 +33,13 @@ namespace PelvaNorExchange.Tests
 		}
 
 		[Fact]
+		public void MethodCallWithoutOrWithNullValuesCanBeLogged()
+		{
+			Assert.EndsWith("MethodName=Stop, Values=", new CallMethodPacket { ElementName = "Clock", MethodName = "Stop" }.ToString());
+			Assert.EndsWith("Values=5, ", new CallMethodPacket { ElementName = "Clock", MethodName = "Set", Values = new object[] { 5, null } }.ToString());
+		}
+
+		[Fact]
 		public void LayoutCloneGivesNewPacketsWithTheSameValues()
 		{
 			var layout = new LayoutPacket { LayoutName = "Start", Filename = "start.xaml", IsForegroundLayout = true };
