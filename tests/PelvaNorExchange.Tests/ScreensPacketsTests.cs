@@ -33,6 +33,13 @@ namespace PelvaNorExchange.Tests
 		}
 
 		[Fact]
+		public void GlobalTextValueComesBackThroughJson()
+		{
+			var packet = new SetGlobalPacket { Key = "Leader", Value = "Muster" };
+			Assert.Equal("Muster", JsonConvert.DeserializeObject<SetGlobalPacket>(JsonConvert.SerializeObject(packet)).Value);
+		}
+
+		[Fact]
 		public void MethodCallWithoutOrWithNullValuesCanBeLogged()
 		{
 			Assert.EndsWith("MethodName=Stop, Values=", new CallMethodPacket { ElementName = "Clock", MethodName = "Stop" }.ToString());

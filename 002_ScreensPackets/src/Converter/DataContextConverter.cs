@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Dynamic;
 
@@ -29,7 +30,10 @@ namespace Screens.Packets.Converter
 			if (stringValue.StartsWith("["))
 				return JsonConvert.DeserializeObject<ExpandoObject[]>(stringValue);
 
-			// Any other text, including leading whitespace, raises NotSupportedException.
+			// Any other text is read as the JSON of a string, number or boolean and comes back as that
+			// value; an object or array after leading whitespace raises NotSupportedException.
+			if (JToken.Parse(stringValue) is JValue scalar)
+				return scalar.Value;
 			throw new NotSupportedException();
 		}
 
