@@ -80,13 +80,12 @@ public partial class ScribanRenderScriptEditUserControl : UserControl
     /// </summary>
     private void EditControl_OnTotalLinesChanged(object sender, RoutedEventArgs e)
     {
-        // Script is not null-checked here, so a script must be bound before the editor raises
-        // edits.
-        Script.OnScriptChanged();
+        // Edits raised before a script is bound (or with none bound) tell no script.
+        Script?.OnScriptChanged();
     }
 
     private void EditControl_OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        Script.OnScriptChanged();
+        Script?.OnScriptChanged();
     }
 }
