@@ -90,6 +90,15 @@ public class EventClientTests : IClassFixture<EventClientTests.Server>
 	}
 
 	[Fact]
+	public async Task AFieldNotReadGivesTheDefaultTime()
+	{
+		var client = await _server.Client().GetEventClientAsync();
+		var start = DateTimeOffset.Now;
+
+		Assert.Equal(start, Assert.Single(await client.GetFieldsAsync(new List<string> { "bib" }, "bib=1")).GetDateTimeOffset("start", start));
+	}
+
+	[Fact]
 	public async Task StartsAndStopsAnExporter()
 	{
 		var client = await _server.Client().GetEventClientAsync();

@@ -146,7 +146,7 @@ public class FieldModel : NotifyPropertyChanged
       }
     }
 
-		return null;
+		return defaultValue;
 	}
 
 	public JsonElement Item { get; }
