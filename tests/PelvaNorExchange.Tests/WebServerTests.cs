@@ -70,6 +70,14 @@ public class WebServerTests
 		});
 	}
 
+	[Fact]
+	public void ADisabledWebserverStopsWithoutHavingStarted()
+	{
+		var webserver = new Webserver(new WebserverSettings { Enabled = false });
+		webserver.Start();
+		webserver.Stop();
+	}
+
 	[Theory]
 	[InlineData("exporter", "3;Finish;twelve;3725.12")]
 	[InlineData("newparticipant", """{"EventID":"1","Values":{"BIB":"12"}}""")]

@@ -56,7 +56,7 @@ public class Webserver
 
     public void Stop()
     {
-        _httpServerHost.Stop();
+        _httpServerHost?.Stop();
     }
 
     #endregion
@@ -90,7 +90,7 @@ public class Webserver
 
     #region Private Fields
 
-    private IServerHost _httpServerHost = null!;
+    private IServerHost? _httpServerHost;
 
     #endregion
 }
