@@ -141,7 +141,7 @@ public class PelvaNorWebhooksService
     {
         var buffer = new byte[request.Content!.Length];
 
-        request.Content.Read(buffer, 0, buffer.Length);
+        request.Content.ReadExactly(buffer, 0, buffer.Length);
 
         var dtoString = Encoding.UTF8.GetString(buffer);
         var values = dtoString.Split(';');
