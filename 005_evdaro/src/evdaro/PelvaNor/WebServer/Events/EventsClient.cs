@@ -95,7 +95,7 @@ public class EventsClient : IDisposable
 	/// </summary>
 	public static async Task<List<AccountModel>> GetLinkedAccountsAsync(IPelvaNorClientSettings clientSettings, IPelvaNorEventSettings eventSettings)
 	{
-		var httpClient = new HttpClient()
+		using var httpClient = new HttpClient()
 		{
 			BaseAddress = eventSettings.BaseUri,
 		};
@@ -118,7 +118,7 @@ public class EventsClient : IDisposable
       content = new FormUrlEncodedContent(new List<KeyValuePair<string, string>>() {new KeyValuePair<string, string>("user", clientSettings.Username), new KeyValuePair<string, string>("pw", clientSettings.Password) });
 
     // forceNew=2 is sent on every call by this code.
-    var response = await httpClient.PostAsync("/api/public/login?forceNew=2", content);
+    using var response = await httpClient.PostAsync("/api/public/login?forceNew=2", content);
 
 		if (response.IsSuccessStatusCode)
 			return null;
