@@ -65,6 +65,7 @@ public class PelvaNorClient : NotifyPropertyChanged
             (!IPelvaNorClientSettings.Equals(_eventsClient?.ClientSettings, ClientSettings) ||
             !IPelvaNorEventSettings.Equals(_eventsClient?.EventSettings, EventSettings)))
         {
+            _eventsClient?.Dispose();
             _eventsClient = null;
         }
 
