@@ -71,6 +71,25 @@ namespace PelvaNorExchange.Tests
 			Assert.Equal(ConnectionState.Disconnected, states.Last());
 		}
 
+		[Fact]
+		public async Task AReconnectKeepsTheNewConnection()
+		{
+			var device = new Device { Passings = [new Passing { Time = deviceTime, Transponder = new Transponder { Id = "12" }, Passive = new PassivePassing() }] };
+			await using var app = await StartDeviceAsync(device);
+			var timing = Connect(app, out _);
+			var passings = new ConcurrentQueue<PassingEventArgs>();
+			timing.PassingReceived += (s, e) => passings.Enqueue(e);
+
+			timing.Connect();
+			await WaitUntil(() => passings.Count == 1);
+			timing.Reconnect();
+			await WaitUntil(() => passings.Count == 2);
+			await Task.Delay(500);
+
+			Assert.Equal(ConnectionState.Connected, timing.ConnectionState);
+			timing.Disconnect();
+		}
+
 		static PelvanorUbidium Connect(WebApplication app, out ConcurrentQueue<ConnectionState> states)
 		{
 			var settings = new PelvanorUbidiumTimingSettings { Hostname = "127.0.0.1", Port = new Uri(app.Urls.Single()).Port };

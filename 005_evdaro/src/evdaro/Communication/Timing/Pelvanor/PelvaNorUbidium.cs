@@ -83,7 +83,6 @@ namespace evdaro.Communication.Timing.Pelvanor
         private Grpc.Core.AsyncDuplexStreamingCall<global::PelvaNor.Ubidium.StatusRequest, global::PelvaNor.Ubidium.StatusResponse>? statusRequestStream;
 
         CancellationTokenSource cts;
-        CancellationToken cancellationToken;
 
 
         ConnectionState connectionState = ConnectionState.Disconnected;
@@ -137,7 +136,9 @@ namespace evdaro.Communication.Timing.Pelvanor
                 statusRequestStream = client.OpenStatusStream();
 
                 cts = new CancellationTokenSource();
-                cancellationToken = cts.Token;
+                // Each connection's readers keep its own token, so a reader of a connection that was
+                // closed for a reconnect does not see the new one's.
+                var cancellationToken = cts.Token;
 
                 // periodically request status stream
                 var aa = statusRequestStream.RequestStream.WriteAsync(new StatusRequest
@@ -230,7 +231,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                     }
                     catch (Exception ex)
                     {
-                        if (cts != null && !cts.IsCancellationRequested)
+                        if (!cancellationToken.IsCancellationRequested)
                         {
                             Disconnect(false);
                         }
@@ -268,7 +269,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                     }
                     catch (Exception ex)
                     {
-                        if (cts != null && !cts.IsCancellationRequested)
+                        if (!cancellationToken.IsCancellationRequested)
                         {
                             Disconnect(false);
                         }
