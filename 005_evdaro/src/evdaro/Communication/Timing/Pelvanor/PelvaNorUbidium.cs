@@ -174,8 +174,9 @@ namespace evdaro.Communication.Timing.Pelvanor
 
                         while (!cancellationToken.IsCancellationRequested)
                         {
-                            // new data available
-                            await passingsRequestStream.ResponseStream.MoveNext(cancellationToken);
+                            // new data available; the device closing the stream ends the connection as a lost one does
+                            if (!await passingsRequestStream.ResponseStream.MoveNext(cancellationToken))
+                                throw new EndOfStreamException();
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
@@ -250,8 +251,9 @@ namespace evdaro.Communication.Timing.Pelvanor
 
                         while (!cancellationToken.IsCancellationRequested)
                         {
-                            // new data available
-                            await statusRequestStream.ResponseStream.MoveNext(cancellationToken);
+                            // new data available; the device closing the stream ends the connection as a lost one does
+                            if (!await statusRequestStream.ResponseStream.MoveNext(cancellationToken))
+                                throw new EndOfStreamException();
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
