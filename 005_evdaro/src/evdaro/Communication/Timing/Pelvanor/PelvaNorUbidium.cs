@@ -517,8 +517,9 @@ namespace evdaro.Communication.Timing.Pelvanor
 
                         while (!cancellationToken.IsCancellationRequested)
                         {
-                            // new data available
-                            await passingRequestStream.ResponseStream.MoveNext(cancellationToken);
+                            // new data available; the stream ends after the passings that exist
+                            if (!await passingRequestStream.ResponseStream.MoveNext(cancellationToken))
+                                break;
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
