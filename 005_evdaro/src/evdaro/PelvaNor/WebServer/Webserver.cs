@@ -56,7 +56,7 @@ public class Webserver
 
     public void Stop()
     {
-        _httpServerHost.Stop();
+        _httpServerHost?.Stop();
     }
 
     #endregion
@@ -90,7 +90,7 @@ public class Webserver
 
     #region Private Fields
 
-    private IServerHost _httpServerHost = null!;
+    private IServerHost? _httpServerHost;
 
     #endregion
 }
@@ -141,7 +141,7 @@ public class PelvaNorWebhooksService
     {
         var buffer = new byte[request.Content!.Length];
 
-        request.Content.Read(buffer, 0, buffer.Length);
+        request.Content.ReadExactly(buffer, 0, buffer.Length);
 
         var dtoString = Encoding.UTF8.GetString(buffer);
         var values = dtoString.Split(';');

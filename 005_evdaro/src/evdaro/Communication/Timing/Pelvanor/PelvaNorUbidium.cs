@@ -83,7 +83,6 @@ namespace evdaro.Communication.Timing.Pelvanor
         private Grpc.Core.AsyncDuplexStreamingCall<global::PelvaNor.Ubidium.StatusRequest, global::PelvaNor.Ubidium.StatusResponse>? statusRequestStream;
 
         CancellationTokenSource cts;
-        CancellationToken cancellationToken;
 
 
         ConnectionState connectionState = ConnectionState.Disconnected;
@@ -137,7 +136,9 @@ namespace evdaro.Communication.Timing.Pelvanor
                 statusRequestStream = client.OpenStatusStream();
 
                 cts = new CancellationTokenSource();
-                cancellationToken = cts.Token;
+                // Each connection's readers keep its own token, so a reader of a connection that was
+                // closed for a reconnect does not see the new one's.
+                var cancellationToken = cts.Token;
 
                 // periodically request status stream
                 var aa = statusRequestStream.RequestStream.WriteAsync(new StatusRequest
@@ -173,8 +174,9 @@ namespace evdaro.Communication.Timing.Pelvanor
 
                         while (!cancellationToken.IsCancellationRequested)
                         {
-                            // new data available
-                            await passingsRequestStream.ResponseStream.MoveNext(cancellationToken);
+                            // new data available; the device closing the stream ends the connection as a lost one does
+                            if (!await passingsRequestStream.ResponseStream.MoveNext(cancellationToken))
+                                throw new EndOfStreamException();
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
@@ -230,7 +232,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                     }
                     catch (Exception ex)
                     {
-                        if (cts != null && !cts.IsCancellationRequested)
+                        if (!cancellationToken.IsCancellationRequested)
                         {
                             Disconnect(false);
                         }
@@ -249,8 +251,9 @@ namespace evdaro.Communication.Timing.Pelvanor
 
                         while (!cancellationToken.IsCancellationRequested)
                         {
-                            // new data available
-                            await statusRequestStream.ResponseStream.MoveNext(cancellationToken);
+                            // new data available; the device closing the stream ends the connection as a lost one does
+                            if (!await statusRequestStream.ResponseStream.MoveNext(cancellationToken))
+                                throw new EndOfStreamException();
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
@@ -268,7 +271,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                     }
                     catch (Exception ex)
                     {
-                        if (cts != null && !cts.IsCancellationRequested)
+                        if (!cancellationToken.IsCancellationRequested)
                         {
                             Disconnect(false);
                         }
@@ -514,8 +517,9 @@ namespace evdaro.Communication.Timing.Pelvanor
 
                         while (!cancellationToken.IsCancellationRequested)
                         {
-                            // new data available
-                            await passingRequestStream.ResponseStream.MoveNext(cancellationToken);
+                            // new data available; the stream ends after the passings that exist
+                            if (!await passingRequestStream.ResponseStream.MoveNext(cancellationToken))
+                                break;
                             if (cancellationToken.IsCancellationRequested)
                                 break;
 
