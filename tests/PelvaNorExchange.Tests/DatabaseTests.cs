@@ -126,14 +126,18 @@ public class DatabaseTests : IDisposable
 	/// <summary>
 	/// The column a migration adds and drops is on the table its target model maps its entity to.
 	/// </summary>
-	[Fact]
-	public void AMigrationsColumnIsAddedAndDroppedOnTheTableOfItsTargetModel()
+	[Theory]
+	[InlineData(typeof(Triggersender5), "PelvaNorExchange.Entities.EntryBase")]
+	[InlineData(typeof(intervalsending), "PelvaNorExchange.EntityFramework.Entity")]
+	[InlineData(typeof(sendduration), "PelvaNorExchange.EntityFramework.Entity")]
+	public void AMigrationsColumnIsAddedAndDroppedOnTheTableOfItsTargetModel(Type type, string entity)
 	{
-		var migration = new Triggersender5 { ActiveProvider = "Microsoft.EntityFrameworkCore.Sqlite" };
-		var table = migration.TargetModel.FindEntityType("PelvaNorExchange.Entities.EntryBase").GetTableName();
+		var migration = (Migration)Activator.CreateInstance(type);
+		migration.ActiveProvider = "Microsoft.EntityFrameworkCore.Sqlite";
+		var table = migration.TargetModel.FindEntityType(entity).GetTableName();
 
-		Assert.Equal(table, Assert.IsType<AddColumnOperation>(Assert.Single(migration.UpOperations)).Table);
-		Assert.Equal(table, Assert.IsType<DropColumnOperation>(Assert.Single(migration.DownOperations)).Table);
+		Assert.All(migration.UpOperations, o => Assert.Equal(table, Assert.IsType<AddColumnOperation>(o).Table));
+		Assert.All(migration.DownOperations, o => Assert.Equal(table, Assert.IsType<DropColumnOperation>(o).Table));
 	}
 
 	/// <summary>

@@ -24,7 +24,7 @@ namespace PelvaNorExchange.Migrations
             // set.
             migrationBuilder.AddColumn<TimeSpan>(
                 name: "SendDelay",
-                table: "Subscriptions",
+                table: "Entities",
                 type: "TEXT",
                 nullable: true);
 
@@ -33,7 +33,7 @@ namespace PelvaNorExchange.Migrations
             // with SendNow set to 0.
             migrationBuilder.AddColumn<bool>(
                 name: "SendNow",
-                table: "Subscriptions",
+                table: "Entities",
                 type: "INTEGER",
                 nullable: false,
                 defaultValue: false);
@@ -47,11 +47,11 @@ namespace PelvaNorExchange.Migrations
         {
             migrationBuilder.DropColumn(
                 name: "SendDelay",
-                table: "Subscriptions");
+                table: "Entities");
 
             migrationBuilder.DropColumn(
                 name: "SendNow",
-                table: "Subscriptions");
+                table: "Entities");
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace PelvaNorExchange.Migrations
             // converts the value to and from its text form when reading and writing.
             migrationBuilder.AddColumn<TimeSpan>(
                 name: "SendDuration",
-                table: "Subscriptions",
+                table: "Entities",
                 type: "TEXT",
                 nullable: true);
         }
@@ -37,7 +37,7 @@ namespace PelvaNorExchange.Migrations
         {
             migrationBuilder.DropColumn(
                 name: "SendDuration",
-                table: "Subscriptions");
+                table: "Entities");
         }
 
         /// <summary>
