@@ -11,7 +11,7 @@ using Xunit;
 namespace PelvaNorExchange.Tests;
 
 /// <summary>
-/// The results-service client of 005 (EventsClient and EventClient as PelvaNorClient hands them
+/// The results-service client of evdaro (EventsClient and EventClient as PelvaNorClient hands them
 /// out) against the ResultsServer stand-in, which serves stubs/ResultsServer/example.json on a
 /// free loopback port with the settings in local-server mode.
 /// </summary>
