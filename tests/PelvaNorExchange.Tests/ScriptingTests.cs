@@ -12,8 +12,8 @@ using Xunit;
 namespace PelvaNorExchange.Tests;
 
 /// <summary>
-/// 003's Jint and Scriban scripts, run as their hosts run them, with the function libraries
-/// 003 registers.
+/// evdaro.Scripting's Jint and Scriban scripts, run as their hosts run them, with the function libraries
+/// evdaro.Scripting registers.
 /// </summary>
 public class ScriptingTests
 {

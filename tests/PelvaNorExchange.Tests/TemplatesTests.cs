@@ -11,7 +11,7 @@ using Xunit;
 namespace PelvaNorExchange.Tests;
 
 /// <summary>
-/// The template parser's placeholders, and the program's Scriban context (003's libraries under the
+/// The template parser's placeholders, and the program's Scriban context (evdaro.Scripting's libraries under the
 /// names its templates call) rendering the boards' templates with their values and the globals.
 /// </summary>
 public class TemplatesTests
@@ -44,7 +44,7 @@ public class TemplatesTests
 			{ fds.LapCounterTemplate.Lines[0].Template.ScriptText, " 3   10 " },
 			{ alge.ClockTemplate.Lines[0].TimeTemplate.ScriptText, "14:05:30    " },
 			{ alge.RuntimeTemplate.Lines[0].TimeTemplate.ScriptText, " 1:02:05    " },
-			// the other names 003's libraries sit under
+			// the other names evdaro.Scripting's libraries sit under
 			{ "{{ dline.CreateProtocol \"A\" \"7\" \"1\" \"\" }}{{ mled.StartColor \"Red\" }}", "A 1  7            \r\u001BC1" },
 			{ "{{ hl980.CreateProtocol \"1\" }}{{ microtab.CreateAlphaStringProtocol \"C\" 5 \"L\" }}", "\u0002141\n\u0002A305L\u0003" },
 			{ "{{ micrograph.CreateGraphStringProtocol 1 2 \"X\" \"ArialRounded16\" \"Left\" }}{{ regex.replace \"a1\" `\\d` \"x\" }}", "\u0002G00100216LX\u0003ax" },
