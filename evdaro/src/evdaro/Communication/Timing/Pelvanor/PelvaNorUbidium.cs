@@ -304,11 +304,11 @@ namespace evdaro.Communication.Timing.Pelvanor
         {
             DateTime ts = System.DateTime.UnixEpoch.AddSeconds(time.Utc.Seconds).AddSeconds(time.Offset);
 
-            int hundreths = time.Utc.Nanos / 1000 / 100;
+            int tenThousandths = time.Utc.Nanos / 1000 / 100;
 
             // round to ms
-            hundreths = (int) (Math.Round(hundreths / 10.0, MidpointRounding.AwayFromZero) * 10);
-            ts = ts.AddTicks(hundreths * 1000);
+            tenThousandths = (int) (Math.Round(tenThousandths / 10.0, MidpointRounding.AwayFromZero) * 10);
+            ts = ts.AddTicks(tenThousandths * 1000);
 
             return Competition.Time.FromDateTime(ts);
         }
