@@ -141,7 +141,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                 var cancellationToken = cts.Token;
 
                 // periodically request status stream
-                var aa = statusRequestStream.RequestStream.WriteAsync(new StatusRequest
+                _ = statusRequestStream.RequestStream.WriteAsync(new StatusRequest
                 {
                     Get = new global::PelvaNor.Ubidium.CmdGetStatus
                     {
@@ -153,7 +153,7 @@ namespace evdaro.Communication.Timing.Pelvanor
 
 
                 // request passing stream
-                var bb = passingsRequestStream.RequestStream.WriteAsync(new PassingRequest
+                _ = passingsRequestStream.RequestStream.WriteAsync(new PassingRequest
                 {
                     Get = new global::PelvaNor.Ubidium.CmdGetPassings
                     {
@@ -496,7 +496,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                 var cancellationToken = cts.Token;
 
                 // request passing stream
-                var t = passingRequestStream.RequestStream.WriteAsync(new PassingRequest
+                _ = passingRequestStream.RequestStream.WriteAsync(new PassingRequest
                 {
                     Get = new global::PelvaNor.Ubidium.CmdGetPassings
                 {
