@@ -17,8 +17,6 @@ namespace evdaro.PelvaNor.WebServer.Events;
 [Serializable]
 public class EventsClient : IDisposable
 {
-  private object _thiis;
-
   private readonly PelvaNorClient _clientFactory;
   private HttpClient _httpClient;
   private string _sessionId;
