@@ -141,7 +141,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                 var cancellationToken = cts.Token;
 
                 // periodically request status stream
-                var aa = statusRequestStream.RequestStream.WriteAsync(new StatusRequest
+                _ = statusRequestStream.RequestStream.WriteAsync(new StatusRequest
                 {
                     Get = new global::PelvaNor.Ubidium.CmdGetStatus
                     {
@@ -153,7 +153,7 @@ namespace evdaro.Communication.Timing.Pelvanor
 
 
                 // request passing stream
-                var bb = passingsRequestStream.RequestStream.WriteAsync(new PassingRequest
+                _ = passingsRequestStream.RequestStream.WriteAsync(new PassingRequest
                 {
                     Get = new global::PelvaNor.Ubidium.CmdGetPassings
                     {
@@ -304,11 +304,11 @@ namespace evdaro.Communication.Timing.Pelvanor
         {
             DateTime ts = System.DateTime.UnixEpoch.AddSeconds(time.Utc.Seconds).AddSeconds(time.Offset);
 
-            int hundreths = time.Utc.Nanos / 1000 / 100;
+            int tenThousandths = time.Utc.Nanos / 1000 / 100;
 
             // round to ms
-            hundreths = (int) (Math.Round(hundreths / 10.0, MidpointRounding.AwayFromZero) * 10);
-            ts = ts.AddTicks(hundreths * 1000);
+            tenThousandths = (int) (Math.Round(tenThousandths / 10.0, MidpointRounding.AwayFromZero) * 10);
+            ts = ts.AddTicks(tenThousandths * 1000);
 
             return Competition.Time.FromDateTime(ts);
         }
@@ -496,7 +496,7 @@ namespace evdaro.Communication.Timing.Pelvanor
                 var cancellationToken = cts.Token;
 
                 // request passing stream
-                var t = passingRequestStream.RequestStream.WriteAsync(new PassingRequest
+                _ = passingRequestStream.RequestStream.WriteAsync(new PassingRequest
                 {
                     Get = new global::PelvaNor.Ubidium.CmdGetPassings
                 {
