@@ -165,12 +165,12 @@ namespace evdaro.Scripting.Scriban.Functions
       else if (obj is int)
       {
         int intValue = (int)obj;
-        return (double)intValue;
+        return intValue;
       }
       else if (obj is long)
       {
         long longValue = (long)obj;
-        return (double)longValue;
+        return longValue;
       }
       else if (obj is double)
       {
@@ -215,12 +215,12 @@ namespace evdaro.Scripting.Scriban.Functions
       else if (obj is int)
       {
         int intValue = (int)obj;
-        return (double)intValue;
+        return intValue;
       }
       else if (obj is long)
       {
         long longValue = (long)obj;
-        return (double)longValue;
+        return longValue;
       }
       else if (obj is double)
       {
