@@ -21,8 +21,8 @@ namespace evdaro.Scripting.Scriban.Functions
         } 
         else if (value is long)
         {
-          long intValue = (long)value;
-          return intValue;
+          long longValue = (long)value;
+          return longValue;
         }
         else if (value is double)
         {
@@ -44,8 +44,8 @@ namespace evdaro.Scripting.Scriban.Functions
         } 
         else if (value is long)
         {
-          long intValue = (long)value;
-          return intValue;
+          long longValue = (long)value;
+          return longValue;
         }
         else if (value is double)
         {
