@@ -242,13 +242,13 @@ namespace evdaro.Scripting.Scriban.Functions
 
       using (HttpClient client = new HttpClient())
       {
-        HttpResponseMessage? rpcResponse = client.GetAsync(url).Result;
-        string? responseContent = rpcResponse.Content.ReadAsStringAsync().Result;
+        HttpResponseMessage? responseMessage = client.GetAsync(url).Result;
+        string? responseContent = responseMessage.Content.ReadAsStringAsync().Result;
 
-        httpResponse.StatusCode = (int)rpcResponse.StatusCode;
+        httpResponse.StatusCode = (int)responseMessage.StatusCode;
         // The body is parsed as JSON only for success codes. For any other code, Response stays
         // null.
-        if (rpcResponse.IsSuccessStatusCode)
+        if (responseMessage.IsSuccessStatusCode)
         {
           dynamic? deserializedObject = JsonConvert.DeserializeObject(responseContent);
           httpResponse.Response = deserializedObject;
