@@ -250,8 +250,7 @@ namespace evdaro.Scripting.Scriban.Functions
         // null.
         if (responseMessage.IsSuccessStatusCode)
         {
-          dynamic? deserializedObject = JsonConvert.DeserializeObject(responseContent);
-          httpResponse.Response = deserializedObject;
+          httpResponse.Response = JsonConvert.DeserializeObject(responseContent);
         }
         return httpResponse;
       }
