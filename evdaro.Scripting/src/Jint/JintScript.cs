@@ -350,9 +350,7 @@ public partial class JintScript : ObservableObject
 
     protected virtual void Log(object obj)
     {
-        var message = $"{DateTime.Now:HH:mm:ss.ff} {obj}";
-
-        // Only the object text is logged; the timestamped message is not used. A null argument
+        // Only the object text is logged, without a timestamp. A null argument
         // logs an empty string.
         Logging.Logging.Default?.Log(obj?.ToString() ?? "");
     }
