@@ -136,8 +136,8 @@ namespace evdaro.Scripting.Scriban.Functions
         // Ticks divided by 1000 leave units of 0.1 ms, and modulo 10000 keeps the fraction of a
         // second. For example, 1.2345 s gives 2345, and with Hundredths that becomes 2345 / 10^2 =
         // 23, written "23".
-        var thousandths = Math.Abs((int)((timespan.Value.Ticks / (10000 / 10)) % 10000));
-        s += "." + ((int)(thousandths / Math.Pow(10, 4 - (int)precision))).ToString("".PadRight((int)precision, '0'));
+        var tenThousandths = Math.Abs((int)((timespan.Value.Ticks / (10000 / 10)) % 10000));
+        s += "." + ((int)(tenThousandths / Math.Pow(10, 4 - (int)precision))).ToString("".PadRight((int)precision, '0'));
         // Trailing spaces after short fractions keep the total length fixed. Ten_Thousands drops
         // one character instead to stay inside that width.
         if (precision == Precision.Tenths)
