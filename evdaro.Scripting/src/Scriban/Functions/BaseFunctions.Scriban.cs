@@ -165,12 +165,12 @@ namespace evdaro.Scripting.Scriban.Functions
       else if (obj is int)
       {
         int intValue = (int)obj;
-        return (double)intValue;
+        return intValue;
       }
       else if (obj is long)
       {
         long longValue = (long)obj;
-        return (double)longValue;
+        return longValue;
       }
       else if (obj is double)
       {
@@ -215,12 +215,12 @@ namespace evdaro.Scripting.Scriban.Functions
       else if (obj is int)
       {
         int intValue = (int)obj;
-        return (double)intValue;
+        return intValue;
       }
       else if (obj is long)
       {
         long longValue = (long)obj;
-        return (double)longValue;
+        return longValue;
       }
       else if (obj is double)
       {
@@ -242,16 +242,15 @@ namespace evdaro.Scripting.Scriban.Functions
 
       using (HttpClient client = new HttpClient())
       {
-        HttpResponseMessage? rpcResponse = client.GetAsync(url).Result;
-        string? responseContent = rpcResponse.Content.ReadAsStringAsync().Result;
+        HttpResponseMessage? responseMessage = client.GetAsync(url).Result;
+        string? responseContent = responseMessage.Content.ReadAsStringAsync().Result;
 
-        httpResponse.StatusCode = (int)rpcResponse.StatusCode;
+        httpResponse.StatusCode = (int)responseMessage.StatusCode;
         // The body is parsed as JSON only for success codes. For any other code, Response stays
         // null.
-        if (rpcResponse.IsSuccessStatusCode)
+        if (responseMessage.IsSuccessStatusCode)
         {
-          dynamic? deserializedObject = JsonConvert.DeserializeObject(responseContent);
-          httpResponse.Response = deserializedObject;
+          httpResponse.Response = JsonConvert.DeserializeObject(responseContent);
         }
         return httpResponse;
       }
