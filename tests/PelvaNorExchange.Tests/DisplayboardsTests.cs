@@ -148,11 +148,11 @@ public class DisplayboardsTests : IDisposable
 		passing.AddField("LeaderRuntime", "0:01:05.3");
 		passing.AddField("LeaderClock", "2024-05-01 10:15:30");
 
-		board.StartNow(passing);
+		board.AddPassing(passing);
 		Assert.Equal((TimeSpan.FromSeconds(65.3), new DateTime(2024, 5, 1, 10, 15, 30)), (settings.GapLeaderRuntime, settings.GapLeaderTimeOfDay));
 
 		// a passing without those fields clears them
-		board.StartNow(new PelvaNorPassing { _bib = 6, TimingPointName = "Finish" });
+		board.AddPassing(new PelvaNorPassing { _bib = 6, TimingPointName = "Finish" });
 		Assert.Null(settings.GapLeaderRuntime);
 		Assert.Null(settings.GapLeaderTimeOfDay);
 		board.Dispose();

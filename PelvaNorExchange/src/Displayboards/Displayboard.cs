@@ -107,7 +107,7 @@ namespace PelvaNorExchange.Displayboards
         /// context update see the new values. A field that is missing or unparsable leaves the
         /// setting null.
         /// </summary>
-        internal void StartNow(PelvaNorPassing passing)
+        internal void AddPassing(PelvaNorPassing passing)
         {
             if (BaseSettings.TakeLeaderTimeFromPelvaNorField)
             {

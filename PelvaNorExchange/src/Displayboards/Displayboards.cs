@@ -73,7 +73,7 @@ namespace PelvaNorExchange.Displayboards
         /// </summary>
         internal void AddPassing(PelvaNorPassing passing)
         {
-            Boards.ToList().ForEach(b => b.StartNow(passing));
+            Boards.ToList().ForEach(b => b.AddPassing(passing));
         }
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace PelvaNorExchange.Displayboards
             var passingWithTemplates = await (App.Current as App).ApiServer.GetPassingWithTemplatesAsync(passing);
             // When the service returns null, nothing is shown on the board.
             if (passingWithTemplates != null)
-                displayboard.StartNow(passingWithTemplates);
+                displayboard.AddPassing(passingWithTemplates);
             // The text is selected after each entry so the next start number overwrites it.
             tb.SelectAll();
 
