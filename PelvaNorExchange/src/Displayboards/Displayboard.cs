@@ -81,7 +81,7 @@ namespace PelvaNorExchange.Displayboards
                 if (Application.Current == null)
                     return;
 
-                MethodMode(BaseSettings.Mode);
+                SendMode(BaseSettings.Mode);
             }
         }
 
@@ -153,7 +153,7 @@ namespace PelvaNorExchange.Displayboards
         /// Refreshes the scripting context before every mode is drawn, so clock, countdown and
         /// runtime values are current. A mode that delegates to another mode re-enters this method.
         /// </summary>
-        private void MethodMode(DisplayboardModes mode)
+        private void SendMode(DisplayboardModes mode)
         {
             UpdateScriptingContext();
 
@@ -254,14 +254,14 @@ namespace PelvaNorExchange.Displayboards
                     else
                     {
                         // Staying in Passings keeps the last athlete shown. Any other mode is
-                        // drawn in its place through MethodMode.
+                        // drawn in its place through SendMode.
                         if (BaseSettings.BetweenPassings == DisplayboardModes.Passings)
                         {
                             SendPassing(lastPassing);
                             return;
                         }
 
-                        MethodMode(BaseSettings.BetweenPassings);
+                        SendMode(BaseSettings.BetweenPassings);
                     }
                 }
             });
@@ -433,7 +433,7 @@ namespace PelvaNorExchange.Displayboards
                 || BaseSettings.AfterCountdown == DisplayboardModes.Countdown)
                 SendCountdown();
             else
-                MethodMode(BaseSettings.AfterCountdown);
+                SendMode(BaseSettings.AfterCountdown);
         }
 
         private void SendPreRuntime()
@@ -446,7 +446,7 @@ namespace PelvaNorExchange.Displayboards
                 || BaseSettings.BeforeRuntime == DisplayboardModes.Runtime)
                 SendRuntime();
             else
-                MethodMode(BaseSettings.BeforeRuntime);
+                SendMode(BaseSettings.BeforeRuntime);
         }
 
         protected void OnSendClockMode()
@@ -762,7 +762,7 @@ namespace PelvaNorExchange.Displayboards
                     return;
                 }
 
-                MethodMode(BaseSettings.BetweenPassings);
+                SendMode(BaseSettings.BetweenPassings);
                 return;
             }
 

@@ -1,7 +1,7 @@
 namespace PelvaNorExchange.Displayboards;
 
 /// <summary>
-/// What a board shows; Displayboard.MethodMode draws each one.
+/// What a board shows; Displayboard.SendMode draws each one.
 /// </summary>
 public enum DisplayboardModes
 {
