@@ -560,13 +560,13 @@ namespace PelvaNorExchange.Displayboards
             //runtime properties
             if (BaseSettings.ReferenceTime.HasValue && clock >= BaseSettings.ReferenceTime)
             {
-                var now = clock.Subtract(BaseSettings.ReferenceTime.Value);
+                var runtime = clock.Subtract(BaseSettings.ReferenceTime.Value);
 
                 templateParser.SetPlaceholder(TemplatePlaceholders.Runtime,
-                    new Runtime { Value = now }
+                    new Runtime { Value = runtime }
                     );
 
-                Add(TemplatePlaceholders.RuntimeTimeOfDay, now);
+                Add(TemplatePlaceholders.RuntimeTimeOfDay, runtime);
                 Add(TemplatePlaceholders.RuntimeSet, true);
             }
             else
@@ -600,13 +600,13 @@ namespace PelvaNorExchange.Displayboards
             // Leader properties
             if (BaseSettings.GapLeaderTimeOfDay != null && clock >= BaseSettings.GapLeaderTimeOfDay)
             {
-                var now = clock.Subtract(BaseSettings.GapLeaderTimeOfDay.Value);
+                var runtime = clock.Subtract(BaseSettings.GapLeaderTimeOfDay.Value);
 
                 templateParser.SetPlaceholder(TemplatePlaceholders.GapLeaderRuntime,
-                    new Runtime { Value = now }
+                    new Runtime { Value = runtime }
                     );
 
-                Add(TemplatePlaceholders.GapLeaderRuntimeTimeOfDay, now);
+                Add(TemplatePlaceholders.GapLeaderRuntimeTimeOfDay, runtime);
                 Add(TemplatePlaceholders.GapLeaderRunning, true);
             }
             else
