@@ -32,9 +32,9 @@ namespace PelvaNorExchange.Displayboards
         }
 
         /// <summary>
-        /// Despite its name, this handler picks the announcement timing point.
+        /// Picks the announcement timing point.
         /// </summary>
-        private async void btnEditStartListSourceFileName_Click(object sender, RoutedEventArgs e)
+        private async void btnBrowsePelvaNorAnnouncementTimingPoint_Click(object sender, RoutedEventArgs e)
         {
             var popup = this.FindVisualParent<System.Windows.Controls.Primitives.Popup>();
             if (popup != null)
