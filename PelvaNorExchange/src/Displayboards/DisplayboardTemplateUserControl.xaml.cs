@@ -38,7 +38,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
     /// scrolling passings only applies to screen boards, so it is collapsed for every other board
     /// type.
     /// </summary>
-    private void FdsMledItem_Loaded(object sender, RoutedEventArgs e)
+    private void DisplayboardItem_Loaded(object sender, RoutedEventArgs e)
     {
         app = Application.Current as App;
         this.Displayboards = app.ApiServer.Displayboards;
