@@ -219,7 +219,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
     /// <summary>
     /// Opens the template editor of the board's type for its current mode.
     /// </summary>
-    private void OpenSelectScreenDialogButton_Click(object sender, RoutedEventArgs e)
+    private void EditTemplateButton_Click(object sender, RoutedEventArgs e)
     {
         Displayboard displayboard = (sender as FrameworkElement).DataContext as Displayboard;
         if (displayboard is ScreensDisplayboard screens) screens.ShowEditTemplateDialog(displayboard.BaseSettings.Mode);
