@@ -111,7 +111,7 @@ namespace PelvaNorExchange.Views
         /// Sends a fake announcement passing built from the first board's settings; does nothing
         /// when no board exists. Holding Left Shift sends 200 passings instead of 1.
         /// </summary>
-        private void MenuItem_Click(Object a, RoutedEventArgs c)
+        private void FakeAnnouncementButton_Click(Object a, RoutedEventArgs c)
         {
             var iDisplayboard = Displayboards.Boards.FirstOrDefault();
 
@@ -139,7 +139,7 @@ namespace PelvaNorExchange.Views
         /// and retags that passing with the finish timing point. Otherwise, or when nobody is
         /// waiting, it invents a random bib. Left Shift sends 200.
         /// </summary>
-        private void MenuItem_Click_1(Object a, RoutedEventArgs c)
+        private void FakePassingButton_Click(Object a, RoutedEventArgs c)
         {
             var iDisplayboard = Displayboards.Boards.FirstOrDefault();
 
