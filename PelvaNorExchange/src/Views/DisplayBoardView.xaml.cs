@@ -65,42 +65,42 @@ namespace PelvaNorExchange.Views
         {
         }
 
-        private void AddDisplayboardButton_Click(Object a, RoutedEventArgs c)
+        private void AddDisplayboardButton_Click(Object sender, RoutedEventArgs e)
         {
-            (a as System.Windows.Controls.Button).OpenContextMenu();
+            (sender as System.Windows.Controls.Button).OpenContextMenu();
         }
 
         /// <summary>
         /// Each New...MenuItem handler builds settings with a placeholder description, wraps them
         /// in a board bound to this Displayboards collection, and registers it.
         /// </summary>
-        private void NewFdsMledMenuItem_Click(Object a, RoutedEventArgs c)
+        private void NewFdsMledMenuItem_Click(Object sender, RoutedEventArgs e)
         {
             FdsMledDisplayboardSettings settings = new FdsMledDisplayboardSettings() { Description = "New FDS MLED Displayboard" };
             FdsMledDisplayboard displayboard = new FdsMledDisplayboard(Displayboards, settings);
             Displayboards.AddBoard(displayboard);
         }
 
-        private void DisplayboardsSettingsButton_Click(Object a, RoutedEventArgs c)
+        private void DisplayboardsSettingsButton_Click(Object sender, RoutedEventArgs e)
         {
             (Displayboards.Settings as object).ShowSettingsWindow("Displayboards Settings", true, this.app.MainWindow);
         }
 
-        private void NewAlgeDlineMenuItem_Click(Object a, RoutedEventArgs c)
+        private void NewAlgeDlineMenuItem_Click(Object sender, RoutedEventArgs e)
         {
             AlgeDlineDisplayboardSettings settings = new AlgeDlineDisplayboardSettings() { Description = "New Alge Dline Displayboard" };
             AlgeDlineDisplayboard displayboard = new AlgeDlineDisplayboard(Displayboards, settings);
             Displayboards.AddBoard(displayboard);
         }
 
-        private void NewDisplayboardWinSEDMenuItem_Click(Object a, RoutedEventArgs c)
+        private void NewDisplayboardWinSEDMenuItem_Click(Object sender, RoutedEventArgs e)
         {
             ScreensDisplayboardSettings settings = new ScreensDisplayboardSettings() { Description = "New WinSED Displayboard" };
             ScreensDisplayboard displayboard = new ScreensDisplayboard(Displayboards, settings);
             Displayboards.AddBoard(displayboard);
         }
 
-        private void NewCustomDisplayboardMenuItem_Click(Object a, RoutedEventArgs c)
+        private void NewCustomDisplayboardMenuItem_Click(Object sender, RoutedEventArgs e)
         {
             CustomDisplayboardSettings settings = new CustomDisplayboardSettings() { Description = "New Custom Displayboard" };
             CustomDisplayboard displayboard = new CustomDisplayboard(Displayboards, settings);
@@ -111,7 +111,7 @@ namespace PelvaNorExchange.Views
         /// Sends a fake announcement passing built from the first board's settings; does nothing
         /// when no board exists. Holding Left Shift sends 200 passings instead of 1.
         /// </summary>
-        private void FakeAnnouncementButton_Click(Object a, RoutedEventArgs c)
+        private void FakeAnnouncementButton_Click(Object sender, RoutedEventArgs e)
         {
             var iDisplayboard = Displayboards.Boards.FirstOrDefault();
 
@@ -139,7 +139,7 @@ namespace PelvaNorExchange.Views
         /// and retags that passing with the finish timing point. Otherwise, or when nobody is
         /// waiting, it invents a random bib. Left Shift sends 200.
         /// </summary>
-        private void FakePassingButton_Click(Object a, RoutedEventArgs c)
+        private void FakePassingButton_Click(Object sender, RoutedEventArgs e)
         {
             var iDisplayboard = Displayboards.Boards.FirstOrDefault();
 
