@@ -163,7 +163,7 @@ namespace PelvaNorExchange.Communication
                     Layer = Layer.RawText;
                     TcpClient = new TcpClientSettings()
                     {
-                        RemoteHost = (this as CommunicationSettings).TcpClient.RemoteHost,
+                        RemoteHost = TcpClient.RemoteHost,
                         RemotePort = 4532
                     };
                     break;
@@ -174,7 +174,7 @@ namespace PelvaNorExchange.Communication
                     Layer = Layer.RawText;
                     TcpClient = new TcpClientSettings()
                     {
-                        RemoteHost = (this as CommunicationSettings).TcpClient.RemoteHost,
+                        RemoteHost = TcpClient.RemoteHost,
                         RemotePort = 7400
                     };
                     break;

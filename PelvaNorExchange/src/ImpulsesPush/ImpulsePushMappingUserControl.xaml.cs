@@ -185,12 +185,12 @@ public partial class ImpulsePushMappingUserControl : UserControl
 
     private void ImpulsesListView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
-        (FindResource("SlideIn") as Storyboard)!.Begin((ImpulsesListView as FrameworkElement)!);
+        (FindResource("SlideIn") as Storyboard)!.Begin(ImpulsesListView);
     }
 
     private void RawDataGroupBox_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
-        (FindResource("SlideIn") as Storyboard)!.Begin((RawDataListView as FrameworkElement)!);
+        (FindResource("SlideIn") as Storyboard)!.Begin(RawDataListView);
     }
 
     private async void SendSelected_Click(object sender, RoutedEventArgs e)

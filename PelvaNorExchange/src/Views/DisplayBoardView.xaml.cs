@@ -83,7 +83,7 @@ namespace PelvaNorExchange.Views
 
         private void DisplayboardsSettingsButton_Click(Object sender, RoutedEventArgs e)
         {
-            (Displayboards.Settings as object).ShowSettingsWindow("Displayboards Settings", true, this.app.MainWindow);
+            Displayboards.Settings.ShowSettingsWindow("Displayboards Settings", true, this.app.MainWindow);
         }
 
         private void NewAlgeDlineMenuItem_Click(Object sender, RoutedEventArgs e)

@@ -37,7 +37,7 @@ namespace PelvaNorExchange.Displayboards.Screens
         public override DisplayboardSettings BaseSettings => Settings;
         public ScreensClient ScreensPort { get; set; }
 
-        public override evdaro.Communication.Communication BasePort => ScreensPort.Ports[0] as evdaro.Communication.Communication;
+        public override evdaro.Communication.Communication BasePort => ScreensPort.Ports[0];
 
         private PelvaNorTemplateParser _screensExporterTemplateParser = new ScreensDisplayboardTemplateParser();
 
@@ -70,7 +70,7 @@ namespace PelvaNorExchange.Displayboards.Screens
             Settings = settings;
             // Every template property is compiled once up front with this board as scripting
             // container, so scripts can call SetProperty and CallMethod on it.
-            foreach (var template in AllTemplates.Cast<ScreensDisplayboardBaseTemplate>())
+            foreach (var template in AllTemplates)
             {
                 foreach (var property in template.Properties)
                 {
