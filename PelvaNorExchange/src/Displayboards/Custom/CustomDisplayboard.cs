@@ -321,8 +321,7 @@ namespace PelvaNorExchange.Displayboards.Custom
         public string GetLine(CustomDisplayboard display)
         {
             var templateWithParsedDataValues = display.templateParser.ParseTemplateAndProcessMatch(Template.ScriptText);
-            var output = Template.ScribanTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
-            return output;
+            return Template.ScribanTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
         }
 
         #endregion

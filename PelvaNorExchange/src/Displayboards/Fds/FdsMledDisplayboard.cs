@@ -377,8 +377,7 @@ namespace PelvaNorExchange.Displayboards.Fds
         {
             var templateWithParsedDataValues = display.templateParser.ParseTemplateAndProcessMatch(Template.ScriptText);
             var output = Template.ScribanTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
-            var holder = new FdsMledLine(display.Settings.Port, LineNumber, output);
-            return holder;
+            return new FdsMledLine(display.Settings.Port, LineNumber, output);
         }
         #endregion
     }

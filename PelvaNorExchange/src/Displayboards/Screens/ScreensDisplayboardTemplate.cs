@@ -83,9 +83,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 						// placeholder.
 						if (Enum.TryParse(pelvaNorPlaceholderMatch.PlaceholderAttributes[0], true, out MledColor mledColor))
 						{
-							string mledRgbColorString = FdsMledLine.StartColor(mledColor);
-
-							return mledRgbColorString;
+							return FdsMledLine.StartColor(mledColor);
 						}
 					}
 					catch (Exception)
