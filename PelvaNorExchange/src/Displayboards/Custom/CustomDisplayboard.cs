@@ -165,8 +165,8 @@ namespace PelvaNorExchange.Displayboards.Custom
         internal void OpenTemplateEditor(DisplayboardModes mode)
         {
             var tmp = GetTemplate(mode);
-            CustomDisplayboardEditTemplateWindow fdsDisplayboardEditTemplateWindow = new CustomDisplayboardEditTemplateWindow(this, tmp);
-            fdsDisplayboardEditTemplateWindow.ShowDialog();
+            CustomDisplayboardEditTemplateWindow customDisplayboardEditTemplateWindow = new CustomDisplayboardEditTemplateWindow(this, tmp);
+            customDisplayboardEditTemplateWindow.ShowDialog();
         }
 
         /// <summary>
