@@ -164,8 +164,8 @@ namespace PelvaNorExchange.Displayboards.Custom
 
         internal void OpenTemplateEditor(DisplayboardModes mode)
         {
-            var tmp = GetTemplate(mode);
-            CustomDisplayboardEditTemplateWindow customDisplayboardEditTemplateWindow = new CustomDisplayboardEditTemplateWindow(this, tmp);
+            var template = GetTemplate(mode);
+            CustomDisplayboardEditTemplateWindow customDisplayboardEditTemplateWindow = new CustomDisplayboardEditTemplateWindow(this, template);
             customDisplayboardEditTemplateWindow.ShowDialog();
         }
 

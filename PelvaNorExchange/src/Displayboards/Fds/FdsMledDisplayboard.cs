@@ -187,8 +187,8 @@ namespace PelvaNorExchange.Displayboards.Fds
 
         internal void OpenTemplateEditor(DisplayboardModes mode)
         {
-            var tmp = GetTemplate(mode);
-            FdsDisplayboardEditTemplateWindow fdsDisplayboardEditTemplateWindow = new FdsDisplayboardEditTemplateWindow(this, tmp);
+            var template = GetTemplate(mode);
+            FdsDisplayboardEditTemplateWindow fdsDisplayboardEditTemplateWindow = new FdsDisplayboardEditTemplateWindow(this, template);
             fdsDisplayboardEditTemplateWindow.ShowDialog();
         }
 
