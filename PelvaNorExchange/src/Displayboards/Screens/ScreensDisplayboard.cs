@@ -39,7 +39,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 
         public override evdaro.Communication.Communication BasePort => ScreensPort.Ports[0];
 
-        private PelvaNorTemplateParser _screensExporterTemplateParser = new ScreensDisplayboardTemplateParser();
+        private PelvaNorTemplateParser _templateParser = new ScreensDisplayboardTemplateParser();
 
         protected object _lastSent = null;
         private DisplayboardModes? _lastMode;
@@ -241,7 +241,7 @@ namespace PelvaNorExchange.Displayboards.Screens
 
 
         #region "Template Parser"
-        internal override PelvaNorTemplateParser templateParser { get => _screensExporterTemplateParser; set => _screensExporterTemplateParser = value; }
+        internal override PelvaNorTemplateParser templateParser { get => _templateParser; set => _templateParser = value; }
 
         internal override void Dispose()
         {
