@@ -407,7 +407,7 @@ namespace PelvaNorExchange.Displayboards.Fds
             {
                 return base.ProcessMatch(pelvaNorPlaceholderMatch);
             }
-            int? lines = null;
+            int? width = null;
             TextAlignment textAlignment = TextAlignment.Left;
             MledColor? ledColor2 = null;
             string? format = null;
@@ -434,9 +434,9 @@ namespace PelvaNorExchange.Displayboards.Fds
                             continue;
                         default:
                             {
-                                if (int.TryParse(trimmed, out var lines2))
+                                if (int.TryParse(trimmed, out var parsedWidth))
                                 {
-                                    lines = lines2;
+                                    width = parsedWidth;
                                     continue;
                                 }
                                 if (Enum.TryParse<MledColor>(trimmed, true, out var ledColor3))
@@ -482,11 +482,11 @@ namespace PelvaNorExchange.Displayboards.Fds
                 pelvaNorPlaceholderMatch.PlaceholderValue = runtime2.Value.ToRuntimeString();
             }
 
-            if (lines.HasValue)
+            if (width.HasValue)
             {
                 // Padding is applied before the colour code is prepended, so the code's characters
                 // do not count toward the width.
-                pelvaNorPlaceholderMatch.PlaceholderValue = evdaro.Scripting.Scriban.Functions.BaseFunctions.TrimPad(pelvaNorPlaceholderMatch.PlaceholderValue.ToString(), lines.Value, textAlignment);
+                pelvaNorPlaceholderMatch.PlaceholderValue = evdaro.Scripting.Scriban.Functions.BaseFunctions.TrimPad(pelvaNorPlaceholderMatch.PlaceholderValue.ToString(), width.Value, textAlignment);
             }
             if (ledColor2.HasValue)
             {
