@@ -760,8 +760,8 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         var lst                                        = new List<PelvaNorRawData>();
         try
         {
-            var ss                                         = await (await GetEventClientAsync(false)).GetRawDataAsync(timingPointName, contestId);
-            lst                                            = ss.Select(r => new PelvaNorRawData { PelvaNorId = r.Id, Bib = r.Bib, Time  = r.Time , IsValid = r.IsValid}).ToList();
+            var rawData                                    = await (await GetEventClientAsync(false)).GetRawDataAsync(timingPointName, contestId);
+            lst                                            = rawData.Select(r => new PelvaNorRawData { PelvaNorId = r.Id, Bib = r.Bib, Time  = r.Time , IsValid = r.IsValid}).ToList();
         }
         catch (Exception e)
         {
@@ -797,8 +797,8 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         var lst                                        = new List<PelvaNorList>();
         try
         {
-            var ss                                         = await (await GetEventClientAsync(false)).GetListsAsync();
-            lst                                            = ss.Select(l => new PelvaNorList(l.ApiName)).ToList();
+            var lists                                      = await (await GetEventClientAsync(false)).GetListsAsync();
+            lst                                            = lists.Select(l => new PelvaNorList(l.ApiName)).ToList();
             
             _app.Log.Log($"Fetched {lst.Count} list names from server");
         }
@@ -844,8 +844,8 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         var lst                                        = new List<CertificateModel>();
         try
         {
-            var ss                                         = await (await GetEventClientAsync(false)).GetCertificatesAsync();
-            lst                                            = ss.Select(l => new CertificateModel(l.ApiName)).ToList();
+            var certificates                               = await (await GetEventClientAsync(false)).GetCertificatesAsync();
+            lst                                            = certificates.Select(l => new CertificateModel(l.ApiName)).ToList();
             
             _app.Log.Log($"Fetched {lst.Count} certificate names from server");
         }
