@@ -81,7 +81,7 @@ namespace PelvaNorExchange.Displayboards
                 if (Application.Current == null)
                     return;
 
-                MethodMode(BaseSettings.Mode);
+                SendMode(BaseSettings.Mode);
             }
         }
 
@@ -107,7 +107,7 @@ namespace PelvaNorExchange.Displayboards
         /// context update see the new values. A field that is missing or unparsable leaves the
         /// setting null.
         /// </summary>
-        internal void StartNow(PelvaNorPassing passing)
+        internal void AddPassing(PelvaNorPassing passing)
         {
             if (BaseSettings.TakeLeaderTimeFromPelvaNorField)
             {
@@ -153,7 +153,7 @@ namespace PelvaNorExchange.Displayboards
         /// Refreshes the scripting context before every mode is drawn, so clock, countdown and
         /// runtime values are current. A mode that delegates to another mode re-enters this method.
         /// </summary>
-        private void MethodMode(DisplayboardModes mode)
+        private void SendMode(DisplayboardModes mode)
         {
             UpdateScriptingContext();
 
@@ -254,14 +254,14 @@ namespace PelvaNorExchange.Displayboards
                     else
                     {
                         // Staying in Passings keeps the last athlete shown. Any other mode is
-                        // drawn in its place through MethodMode.
+                        // drawn in its place through SendMode.
                         if (BaseSettings.BetweenPassings == DisplayboardModes.Passings)
                         {
                             SendPassing(lastPassing);
                             return;
                         }
 
-                        MethodMode(BaseSettings.BetweenPassings);
+                        SendMode(BaseSettings.BetweenPassings);
                     }
                 }
             });
@@ -433,7 +433,7 @@ namespace PelvaNorExchange.Displayboards
                 || BaseSettings.AfterCountdown == DisplayboardModes.Countdown)
                 SendCountdown();
             else
-                MethodMode(BaseSettings.AfterCountdown);
+                SendMode(BaseSettings.AfterCountdown);
         }
 
         private void SendPreRuntime()
@@ -446,7 +446,7 @@ namespace PelvaNorExchange.Displayboards
                 || BaseSettings.BeforeRuntime == DisplayboardModes.Runtime)
                 SendRuntime();
             else
-                MethodMode(BaseSettings.BeforeRuntime);
+                SendMode(BaseSettings.BeforeRuntime);
         }
 
         protected void OnSendClockMode()
@@ -560,13 +560,13 @@ namespace PelvaNorExchange.Displayboards
             //runtime properties
             if (BaseSettings.ReferenceTime.HasValue && clock >= BaseSettings.ReferenceTime)
             {
-                var now = clock.Subtract(BaseSettings.ReferenceTime.Value);
+                var runtime = clock.Subtract(BaseSettings.ReferenceTime.Value);
 
                 templateParser.SetPlaceholder(TemplatePlaceholders.Runtime,
-                    new Runtime { Value = now }
+                    new Runtime { Value = runtime }
                     );
 
-                Add(TemplatePlaceholders.RuntimeTimeOfDay, now);
+                Add(TemplatePlaceholders.RuntimeTimeOfDay, runtime);
                 Add(TemplatePlaceholders.RuntimeSet, true);
             }
             else
@@ -600,13 +600,13 @@ namespace PelvaNorExchange.Displayboards
             // Leader properties
             if (BaseSettings.GapLeaderTimeOfDay != null && clock >= BaseSettings.GapLeaderTimeOfDay)
             {
-                var now = clock.Subtract(BaseSettings.GapLeaderTimeOfDay.Value);
+                var runtime = clock.Subtract(BaseSettings.GapLeaderTimeOfDay.Value);
 
                 templateParser.SetPlaceholder(TemplatePlaceholders.GapLeaderRuntime,
-                    new Runtime { Value = now }
+                    new Runtime { Value = runtime }
                     );
 
-                Add(TemplatePlaceholders.GapLeaderRuntimeTimeOfDay, now);
+                Add(TemplatePlaceholders.GapLeaderRuntimeTimeOfDay, runtime);
                 Add(TemplatePlaceholders.GapLeaderRunning, true);
             }
             else
@@ -762,7 +762,7 @@ namespace PelvaNorExchange.Displayboards
                     return;
                 }
 
-                MethodMode(BaseSettings.BetweenPassings);
+                SendMode(BaseSettings.BetweenPassings);
                 return;
             }
 

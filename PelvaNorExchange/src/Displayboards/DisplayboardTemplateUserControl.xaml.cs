@@ -38,7 +38,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
     /// scrolling passings only applies to screen boards, so it is collapsed for every other board
     /// type.
     /// </summary>
-    private void FdsMledItem_Loaded(object sender, RoutedEventArgs e)
+    private void DisplayboardItem_Loaded(object sender, RoutedEventArgs e)
     {
         app = Application.Current as App;
         this.Displayboards = app.ApiServer.Displayboards;
@@ -219,7 +219,7 @@ public partial class DisplayboardTemplateUserControl : UserControl
     /// <summary>
     /// Opens the template editor of the board's type for its current mode.
     /// </summary>
-    private void OpenSelectScreenDialogButton_Click(object sender, RoutedEventArgs e)
+    private void EditTemplateButton_Click(object sender, RoutedEventArgs e)
     {
         Displayboard displayboard = (sender as FrameworkElement).DataContext as Displayboard;
         if (displayboard is ScreensDisplayboard screens) screens.ShowEditTemplateDialog(displayboard.BaseSettings.Mode);

@@ -32,9 +32,9 @@ namespace PelvaNorExchange.Displayboards
         }
 
         /// <summary>
-        /// Despite its name, this handler picks the announcement timing point.
+        /// Picks the announcement timing point.
         /// </summary>
-        private async void btnEditStartListSourceFileName_Click(object sender, RoutedEventArgs e)
+        private async void btnBrowsePelvaNorAnnouncementTimingPoint_Click(object sender, RoutedEventArgs e)
         {
             var popup = this.FindVisualParent<System.Windows.Controls.Primitives.Popup>();
             if (popup != null)
@@ -79,7 +79,7 @@ namespace PelvaNorExchange.Displayboards
             var passingWithTemplates = await (App.Current as App).ApiServer.GetPassingWithTemplatesAsync(passing);
             // When the service returns null, nothing is shown on the board.
             if (passingWithTemplates != null)
-                displayboard.StartNow(passingWithTemplates);
+                displayboard.AddPassing(passingWithTemplates);
             // The text is selected after each entry so the next start number overwrites it.
             tb.SelectAll();
 

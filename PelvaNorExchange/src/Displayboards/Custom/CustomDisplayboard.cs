@@ -164,9 +164,9 @@ namespace PelvaNorExchange.Displayboards.Custom
 
         internal void OpenTemplateEditor(DisplayboardModes mode)
         {
-            var tmp = GetTemplate(mode);
-            CustomDisplayboardEditTemplateWindow fdsDisplayboardEditTemplateWindow = new CustomDisplayboardEditTemplateWindow(this, tmp);
-            fdsDisplayboardEditTemplateWindow.ShowDialog();
+            var template = GetTemplate(mode);
+            CustomDisplayboardEditTemplateWindow customDisplayboardEditTemplateWindow = new CustomDisplayboardEditTemplateWindow(this, template);
+            customDisplayboardEditTemplateWindow.ShowDialog();
         }
 
         /// <summary>
@@ -321,8 +321,7 @@ namespace PelvaNorExchange.Displayboards.Custom
         public string GetLine(CustomDisplayboard display)
         {
             var templateWithParsedDataValues = display.templateParser.ParseTemplateAndProcessMatch(Template.ScriptText);
-            var output = Template.ScribanTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
-            return output;
+            return Template.ScribanTemplate.ScribanContext.GetTemplate(templateWithParsedDataValues).Render();
         }
 
         #endregion
