@@ -100,7 +100,7 @@ namespace PelvaNorExchange.BulkSending
             }
         }
 
-        void EditTemplateMenuItem_Tap(object sender, RoutedEventArgs e)
+        void DuplicateTemplateMenuItem_Tap(object sender, RoutedEventArgs e)
         {
             // Duplicates only the single focused template, even when several rows are selected.
             if (TemplatesDataGrid.SelectedItem is not BaseTemplate template) return;
@@ -112,7 +112,7 @@ namespace PelvaNorExchange.BulkSending
             TemplatesDataGrid.SelectedItem = clone;
         }
 
-        async void TemplateMenuItem_Tap(object sender, RoutedEventArgs e)
+        async void RefreshTemplate_Click(object sender, RoutedEventArgs e)
         {
             // The toolbar sits inside the panel whose DataContext is the selected template, so the
             // sender's DataContext is that template; with no selection it is null.
@@ -124,7 +124,7 @@ namespace PelvaNorExchange.BulkSending
         /// clears the local flags, so the grid only shows cleared items once the server write has
         /// succeeded.
         /// </summary>
-        async void CheckAllItems(object sender, RoutedEventArgs e)
+        async void ResetAllCheckFields(object sender, RoutedEventArgs e)
         {
             var template = (sender as FrameworkElement).DataContext as BaseTemplate;
             var items = ((sender as FrameworkElement).DataContext as BaseTemplate).Items;
