@@ -42,14 +42,10 @@ namespace PelvaNorExchange.BulkSending
         {
             _app = Application.Current as App;
 
-            // The body runs exactly once; the loop condition is always false.
-            do
-            {
-                Converter = _app.ApiServer;
-                DataContext = this;
+            Converter = _app.ApiServer;
+            DataContext = this;
 
-                DebugPanel.Visibility = System.Diagnostics.Debugger.IsAttached ? Visibility.Visible : Visibility.Collapsed;
-            } while (false);
+            DebugPanel.Visibility = System.Diagnostics.Debugger.IsAttached ? Visibility.Visible : Visibility.Collapsed;
 
             DemoPanel.Visibility = !_app.License.IsFeatureEnabled(LicensesFeatures.PassingsSending) ? Visibility.Visible : Visibility.Collapsed;
         }
