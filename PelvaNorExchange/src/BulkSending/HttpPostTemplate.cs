@@ -64,15 +64,15 @@ namespace PelvaNorExchange.BulkSending
             // then the result is compiled and rendered by Scriban.
             string urlTemplate = _templateParser.ParseTemplateAndProcessMatch(UrlTemplate.ScriptText, item.Fields);
             ScribanTemplate url = ScribanContext.GetTemplate(urlTemplate);
-            item.Url = url.Render(); ;
+            item.Url = url.Render();
 
             string bodyTemplate = _templateParser.ParseTemplateAndProcessMatch(BodyTemplate.ScriptText, item.Fields);
             ScribanTemplate body = ScribanContext.GetTemplate(bodyTemplate);
-            item.Body = body.Render(); ;
+            item.Body = body.Render();
 
             string headersTemplate = _templateParser.ParseTemplateAndProcessMatch(Headers.ScriptText, item.Fields);
             ScribanTemplate headers = ScribanContext.GetTemplate(headersTemplate);
-            item.Headers = headers.Render(); ;
+            item.Headers = headers.Render();
 
             // Items is changed on the UI thread, and the send starts only after the item is
             // listed, so its state changes are visible.
@@ -104,15 +104,15 @@ namespace PelvaNorExchange.BulkSending
 
                     string urlTemplate = _templateParser.ParseTemplateAndProcessMatch(UrlTemplate.ScriptText, item.Fields);
                     ScribanTemplate url = ScribanContext.GetTemplate(urlTemplate);
-                    sendingItem.Url = url.Render(); ;
+                    sendingItem.Url = url.Render();
 
                     string bodyTemplate = _templateParser.ParseTemplateAndProcessMatch(BodyTemplate.ScriptText, item.Fields);
                     ScribanTemplate body = ScribanContext.GetTemplate(bodyTemplate);
-                    sendingItem.Body = body.Render(); ;
+                    sendingItem.Body = body.Render();
 
                     string headersTemplate = _templateParser.ParseTemplateAndProcessMatch(Headers.ScriptText, item.Fields);
                     ScribanTemplate headers = ScribanContext.GetTemplate(headersTemplate);
-                    sendingItem.Headers = headers.Render(); ;
+                    sendingItem.Headers = headers.Render();
 
                     Items.Add(sendingItem);
                 }
