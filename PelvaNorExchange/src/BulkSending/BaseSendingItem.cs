@@ -149,10 +149,9 @@ public abstract class BaseSendingItem : NotifyPropertyChanged
         {
             // Example: sent at 14:03:07 taking 12.4s gives "14:03:07 (12s)"; no send time gives
             // only the duration part, and neither gives an empty string.
-            var timestamp = (SentAt?.ToString("HH:mm:ss")) + (SendDuration.HasValue
+            return (SentAt?.ToString("HH:mm:ss")) + (SendDuration.HasValue
                 ? $" ({SendDuration.Value.TotalSeconds:#####0}s)"
                 : "");
-            return timestamp;
         }
     }
 

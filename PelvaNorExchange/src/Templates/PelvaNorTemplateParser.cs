@@ -41,7 +41,7 @@ namespace PelvaNorExchange.Templates {
                 fields = Placeholders;
             }
 
-            var ret = _placeholderRegex.Replace(templateString, match => {
+            return _placeholderRegex.Replace(templateString, match => {
                 // A doubled-brace match is an escape: one brace pair is removed, so "{{x}}"
                 // renders as "{x}".
                 if (match.Value.StartsWith("{{") && match.Value.EndsWith("}}")) {
@@ -82,7 +82,6 @@ namespace PelvaNorExchange.Templates {
 
                 return ProcessMatch(pelvaNorTemplateMatch);
             });
-            return ret;
         }
 
         /// <summary>

@@ -14,8 +14,7 @@ namespace PelvaNorExchange.Templates {
     /// </summary>
     public class ScribanScriptJsonConverter : System.Text.Json.Serialization.JsonConverter<ScribanScript> {
         public override ScribanScript Read(ref System.Text.Json.Utf8JsonReader reader, Type typeToConvert, System.Text.Json.JsonSerializerOptions options) {
-            var v = reader.GetString();
-            return new ScribanScript() { ScriptText = v };
+            return new ScribanScript() { ScriptText = reader.GetString() };
         }
 
         public override void Write(System.Text.Json.Utf8JsonWriter writer, ScribanScript value, System.Text.Json.JsonSerializerOptions options) {

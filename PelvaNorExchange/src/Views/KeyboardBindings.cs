@@ -28,7 +28,7 @@ namespace PelvaNorExchange.Views
         /// </summary>
         public override List<KeyboardBinding> GetDefaultBindings()
         {
-            var bindings = new List<KeyboardBinding>
+            return new List<KeyboardBinding>
             {
                 new(this,Commands.LapUp.ToString(), Commands.LapUp.ToLocalizedString(Resources.ResourceManager),ModifierKeys.Alt|ModifierKeys.Control|ModifierKeys.Shift,Key.Up){ IsGlobalBinding=true },
                 new(this,Commands.LapDown.ToString(), Commands.LapDown.ToLocalizedString(Resources.ResourceManager), ModifierKeys.Alt|ModifierKeys.Control|ModifierKeys.Shift,Key.Down){ IsGlobalBinding=true},
@@ -39,7 +39,6 @@ namespace PelvaNorExchange.Views
                 new(this,Commands.SetRuntimeCountdownReferenceTime.ToString(),Commands.SetRuntimeCountdownReferenceTime.ToLocalizedString(Resources.ResourceManager), ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Shift, Key.F5){ IsGlobalBinding=true },
                 new(this,Commands.ClearRuntimeCountdownReferenceTime.ToString(),Commands.ClearRuntimeCountdownReferenceTime.ToLocalizedString(Resources.ResourceManager), ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Shift, Key.F6){ IsGlobalBinding=true },
             };
-            return bindings;
         }
 
         /// <summary>
