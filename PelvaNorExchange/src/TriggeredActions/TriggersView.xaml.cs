@@ -49,7 +49,7 @@ public partial class TriggersView : UserControl, IDockingView
     {
     }
 
-    private void PelvaNorButton_Click(object sender, RoutedEventArgs e)
+    private void SettingsButton_Click(object sender, RoutedEventArgs e)
     {
         App.ApiServer.Triggers.Settings.ShowSettingsWindow(onlyEdit: true);
     }
@@ -79,7 +79,7 @@ public partial class TriggersView : UserControl, IDockingView
 
     }
 
-    private async void OpenLogButton_Click(object sender, RoutedEventArgs e)
+    private async void WriteToLog_Click(object sender, RoutedEventArgs e)
     {
         // The grid is reached through the context menu's PlacementTarget, because a context menu
         // is not part of the visual tree that holds the grid.
@@ -112,7 +112,7 @@ public partial class TriggersView : UserControl, IDockingView
         }
     }
 
-    private void OpenLogOnErrorButton_Click(object sender, RoutedEventArgs e)
+    private void AddTriggerButton_Click(object sender, RoutedEventArgs e)
     {
         Button? Windows = sender as Button;
         Windows.OpenContextMenu();
@@ -124,7 +124,7 @@ public partial class TriggersView : UserControl, IDockingView
         Windows.OpenContextMenu();
     }
 
-    private void OpenCertificateButton_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+    private void AddPrintCertificateAction_Click(object sender, RoutedEventArgs e)
     {
         TriggeredActionEntity SelectedItem = ItemsDataGrid.SelectedItem as TriggeredActionEntity;
         // Without a selected rule there is nothing to attach the action to, so the click does
