@@ -114,14 +114,14 @@ public partial class TriggersView : UserControl, IDockingView
 
     private void AddTriggerButton_Click(object sender, RoutedEventArgs e)
     {
-        Button? Windows = sender as Button;
-        Windows.OpenContextMenu();
+        Button? button = sender as Button;
+        button.OpenContextMenu();
     }
 
     private void AddActionButton_Click(object sender, RoutedEventArgs e)
     {
-        Button? Windows = sender as Button;
-        Windows.OpenContextMenu();
+        Button? button = sender as Button;
+        button.OpenContextMenu();
     }
 
     private void AddPrintCertificateAction_Click(object sender, RoutedEventArgs e)
@@ -170,7 +170,7 @@ public partial class TriggersView : UserControl, IDockingView
     {
         // The menu item's DataContext is the trigger row it was opened on; any other sender or
         // context leaves the list unchanged.
-        if (sender is not MenuItem Windows || Windows.DataContext is not TriggerEntity entity)
+        if (sender is not MenuItem menuItem || menuItem.DataContext is not TriggerEntity entity)
             return;
 
         entity.TriggeredAction.Triggers.Remove(entity);
@@ -178,7 +178,7 @@ public partial class TriggersView : UserControl, IDockingView
 
     private void Action_Delete_Click(object sender, RoutedEventArgs e)
     {
-        if (sender is not MenuItem Windows || Windows.DataContext is not ActionEntity entity)
+        if (sender is not MenuItem menuItem || menuItem.DataContext is not ActionEntity entity)
             return;
 
         entity.TriggeredAction.Actions.Remove(entity);
