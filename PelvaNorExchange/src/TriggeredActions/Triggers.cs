@@ -23,12 +23,12 @@ public class Triggers : NotifyPropertyChanged
     public ObservableCollection<TriggeredActionEntity> Items { get; set; } = [];
     public TriggersSettings Settings { get; set; }
 
-    private readonly Communication.PelvaNor race;
+    private readonly Communication.PelvaNor converter;
     private App app;
     public Triggers(Communication.PelvaNor converter)
     {
         app = Application.Current as App;
-        race = converter;
+        this.converter = converter;
         // The loop starts right away, before Load has filled Items, so its first passes may see no
         // actions.
         Task.Run(StartAsync);
