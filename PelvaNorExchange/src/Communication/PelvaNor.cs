@@ -438,7 +438,7 @@ public class PelvaNor: evdaro.PelvaNor.WebServer.PelvaNorClient
         var fields                                     = new List<string> { "bib" };
         Displayboards.AddTemplateFields(fields);
         BulkSender.AddHttpFields(fields);
-        Triggers.AddTypesToList(fields);
+        Triggers.AddFieldsToList(fields);
             
         // The collected names go through the template parser's field filter before they are used
         // as the query field list.

@@ -188,7 +188,7 @@ public class Triggers : NotifyPropertyChanged
 
     }
 
-    internal void AddTypesToList(List<string> list)
+    internal void AddFieldsToList(List<string> list)
     {
         foreach (var item in Items)
             item.AddFilterExpressions(list);
