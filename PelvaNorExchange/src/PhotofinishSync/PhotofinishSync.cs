@@ -232,9 +232,9 @@ public class PhotofinishSync : NotifyPropertyChanged
 
 	internal void UpdateResultStates()
 	{
-		List<PelvaNorRawData> list = PelvaNorRawData?.RawData ?? new List<PelvaNorRawData>();
-		ObservableCollection<PhotofinishResult> list2 = PhotofinishResults?.Results ?? new ObservableCollection<PhotofinishResult>();
-		foreach (PhotofinishResult result in list2)
+		List<PelvaNorRawData> rawTimes = PelvaNorRawData?.RawData ?? new List<PelvaNorRawData>();
+		ObservableCollection<PhotofinishResult> results = PhotofinishResults?.Results ?? new ObservableCollection<PhotofinishResult>();
+		foreach (PhotofinishResult result in results)
 		{
 			// A zero or empty time of day is flagged before the duplicate check, so a zero-time entry
 			// never counts as synced even if its bib is unique.
@@ -246,12 +246,12 @@ public class PhotofinishSync : NotifyPropertyChanged
 			// Any bib appearing more than once locally or on the server is excluded from matching,
 			// since it is unclear which entry belongs on the server; a sync that deletes the server's
 			// duplicates sends the local result again.
-			if (list2.Count((PhotofinishResult r) => r.Bib == result.Bib) > 1 || list.Count((PelvaNorRawData r) => r.Bib == result.Bib?.BibInteger) > 1)
+			if (results.Count((PhotofinishResult r) => r.Bib == result.Bib) > 1 || rawTimes.Count((PelvaNorRawData r) => r.Bib == result.Bib?.BibInteger) > 1)
 			{
 				result.State = ResultState.MultipleResultsSameBib;
 				continue;
 			}
-			PelvaNorRawData pelvaNorRawData = list.FirstOrDefault((PelvaNorRawData r) => r.Bib == result.Bib?.BibInteger);
+			PelvaNorRawData pelvaNorRawData = rawTimes.FirstOrDefault((PelvaNorRawData r) => r.Bib == result.Bib?.BibInteger);
 			if (pelvaNorRawData != null)
 			{
 				// The server time is compared with either the time of day or the runtime,
@@ -268,14 +268,14 @@ public class PhotofinishSync : NotifyPropertyChanged
 		}
 		// The server side is classified separately so that raw times lacking a local partner get
 		// BibNotOnOtherSide, which the delete step relies on.
-		foreach (PelvaNorRawData rawData in list)
+		foreach (PelvaNorRawData rawData in rawTimes)
 		{
-			if (list.Count((PelvaNorRawData r) => r.Bib == rawData.Bib) > 1)
+			if (rawTimes.Count((PelvaNorRawData r) => r.Bib == rawData.Bib) > 1)
 			{
 				rawData.State = ResultState.MultipleResultsSameBib;
 				continue;
 			}
-			PhotofinishResult photofinishResult = list2.FirstOrDefault((PhotofinishResult r) => r.Bib?.BibInteger == rawData.Bib);
+			PhotofinishResult photofinishResult = results.FirstOrDefault((PhotofinishResult r) => r.Bib?.BibInteger == rawData.Bib);
 			if (photofinishResult != null)
 			{
 				rawData.State = (((Settings.SyncTimeOfDayToServer
@@ -293,13 +293,13 @@ public class PhotofinishSync : NotifyPropertyChanged
 
 	internal async Task<(int Added, int Deleted)> SyncResultsAsync()
 	{
-		List<PelvaNorRawData> list = PelvaNorRawData?.RawData ?? new List<PelvaNorRawData>();
+		List<PelvaNorRawData> rawTimes = PelvaNorRawData?.RawData ?? new List<PelvaNorRawData>();
 		ObservableCollection<PhotofinishResult> results = PhotofinishResults?.Results ?? new ObservableCollection<PhotofinishResult>();
-		int num = 0;
-		int num2 = 0;
-		if (list == null || results == null)
+		int added = 0;
+		int deleted = 0;
+		if (rawTimes == null || results == null)
 		{
-			return (num, num2);
+			return (added, deleted);
 		}
 		// States are refreshed first because the delete filter and NeedsSyncing both read them.
 		UpdateResultStates();
@@ -308,29 +308,29 @@ public class PhotofinishSync : NotifyPropertyChanged
 			// Every server time that is not Synced is deleted, including mismatched and duplicate
 			// ones, not just bibs missing locally; a TimeDiffers entry is removed here and
 			// re-added below. ToList snapshots the set before the awaited deletes.
-			foreach (PelvaNorRawData item in list.Where((PelvaNorRawData r) => r.State != ResultState.Synced).ToList())
+			foreach (PelvaNorRawData item in rawTimes.Where((PelvaNorRawData r) => r.State != ResultState.Synced).ToList())
 			{
-				num2++;
+				deleted++;
 				await Converter.DeleteTimeAsync(Settings.PelvaNorTimingPointName, item);
 			}
 		}
-		List<PhotofinishResult> list2 = (from r in results
+		List<PhotofinishResult> toSync = (from r in results
 			where r.
 				NeedsSyncing
 			select r).
 				ToList();
-		List<(int, Time)> list3 = new List<(int, Time)>();
+		List<(int, Time)> times = new List<(int, Time)>();
 		List<(int, int)> ranks = new List<(int, int)>();
-		foreach (PhotofinishResult r2 in list2)
+		foreach (PhotofinishResult r2 in toSync)
 		{
 			// Added counts the local results sent, not the times the server accepted.
-			num++;
-			list3.Add((r2.Bib.BibInteger, Settings.SyncTimeOfDayToServer ? r2.Time : r2.Runtime));
+			added++;
+			times.Add((r2.Bib.BibInteger, Settings.SyncTimeOfDayToServer ? r2.Time : r2.Runtime));
 			ranks.Add((r2.Bib.BibInteger, r2.Rank));
 		}
-		await Converter.AddTimesAsync(Settings.PelvaNorTimingPointName, list3);
+		await Converter.AddTimesAsync(Settings.PelvaNorTimingPointName, times);
 		await AddPhotofinishRanksAsync(ranks);
-		return (num, num2);
+		return (added, deleted);
 	}
 
 	public async Task AddPhotofinishRanksAsync(List<(int bib, int rank)> ranks)
@@ -342,16 +342,16 @@ public class PhotofinishSync : NotifyPropertyChanged
 			try
 			{
 				EventClient eventClient = await Converter.GetEventClientAsync(false);
-				List<object> list = new List<object>();
-				foreach (var (num, value) in ranks)
+				List<object> values = new List<object>();
+				foreach (var (bib, rank) in ranks)
 				{
 					// The JSON is built by hand, so the field name is inserted unescaped; a name
 					// containing a quote would produce invalid JSON. Example: bib 12, rank 3,
 					// field "PFRank" gives {"bib": 12, "PFRank": 3}.
-					string item = $"{{\"bib\": {num}, \"{Settings.PhotofinishRankFieldName}\": {value}}}";
-					list.Add(item);
+					string item = $"{{\"bib\": {bib}, \"{Settings.PhotofinishRankFieldName}\": {rank}}}";
+					values.Add(item);
 				}
-				string content = "{\"returnOption\": \"none\", \"values\": [" + string.Join(", ", list) + "]}";
+				string content = "{\"returnOption\": \"none\", \"values\": [" + string.Join(", ", values) + "]}";
 				// upsert=true with update=false posts the rank values per bib; returnOption none
 				// keeps the response body small.
 				HttpResponseMessage httpResponseMessage = await eventClient.PostAsync("users?&update=false&upsert=true", new StringContent(content));
@@ -374,26 +374,26 @@ public class PhotofinishSync : NotifyPropertyChanged
 
 	public async Task UploadPhotofinishResultsAsync()
 	{
-		ObservableCollection<PhotofinishResult> observableCollection = PhotofinishResults?.Results;
-		if (observableCollection == null)
+		ObservableCollection<PhotofinishResult> results = PhotofinishResults?.Results;
+		if (results == null)
 		{
 			return;
 		}
-		List<(int, Time)> list = new List<(int, Time)>();
-		List<(int, int)> list2 = new List<(int, int)>();
+		List<(int, Time)> times = new List<(int, Time)>();
+		List<(int, int)> ranks = new List<(int, int)>();
 		// Unlike SyncResultsAsync, this uploads every result that can be uploaded, whatever its
 		// sync state, and deletes nothing.
-		foreach (PhotofinishResult item in observableCollection.Where((PhotofinishResult r) => r.CanBeUploaded))
+		foreach (PhotofinishResult item in results.Where((PhotofinishResult r) => r.CanBeUploaded))
 		{
-			list.
+			times.
 				Add((item.Bib.BibInteger, Settings.SyncTimeOfDayToServer ? item.Time :
 					item
 					.Runtime
 				));
-			list2.Add((item.Bib.BibInteger, item.Rank));
+			ranks.Add((item.Bib.BibInteger, item.Rank));
 		}
-		await Converter.AddTimesAsync(Settings.PelvaNorTimingPointName, list);
-		await AddPhotofinishRanksAsync(list2);
+		await Converter.AddTimesAsync(Settings.PelvaNorTimingPointName, times);
+		await AddPhotofinishRanksAsync(ranks);
 		// With the online server, the configured wait gives the server time to settle before
 		// callers read the data back.
 		if (app.AppHelper.Config.Value.Converter.UsePelvaNorOnline)
