@@ -81,7 +81,7 @@ public class PhotofinishSync : NotifyPropertyChanged
 	public PhotofinishBaseModel PhotofinishResults => Settings.Mode ==
 		PhotofinishSyncModes.File
 		? FileResults
-		: (PhotofinishBaseModel)SocketResults;
+		: SocketResults;
 	public PhotofinishSync(Communication.PelvaNor converter)
 	{
 		Converter = converter;
