@@ -136,11 +136,11 @@ namespace PelvaNorExchange.Views
         /// </summary>
         private void ProcessLapCommand(bool? up=null)
         {
-            foreach (var settings in app.ApiServer.Displayboards.Boards)
+            foreach (var board in app.ApiServer.Displayboards.Boards)
             {
                 // An unset lap count counts as 0, so the first step up gives 1 and a step down
                 // stays at 0.
-                var laps = settings.BaseSettings.Laps ?? 0;
+                var laps = board.BaseSettings.Laps ?? 0;
 
                 if (up == true)
                 {
@@ -150,11 +150,11 @@ namespace PelvaNorExchange.Views
                 {
                     laps--;
                 }
-                else if (settings.BaseSettings.LapCounterMode == LapCounterModes.Up)
+                else if (board.BaseSettings.LapCounterMode == LapCounterModes.Up)
                 {
                     laps++;
                 }
-                else if (settings.BaseSettings.LapCounterMode == LapCounterModes.Down)
+                else if (board.BaseSettings.LapCounterMode == LapCounterModes.Down)
                 {
                     laps--;
                 }
@@ -165,12 +165,12 @@ namespace PelvaNorExchange.Views
                 // from 10 stays at 10. With no TotalLaps there is no upper limit.
                 if (laps < 0)
                     laps = 0;
-                else if (settings.BaseSettings.TotalLaps.HasValue && laps > settings.BaseSettings.TotalLaps.GetValueOrDefault() && settings.BaseSettings.TotalLaps.HasValue)
-                    laps = settings.BaseSettings.TotalLaps.Value;
+                else if (board.BaseSettings.TotalLaps.HasValue && laps > board.BaseSettings.TotalLaps.GetValueOrDefault() && board.BaseSettings.TotalLaps.HasValue)
+                    laps = board.BaseSettings.TotalLaps.Value;
 
                 // Laps is written back even when clamping left it unchanged, which turns a null
                 // count into 0.
-                settings.BaseSettings.Laps = laps;
+                board.BaseSettings.Laps = laps;
             }
         }
     }
