@@ -17,7 +17,7 @@ public class PelvaNorRawDataHolder : NotifyPropertyChanged
     /// <summary>
     /// Shows the time of day only, so receipts on different days show the same way.
     /// </summary>
-    public string ReveivedAtString => ReceivedAt.ToString("HH:mm:ss");
+    public string ReceivedAtString => ReceivedAt.ToString("HH:mm:ss");
     public string TimingPoint
     {
         get => timingPoint;
