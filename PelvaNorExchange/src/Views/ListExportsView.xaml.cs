@@ -159,7 +159,7 @@ namespace PelvaNorExchange.Views
             e.Effects = DragDropEffects.Copy;
         }
 
-        private void ExportGroupsDataGrid_PreviewDrop(object sender, DragEventArgs e)
+        private void AddSetsDropArea_PreviewDrop(object sender, DragEventArgs e)
         {
             GetDragData(e, out var group, out var lists, out var contests);
             if (group is null || (lists is null && contests is null))
@@ -296,7 +296,7 @@ namespace PelvaNorExchange.Views
             app.HideWait();
         }
 
-        private void ExportTemplateGroupsDataGrid_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void ExportTemplateSetsDataGrid_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
         }
 
