@@ -75,8 +75,8 @@ namespace PelvaNorExchange.Templates {
         /// copying back.
         /// </summary>
         private void ShowFullscreenElement_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
-            var m = new ScribanEditTemplateWindow(ScribanScript);
-            m.ShowDialog();
+            var window = new ScribanEditTemplateWindow(ScribanScript);
+            window.ShowDialog();
         }
 
         /// <summary>
