@@ -49,7 +49,7 @@ public partial class TriggersView : UserControl, IDockingView
     {
     }
 
-    private void PelvaNorButton_Click(object sender, RoutedEventArgs e)
+    private void SettingsButton_Click(object sender, RoutedEventArgs e)
     {
         App.ApiServer.Triggers.Settings.ShowSettingsWindow(onlyEdit: true);
     }
@@ -79,7 +79,7 @@ public partial class TriggersView : UserControl, IDockingView
 
     }
 
-    private async void OpenLogButton_Click(object sender, RoutedEventArgs e)
+    private async void WriteToLog_Click(object sender, RoutedEventArgs e)
     {
         // The grid is reached through the context menu's PlacementTarget, because a context menu
         // is not part of the visual tree that holds the grid.
@@ -112,19 +112,19 @@ public partial class TriggersView : UserControl, IDockingView
         }
     }
 
-    private void OpenLogOnErrorButton_Click(object sender, RoutedEventArgs e)
+    private void AddTriggerButton_Click(object sender, RoutedEventArgs e)
     {
-        Button? Windows = sender as Button;
-        Windows.OpenContextMenu();
+        Button? button = sender as Button;
+        button.OpenContextMenu();
     }
 
     private void AddActionButton_Click(object sender, RoutedEventArgs e)
     {
-        Button? Windows = sender as Button;
-        Windows.OpenContextMenu();
+        Button? button = sender as Button;
+        button.OpenContextMenu();
     }
 
-    private void OpenCertificateButton_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+    private void AddPrintCertificateAction_Click(object sender, RoutedEventArgs e)
     {
         TriggeredActionEntity SelectedItem = ItemsDataGrid.SelectedItem as TriggeredActionEntity;
         // Without a selected rule there is nothing to attach the action to, so the click does
@@ -170,7 +170,7 @@ public partial class TriggersView : UserControl, IDockingView
     {
         // The menu item's DataContext is the trigger row it was opened on; any other sender or
         // context leaves the list unchanged.
-        if (sender is not MenuItem Windows || Windows.DataContext is not TriggerEntity entity)
+        if (sender is not MenuItem menuItem || menuItem.DataContext is not TriggerEntity entity)
             return;
 
         entity.TriggeredAction.Triggers.Remove(entity);
@@ -178,7 +178,7 @@ public partial class TriggersView : UserControl, IDockingView
 
     private void Action_Delete_Click(object sender, RoutedEventArgs e)
     {
-        if (sender is not MenuItem Windows || Windows.DataContext is not ActionEntity entity)
+        if (sender is not MenuItem menuItem || menuItem.DataContext is not ActionEntity entity)
             return;
 
         entity.TriggeredAction.Actions.Remove(entity);
