@@ -47,7 +47,7 @@ namespace PelvaNorExchange.Dialogs
         private void BibTextBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
-                this.TimebTextBox.Focus();
+                this.TimeTextBox.Focus();
         }
     }
 }

@@ -79,7 +79,7 @@ public partial class ImpulsePushMappingUserControl : UserControl
             // The TryParse result is ignored, so a bib that does not parse is sent as 0.
             int.TryParse(dialog.BibTextBox.Text, out bib);
             (sender as FrameworkElement)!.IsEnabled = false;
-            await app.ApiServer.AddTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, bib, Time.ParseRuntime(dialog.TimebTextBox.Text));
+            await app.ApiServer.AddTimeAsync(ImpulsesPushMapping!.Settings.PelvaNorTimingPointName!, bib, Time.ParseRuntime(dialog.TimeTextBox.Text));
             await ImpulsesPushMapping.GetRawDataFromServerAndMatch(true);
             (sender as FrameworkElement)!.IsEnabled = true;
         }

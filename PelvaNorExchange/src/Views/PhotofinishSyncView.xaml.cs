@@ -121,7 +121,7 @@ namespace PelvaNorExchange.Views
                 await app.ApiServer.AddTimeAsync(
                     PhotofinishSync.Settings.PelvaNorTimingPointName,
                     bib,
-                    Time.ParseRuntime(dialog.TimebTextBox.Text)
+                    Time.ParseRuntime(dialog.TimeTextBox.Text)
                 );
 
                 // Reloads so the new time appears in the online list.
