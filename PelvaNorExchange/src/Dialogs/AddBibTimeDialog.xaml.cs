@@ -13,7 +13,7 @@ namespace PelvaNorExchange.Dialogs
             InitializeComponent();
         }
 
-        void Window_Loaded(object sender, RoutedEventArgs e)
+        void BibTextBox_Loaded(object sender, RoutedEventArgs e)
         {
             BibTextBox.Focus();
         }
@@ -30,7 +30,7 @@ namespace PelvaNorExchange.Dialogs
             this.Close();
         }
 
-        private void Window_KeyDown(object sender, KeyEventArgs e)
+        private void TimeTextBox_KeyDown(object sender, KeyEventArgs e)
         {
             // Return in the time box confirms the dialog, just like OK.
             if (e.Key == Key.Return)
