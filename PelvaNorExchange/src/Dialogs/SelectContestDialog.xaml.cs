@@ -38,7 +38,7 @@ public partial class SelectContestDialog : Window
         {
             // Reads the selection after the window has closed; with OK but nothing selected this
             // yields null, not the previous id.
-            return (selectContestDialog.ContestsComboBox.SelectedItem as PelvaNorContest)?.Id;
+            return (selectContestDialog.ContestsListBox.SelectedItem as PelvaNorContest)?.Id;
         }
         return contestId;
     }
@@ -59,11 +59,11 @@ public partial class SelectContestDialog : Window
         Converter = (Application.Current as App).ApiServer;
         DataContext = this;
         // Preselects the current contest; an id not in the fresh list leaves nothing selected.
-        ContestsComboBox.SelectedItem = Converter.PelvaNorContests.FirstOrDefault(t => t.Id == ContestId);
+        ContestsListBox.SelectedItem = Converter.PelvaNorContests.FirstOrDefault(t => t.Id == ContestId);
     }
     private void OkButtonClick(object sender, RoutedEventArgs e) => Ok();
     private void CancelButtonClick(object sender, RoutedEventArgs e) => Cancel();
-    private void ContestsComboBoxMouseDoubleClick(object sender, MouseButtonEventArgs e) => Ok();
+    private void ContestsListBoxMouseDoubleClick(object sender, MouseButtonEventArgs e) => Ok();
     private void Cancel()
     {
         DialogResult = false;
