@@ -57,7 +57,7 @@ public partial class SelectTimingPointDialog : Window
             return timingPoint;
         
         // OK without a selection also falls back to the incoming value.
-        string? resultTimingPoint = (selectTimingPointDialog.TimingPointsComboBox.SelectedItem as PelvaNorTimingPoint)?.Name;
+        string? resultTimingPoint = (selectTimingPointDialog.TimingPointsListBox.SelectedItem as PelvaNorTimingPoint)?.Name;
 
         return resultTimingPoint ?? timingPoint;
     }
@@ -75,7 +75,7 @@ public partial class SelectTimingPointDialog : Window
 
         // Names are matched case-insensitively; an unknown or null name leaves the list
         // unselected.
-        TimingPointsComboBox.SelectedItem = Converter.PelvaNorTimingPoints.FirstOrDefault(t =>
+        TimingPointsListBox.SelectedItem = Converter.PelvaNorTimingPoints.FirstOrDefault(t =>
             t.Name.Equals(TimingPoint, StringComparison.CurrentCultureIgnoreCase));
     }
 
@@ -91,7 +91,7 @@ public partial class SelectTimingPointDialog : Window
         Close();
     }
 
-    private void TimingPointsComboBox_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
+    private void TimingPointsListBox_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
     {
         Ok_OnClick(null, null);
     }
