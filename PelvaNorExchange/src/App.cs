@@ -49,13 +49,7 @@ namespace PelvaNorExchange
 			// null leaves the normal resolution failure in place.
 			AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
 			{
-				var a = AlgeTimyUsb.ResolveAssembly( sender, args );
-				if( a != null )
-				{
-					return a;
-				}
-
-				return null;
+				return AlgeTimyUsb.ResolveAssembly( sender, args );
 			};
 
 			// A second instance returns here before any splash, settings or logs are opened.
